@@ -1,0 +1,12 @@
+namespace AssemblyCSharp
+{
+    /// <summary>
+    /// Has no members beyond a constructor.
+    /// </summary>
+    public class GiftFriendItem
+    {
+        public GiftFriendItem()
+        {
+        }
+    }
+}
