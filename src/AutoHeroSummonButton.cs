@@ -1,4 +1,4 @@
-using Manager;
+using static Manager;
 using UnityEngine;
 
 public class AutoHeroSummonButton : SummonButton
@@ -43,7 +43,7 @@ public class AutoHeroSummonButton : SummonButton
     override public void Awake()
     {
         base.Awake();
-        filledButton.allowPress = false;
+        filledButton.AllowPress = false;
 
     }
 
@@ -125,7 +125,7 @@ public class AutoHeroSummonButton : SummonButton
             if (ally != null)
             {
                 // Pressing stays off after a successful summon until the button is refilled.
-                filledButton.allowPress = false;
+                filledButton.AllowPress = false;
                 filledButton.TriggerButton(false);
             }
         }

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Manager;
+using static Manager;
 
 public class EndingPanel : MonoBehaviour {
 	[SerializeField]
@@ -9,7 +9,7 @@ public class EndingPanel : MonoBehaviour {
     
 	public void Start(){
 		var localize = Localization.instance;
-        string heroKey = UserProfileManager.GetSelectedHero();
+        string heroKey = Manager.UserProfileManager.GetSelectedHero();
         Definition heroDef = ArmyUnitConfig.GetDefinitionByInternalKey(heroKey);
         string heroName = heroDef.GetAttributeValue("name");
 

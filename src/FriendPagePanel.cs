@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Manager;
+using static Manager;
 using System;
 
 /// <summary>
@@ -50,7 +50,7 @@ public class FriendPagePanel : MonoBehaviour {
     {
         // The code typed into the input is submitted here as a new friend request.
         inputController.onSubmit += FinishInputFDCode;
-        socialProfile = UserProfileManager.SocialProfile;
+        socialProfile = Manager.UserProfileManager.SocialProfile;
         addFrdGifts = GiftConfig.SocialGift.ArrayToList() ;
         frdDict = new Dictionary<string, int>();
 
@@ -81,7 +81,7 @@ public class FriendPagePanel : MonoBehaviour {
 
     public void HandleBackButtonClick(object sender)
     {
-        SceneManager.OnClickBack();
+        Manager.SceneManager.OnClickBack();
     }
 
     private void Update()
@@ -97,7 +97,7 @@ public class FriendPagePanel : MonoBehaviour {
             }
             else
             {
-                SceneManager.OnClickBack();
+                Manager.SceneManager.OnClickBack();
             }
         }
     }
@@ -278,7 +278,7 @@ public class FriendPagePanel : MonoBehaviour {
         {
             int ep = int.Parse((string)gift.AttributeMap["EP"]);
 
-            EPProfile epProfile = EnergyControl.GetEPProfile(UserProfileManager.GetSelectedProfile().HeroKey);
+            EPProfile epProfile = Manager.EnergyControl.GetEPProfile(Manager.UserProfileManager.GetSelectedProfile().HeroKey);
 
             if (epProfile.Energy + Mathf.Abs(ep) > epProfile.EnergyCapacity)
             {
@@ -320,7 +320,7 @@ public class FriendPagePanel : MonoBehaviour {
             reward += "," + (string)itemGift.AttributeMap[key] + ";";
         }  
 		
-        DailyRewardManager.DeliveryAward(gift);
+        Manager.DailyRewardManager.DeliveryAward(gift);
 
         Hashtable obj = new Hashtable();
         obj.Add("PopupIcon", "icon_caution");
@@ -338,7 +338,7 @@ public class FriendPagePanel : MonoBehaviour {
         Definition msgDef = new Definition(msgKey);
         msgDef.AttributeMap = obj;
         PopupManager popupManager = ControllerLocator.PopupManagerController;
-        popupManager.ShowPopup(DailyRewardManager.RewardPopupHandler, msgDef);
+        popupManager.ShowPopup(Manager.DailyRewardManager.RewardPopupHandler, msgDef);
 		
     }
 

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Manager;
+using static Manager;
 
 /// <summary>
 /// Health bar for the player's or enemy's hero; the alert sprites pulse when the player's health is
@@ -34,7 +34,7 @@ public class HeroLife : MonoBehaviour
 
     public void Start()
     {
-        UserProfile userProfile = UserProfileManager.GetSelectedProfile();
+        UserProfile userProfile = Manager.UserProfileManager.GetSelectedProfile();
 
         this.lifeEffectTween = this.lifeEffect.GetComponent<TweenScale>();
         UnitManager gameCore = GameObject.Find("GameCore").GetComponent<UnitManager>();
@@ -44,7 +44,7 @@ public class HeroLife : MonoBehaviour
             this.hero = gameCore.SummonedHero;
             if (userProfile.GameMode == GamePlayMode.PVP || userProfile.GameMode == GamePlayMode.FakePVP)
             {
-                name.text = NetworkEventManager.PlayerName;
+                name.text = Manager.NetworkEventManager.PlayerName;
             }
             else
             {
@@ -57,7 +57,7 @@ public class HeroLife : MonoBehaviour
             // needs it.
             if (userProfile.GameMode == GamePlayMode.PVP || userProfile.GameMode == GamePlayMode.FakePVP)
             {
-                this.name.text = UserProfileManager.EnemyProfile.PlayerName;
+                this.name.text = Manager.UserProfileManager.EnemyProfile.PlayerName;
                 this.hero = gameCore.SummonedEnemyHero;
                 this.gameObject.SetActive(true);
             }

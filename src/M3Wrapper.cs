@@ -11,7 +11,7 @@ using Muneris.NativeUIView;
 using Muneris.BannerAd;
 using Muneris.VirtualStore;
 
-using Manager;
+using static Manager;
 
 /// <summary>
 /// M3 wrapper.
@@ -79,22 +79,22 @@ public class M3Wrapper : MonoBehaviour {
 
 	public bool GetCredits()
 	{
-		int cachedCoins = UserProfileManager.CachedGems;
+		int cachedCoins = Manager.UserProfileManager.CachedGems;
 		if(cachedCoins > 0)
 		{
 			// The cache is zeroed before crediting, so calling this again cannot credit the same
 			// gems twice.
-			UserProfileManager.CachedGems = 0;
+			Manager.UserProfileManager.CachedGems = 0;
 			// A negative amount credits the player. TransferGemToCookie shows the sign rule: a
 			// positive amount takes currency away and a negative one adds it.
-			UpgradeManager.Purchase (BuyUnit.Gems, -cachedCoins);
+			Manager.UpgradeManager.Purchase (BuyUnit.Gems, -cachedCoins);
 
 			Debug.Log ("+++++++++ Show Credit popup ++++++++++++");
 			Debug.Log ("cachedCoins : " + cachedCoins 
-			           + " , CachedMsg : " + UserProfileManager.CachedMsg);
+			           + " , CachedMsg : " + Manager.UserProfileManager.CachedMsg);
 			Hashtable arguments = new Hashtable ();
 			arguments.Add ("Title",Localization.instance.Get ("txt_IAPSuccessTitle"));
-			arguments.Add ("Message",UserProfileManager.CachedMsg 
+			arguments.Add ("Message",Manager.UserProfileManager.CachedMsg 
 			               + "\n" + string.Format (Localization.instance.Get ("txt_ReceivedGems"),cachedCoins));
 			arguments.Add ("OKButtonLabel", Localization.instance.Get ("txt_OK"));
 			arguments.Add ("PopupIcon", "icon_caution");
@@ -102,7 +102,7 @@ public class M3Wrapper : MonoBehaviour {
 			string msgPopupKey = ((int)PopupType.Massage).ToString ();
 			Definition msgDef = new Definition (msgPopupKey);
 			msgDef.AttributeMap = arguments;
-			PopupManager.ShowPopup (null, msgDef);
+			Manager.PopupManager.ShowPopup (null, msgDef);
 			return true;
 		}
 
@@ -111,25 +111,25 @@ public class M3Wrapper : MonoBehaviour {
 
 	public bool GetCookies()
 	{
-		int cachedCoins = UserProfileManager.CachedCookies;
+		int cachedCoins = Manager.UserProfileManager.CachedCookies;
 		if(cachedCoins > 0)
 		{
-			UserProfileManager.CachedCookies = 0;
-			UpgradeManager.Purchase (BuyUnit.Coins, -cachedCoins);
+			Manager.UserProfileManager.CachedCookies = 0;
+			Manager.UpgradeManager.Purchase (BuyUnit.Coins, -cachedCoins);
 			
 			Debug.Log ("+++++++++ Show Credit popup ++++++++++++");
 			Debug.Log ("cachedCoins : " + cachedCoins 
-			           + " , CachedMsg : " + UserProfileManager.CachedCookieMsg);
+			           + " , CachedMsg : " + Manager.UserProfileManager.CachedCookieMsg);
 			Hashtable arguments = new Hashtable ();
 			arguments.Add ("Title",Localization.instance.Get ("txt_IAPSuccessTitle"));
-			arguments.Add ("Message",UserProfileManager.CachedCookieMsg 
+			arguments.Add ("Message",Manager.UserProfileManager.CachedCookieMsg 
 			               + "\n" + string.Format (Localization.instance.Get ("txt_ReceivedCoins"),cachedCoins));
 			arguments.Add ("OKButtonLabel", Localization.instance.Get ("txt_OK"));
 			arguments.Add ("PopupIcon", "icon_caution");
 			string msgPopupKey = ((int)PopupType.Massage).ToString ();
 			Definition msgDef = new Definition (msgPopupKey);
 			msgDef.AttributeMap = arguments;
-			PopupManager.ShowPopup (null, msgDef);
+			Manager.PopupManager.ShowPopup (null, msgDef);
 			return true;
 		}
 		
@@ -138,7 +138,7 @@ public class M3Wrapper : MonoBehaviour {
 
 	public void GetTxtMsg()
 	{
-		string msgStr = UserProfileManager.CachedTextMsg;
+		string msgStr = Manager.UserProfileManager.CachedTextMsg;
 		if(msgStr != null && msgStr != string.Empty)
 		{
 			Hashtable arguments = new Hashtable ();
@@ -148,9 +148,9 @@ public class M3Wrapper : MonoBehaviour {
 			string msgPopupKey = ((int)PopupType.Massage).ToString ();
 			Definition msgDef = new Definition (msgPopupKey);
 			msgDef.AttributeMap = arguments;
-			PopupManager.ShowPopup (null, msgDef);
+			Manager.PopupManager.ShowPopup (null, msgDef);
 			// Cleared after showing, so each cached message is shown once.
-			UserProfileManager.CachedTextMsg = string.Empty;
+			Manager.UserProfileManager.CachedTextMsg = string.Empty;
 		}
 	}
 
@@ -182,10 +182,10 @@ public class M3Wrapper : MonoBehaviour {
 		if(!pause)
 		{
 			// Runs only on resume (pause is false) and only in these four scenes.
-			if( SceneManager.CurrentScene == Scene.Title ||
-				SceneManager.CurrentScene == Scene.Option || 
-				SceneManager.CurrentScene == Scene.UserProfile||
-				SceneManager.CurrentScene == Scene.MapSelection)
+			if( Manager.SceneManager.CurrentScene == Scene.Title ||
+				Manager.SceneManager.CurrentScene == Scene.Option || 
+				Manager.SceneManager.CurrentScene == Scene.UserProfile||
+				Manager.SceneManager.CurrentScene == Scene.MapSelection)
 			{
 				// 30% show feature Ad when resume play
 				if(UnityEngine.Random.Range(0f , 10f) > 7f)
@@ -405,25 +405,25 @@ public class M3Wrapper : MonoBehaviour {
 	/// <summary>
 	public void TransferGemToCookie(int gemNum)
 	{
-		UpgradeManager.Purchase(BuyUnit.Gems , gemNum);
+		Manager.UpgradeManager.Purchase(BuyUnit.Gems , gemNum);
 		// The exchange rate is fixed at 100 coins per gem: spending 3 gems credits 300 coins.
-		UpgradeManager.Purchase(BuyUnit.Coins , -(100 * gemNum));
+		Manager.UpgradeManager.Purchase(BuyUnit.Coins , -(100 * gemNum));
 	}
 	
 	public void PurchasePackage(string packageKey)
 	{
 		Debug.Log (">>>>>> M3Wrapper: PurchasePackage :" + packageKey);
 		// get progress
-		int currentStage = DungeonConfig.GetStageLevel(UserProfileManager.GetSelectedProfile().CurrentDungeon, 
-		                          UserProfileManager.GetSelectedProfile().CurrentStage);
+		int currentStage = DungeonConfig.GetStageLevel(Manager.UserProfileManager.GetSelectedProfile().CurrentDungeon, 
+		                          Manager.UserProfileManager.GetSelectedProfile().CurrentStage);
 
 
 
 		Hashtable purchaseRequestArgs = new Hashtable ();
 		purchaseRequestArgs.Add("ItemName", packageKey);
 		purchaseRequestArgs.Add ("Stage",currentStage);
-		purchaseRequestArgs.Add ("SelectedHero",UserProfileManager.GetSelectedProfile().HeroKey);
-		purchaseRequestArgs.Add ("HeroLevel",UserProfileManager.GetSelectedProfile().HeroLevel);
+		purchaseRequestArgs.Add ("SelectedHero",Manager.UserProfileManager.GetSelectedProfile().HeroKey);
+		purchaseRequestArgs.Add ("HeroLevel",Manager.UserProfileManager.GetSelectedProfile().HeroLevel);
 		// The request is reported before the store is called, so it is logged even if the purchase
 		// never returns.
 		Report("[Shop] Buy package Request ", purchaseRequestArgs);
@@ -437,7 +437,7 @@ public class M3Wrapper : MonoBehaviour {
 		pmsgDef.AttributeMap = msgArg;
 		// The loading popup is kept so the success, failure and cancel callbacks can hide it by
 		// its showTicket. It must be shown before VirtualStore.Purchase starts.
-		loadingPopup = (MessagePopup)PopupManager.ShowPopup (null, pmsgDef);
+		loadingPopup = (MessagePopup)Manager.PopupManager.ShowPopup (null, pmsgDef);
 
 		VirtualStore.Purchase (packageKey);
 	}
@@ -481,26 +481,26 @@ public class M3Wrapper : MonoBehaviour {
 		Localization localization = Localization.instance;
 		// Any gems still waiting in the cache are dropped here, not credited, once a store
 		// purchase succeeds.
-		UserProfileManager.CachedGems = 0;
+		Manager.UserProfileManager.CachedGems = 0;
 		Debug.Log (">>>> onPurchaseSucceeded: " + itemName);
 		// PurchasePackage sets loadingPopup and nothing clears it, so the else branch only runs if
 		// no purchase was started on this instance.
 		if(loadingPopup != null)
 		{
-			PopupManager.HidePopup (loadingPopup.showTicket);
+			Manager.PopupManager.HidePopup (loadingPopup.showTicket);
 		}else
 		{
-			PopupManager.ForceHidePopup(PopupType.Massage);
+			Manager.PopupManager.ForceHidePopup(PopupType.Massage);
 		}
 
 		// Calculate money paid by user
 		string price = purchaseDetail["price"];
-		string oldPaidMoneyStr = UserProfileManager.GetKeyPairConfig("PaidMoneyTotal");
+		string oldPaidMoneyStr = Manager.UserProfileManager.GetKeyPairConfig("PaidMoneyTotal");
 		// A missing total starts from 0.
 		float paidMoney = (oldPaidMoneyStr == null)? 0f : float.Parse(oldPaidMoneyStr);
 		// remove $ sign
 		paidMoney += float.Parse(price.Substring(3) );
-		UserProfileManager.AddKeyPairConfig("PaidMoneyTotal" , paidMoney.ToString());
+		Manager.UserProfileManager.AddKeyPairConfig("PaidMoneyTotal" , paidMoney.ToString());
 
 		// give a gift in callback
 		string msg;
@@ -509,11 +509,11 @@ public class M3Wrapper : MonoBehaviour {
 		if(purchaseDetail.ContainsKey("Cookies") && purchaseDetail.ContainsKey("Gems"))
 		{
 			int cookieN = int.Parse(purchaseDetail["Cookies"]);
-			UpgradeManager.Purchase(BuyUnit.Coins , -cookieN);
+			Manager.UpgradeManager.Purchase(BuyUnit.Coins , -cookieN);
 			SaveEarnCashTotal(BuyUnit.Coins , cookieN);
 
 			int gemN = int.Parse(purchaseDetail["Gems"]);
-			UpgradeManager.Purchase(BuyUnit.Gems , -gemN);
+			Manager.UpgradeManager.Purchase(BuyUnit.Gems , -gemN);
 			SaveEarnCashTotal(BuyUnit.Gems , gemN);
 
 			msg = string.Format (localization.Get ("txt_IAPSuccessMsg3"), cookieN, gemN);
@@ -533,7 +533,7 @@ public class M3Wrapper : MonoBehaviour {
 				currencyNum = int.Parse(purchaseDetail["Gems"]);
 			}
 			
-			UpgradeManager.Purchase(buyType , -currencyNum);
+			Manager.UpgradeManager.Purchase(buyType , -currencyNum);
 			SaveEarnCashTotal(buyType , currencyNum);
 			
 			
@@ -546,14 +546,14 @@ public class M3Wrapper : MonoBehaviour {
 			}
 		}
 
-		int currentStage = DungeonConfig.GetStageLevel(UserProfileManager.GetSelectedProfile().CurrentDungeon, 
-		                                               UserProfileManager.GetSelectedProfile().CurrentStage);
+		int currentStage = DungeonConfig.GetStageLevel(Manager.UserProfileManager.GetSelectedProfile().CurrentDungeon, 
+		                                               Manager.UserProfileManager.GetSelectedProfile().CurrentStage);
 		
 		Hashtable args = new Hashtable ();
 		args.Add ("ItemName",itemName);
 		args.Add ("Stage",currentStage);
-		args.Add ("SelectedHero",UserProfileManager.GetSelectedProfile().HeroKey);
-		args.Add ("HeroLevel",UserProfileManager.GetSelectedProfile().HeroLevel);
+		args.Add ("SelectedHero",Manager.UserProfileManager.GetSelectedProfile().HeroKey);
+		args.Add ("HeroLevel",Manager.UserProfileManager.GetSelectedProfile().HeroLevel);
 		Report("[Shop] Buy package", args);
 
 		// popup msg
@@ -566,7 +566,7 @@ public class M3Wrapper : MonoBehaviour {
 		string msgPopupKey = ((int)PopupType.Massage).ToString ();
 		Definition msgDef = new Definition (msgPopupKey);
 		msgDef.AttributeMap = arguments;
-		PopupManager.ShowPopup (null, msgDef);
+		Manager.PopupManager.ShowPopup (null, msgDef);
 	}
 
 	/// <summary>
@@ -581,10 +581,10 @@ public class M3Wrapper : MonoBehaviour {
 		{
 			key =  "PaidMoneyEARNCoinsTotal";
 		}
-		string oldEarnCashStr = UserProfileManager.GetKeyPairConfig(key);
+		string oldEarnCashStr = Manager.UserProfileManager.GetKeyPairConfig(key);
 		float earnCash = (oldEarnCashStr == null)? 0f : float.Parse(oldEarnCashStr);
 		earnCash += qty;
-		UserProfileManager.AddKeyPairConfig(key , earnCash.ToString());
+		Manager.UserProfileManager.AddKeyPairConfig(key , earnCash.ToString());
 	}
 
 	public void onPurchaseFailed(string itemName , string failReason)
@@ -592,20 +592,20 @@ public class M3Wrapper : MonoBehaviour {
 		Debug.Log (">>>> onPurchaseFailed: " + itemName + " fail Reason:" + failReason);
 		if(loadingPopup != null)
 		{
-			PopupManager.HidePopup (loadingPopup.showTicket);
+			Manager.PopupManager.HidePopup (loadingPopup.showTicket);
 		}else
 		{
-			PopupManager.ForceHidePopup(PopupType.Massage);
+			Manager.PopupManager.ForceHidePopup(PopupType.Massage);
 		}
 
-		int currentStage = DungeonConfig.GetStageLevel(UserProfileManager.GetSelectedProfile().CurrentDungeon, 
-		                                               UserProfileManager.GetSelectedProfile().CurrentStage);
+		int currentStage = DungeonConfig.GetStageLevel(Manager.UserProfileManager.GetSelectedProfile().CurrentDungeon, 
+		                                               Manager.UserProfileManager.GetSelectedProfile().CurrentStage);
 		
 		Hashtable args = new Hashtable ();
 		args.Add ("ItemName",itemName);
 		args.Add ("Stage",currentStage);
-		args.Add ("SelectedHero",UserProfileManager.GetSelectedProfile().HeroKey);
-		args.Add ("HeroLevel",UserProfileManager.GetSelectedProfile().HeroLevel);
+		args.Add ("SelectedHero",Manager.UserProfileManager.GetSelectedProfile().HeroKey);
+		args.Add ("HeroLevel",Manager.UserProfileManager.GetSelectedProfile().HeroLevel);
 		args.Add ("Reason",failReason);
 		Report("[Shop] Buy package Fail", args);
 
@@ -630,7 +630,7 @@ public class M3Wrapper : MonoBehaviour {
 		string msgPopupKey = ((int)PopupType.Massage).ToString ();
 		Definition msgDef = new Definition (msgPopupKey);
 		msgDef.AttributeMap = arguments;
-		PopupManager.ShowPopup (null, msgDef);
+		Manager.PopupManager.ShowPopup (null, msgDef);
 
 	}
 
@@ -638,19 +638,19 @@ public class M3Wrapper : MonoBehaviour {
 	{
 		if(loadingPopup != null)
 		{
-			PopupManager.HidePopup (loadingPopup.showTicket);
+			Manager.PopupManager.HidePopup (loadingPopup.showTicket);
 		}else
 		{
-			PopupManager.ForceHidePopup(PopupType.Massage);
+			Manager.PopupManager.ForceHidePopup(PopupType.Massage);
 		}
-		int currentStage = DungeonConfig.GetStageLevel(UserProfileManager.GetSelectedProfile().CurrentDungeon, 
-		                                               UserProfileManager.GetSelectedProfile().CurrentStage);
+		int currentStage = DungeonConfig.GetStageLevel(Manager.UserProfileManager.GetSelectedProfile().CurrentDungeon, 
+		                                               Manager.UserProfileManager.GetSelectedProfile().CurrentStage);
 		
 		Hashtable args = new Hashtable ();
 		args.Add ("ItemName",itemName);
 		args.Add ("Stage",currentStage);
-		args.Add ("SelectedHero",UserProfileManager.GetSelectedProfile().HeroKey);
-		args.Add ("HeroLevel",UserProfileManager.GetSelectedProfile().HeroLevel);
+		args.Add ("SelectedHero",Manager.UserProfileManager.GetSelectedProfile().HeroKey);
+		args.Add ("HeroLevel",Manager.UserProfileManager.GetSelectedProfile().HeroLevel);
 		// This reports through AppEvents directly, so unlike Report it writes no debug log line.
 		Muneris.AppEvent.AppEvents.Report("[Shop] Buy package Cancel", args);
 

@@ -237,7 +237,7 @@ public class MPButton : MonoBehaviour {
         {
             MPData data = (MPData)evData[ParamKeyUpgradeMP.MPDataSyncData];
             this.mpGenerator.SyncMPInfo(data);
-            this.mpGenerator.PlayUpLevelEffect(Unit.UnitOwner.Player);
+            this.mpGenerator.PlayUpLevelEffect(UnitOwner.Player);
 
             Manager.Audio.SoundControl.PlaySFX(SFXKey.LevelUp);
             this.StartLevelUpAnimation(false);

@@ -715,7 +715,7 @@ public class MapPanel : MonoBehaviour
                     attMap.Add("CancelButtonLabel", loc.Get("txt_askMeLater"));
                     attMap.Add("CloseButtonVisible", "false");
                     attMap.Add("PopupIcon", "icon_caution");
-                    string defKey = ((int)PopupController.PopupType.DisplayMessage).ToString();
+                    string defKey = ((int)PopupType.DisplayMessage).ToString();
                     Definition msgDef = new Definition(defKey);
                     msgDef.AttributeMap = attMap;	
                     Manager.PopupManager.ShowPopup(PressRatingPopup, msgDef);
@@ -788,7 +788,7 @@ public class MapPanel : MonoBehaviour
 		attMap.Add("CloseButtonVisible", "false");
 		attMap.Add("OKButtonLabel", loc.Get("txt_OK"));
 
-		string defKey = ((int)PopupController.PopupType.DisplayMessage + 0).ToString();
+		string defKey = ((int)PopupType.DisplayMessage + 0).ToString();
 		Definition msgDef = new Definition(defKey);
 		msgDef.AttributeMap = attMap;	
 		
@@ -814,7 +814,7 @@ public class MapPanel : MonoBehaviour
             attMap.Add("PopupIcon", "icon_caution");
             attMap.Add("CloseButtonVisible", "false");
 
-			string defKey = ((int)PopupController.PopupType.DisplayMessage + 0).ToString();
+			string defKey = ((int)PopupType.DisplayMessage + 0).ToString();
 			Definition msgDef = new Definition(defKey);
 			msgDef.AttributeMap = attMap;	
 			
@@ -886,7 +886,7 @@ public class MapPanel : MonoBehaviour
         attMap.Add("CancelButtonVisible", "false");
         attMap.Add("CloseButtonVisible", "true");
         
-        string defKey = ((int)PopupController.PopupType.PurchaseOffer).ToString();
+        string defKey = ((int)PopupType.PurchaseOffer).ToString();
         Definition msgDef = new Definition(defKey);
         msgDef.AttributeMap = attMap;   
         Manager.PopupManager.ShowPopup(OnPressSpecialPackagePopup, msgDef);
@@ -914,7 +914,7 @@ public class MapPanel : MonoBehaviour
                     attMap.Add("Title", loc.Get("txt_ConnectionError"));
                     attMap.Add("Message", loc.Get("txt_NoInternetAccessError"));
                     attMap.Add("OKButtonLabel", loc.Get("txt_OK"));
-                    string defKey = ((int)PopupController.PopupType.DisplayMessage).ToString();
+                    string defKey = ((int)PopupType.DisplayMessage).ToString();
                     Definition msgDef = new Definition(defKey);
                     msgDef.AttributeMap = attMap;   
                     Manager.PopupManager.ShowPopup(null, msgDef);

@@ -95,7 +95,7 @@ public class SlotGroupControl : MonoBehaviour {
 		} else if (tabHost.CurrentTab.Panel.name == "Item") {
 			// Stage mode allows one item; other modes use the second SlotItemKey list from index 4
 			// onward.
-			if (profile.GameMode == GameMode.Stage) {
+			if (profile.GameMode == GamePlayMode.PVE) {
 				currentSlotLimit = 1;
 				definitionKeyList = profile.ActivatedItem;
 			} else {
@@ -237,7 +237,7 @@ public class SlotGroupControl : MonoBehaviour {
 			profile.SaveSelectedArmy();
 		} else
 		if (tabHost.CurrentTab.Panel.name == "Item") {
-			if (profile.GameMode == GameMode.Stage) {
+			if (profile.GameMode == GamePlayMode.PVE) {
 				profile.ActivatedItem = keyList;
 				profile.SaveUsedItem();
 			} else {

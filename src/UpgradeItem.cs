@@ -28,7 +28,7 @@ public class UpgradeItem : UITabController
 
         // Dungeon mode offers shared and PVE items; any other mode offers shared and PVP items
         // plus before-game items flagged PVP.
-        if (currentProfile.GameMode == GameMode.DUNGEON)
+        if (currentProfile.GameMode == GamePlayMode.PVE)
         {
             currentSelectableBallist = Extensions.ArrayToList< Definition >(Manager.ItemConfig.GetSharedInGameItemList());
             currentSelectableBallist.AddRange(Extensions.ArrayToList< Definition >(Manager.ItemConfig.GetPVEInGameItemList()));

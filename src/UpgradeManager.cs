@@ -68,7 +68,7 @@ public class UpgradeManager : MonoBehaviour{
         BuyUnit buyUnit = 
             (BuyUnit) System.Enum.Parse(typeof(BuyUnit), buyUnitStr);
         int currency = 
-            buyUnit == BuyUnit.Coin ? userProfile.Coins : userProfile.Gems;
+            buyUnit == BuyUnit.Coins ? userProfile.Coins : userProfile.Gems;
         
         if(currency >= unlockPrice) {
             // A first unlock goes from -1 straight to level 1; later upgrades add one.
@@ -149,7 +149,7 @@ public class UpgradeManager : MonoBehaviour{
 		int unlockPrice = obj == null ? 0 : int.Parse(obj.ToString());
         
         int currency = 
-            buyUnit == BuyUnit.Coin ? userProfile.Coins : userProfile.Gems;
+            buyUnit == BuyUnit.Coins ? userProfile.Coins : userProfile.Gems;
         
         if(currency >= unlockPrice*amount) {
 			Purchase(buyUnit, unlockPrice*amount);
@@ -198,7 +198,7 @@ public class UpgradeManager : MonoBehaviour{
 	public int Purchase(BuyUnit buyUnit, int amount){
 		int currency = 0;
 		
-        if(buyUnit == BuyUnit.Coin) {
+        if(buyUnit == BuyUnit.Coins) {
             userProfile.Coins -= amount;
             userProfileMgr.AddKeyPairConfig(userProfileMgr.GetSelectedHero() + "_CoinTotal", userProfile.Coins.ToString());
             currency = userProfile.Coins;
@@ -313,7 +313,7 @@ public class UpgradeManager : MonoBehaviour{
 		Localization local = Localization.instance;
 		
 		Hashtable map = new Hashtable();
-        if(buyUnit == BuyUnit.Coin) {
+        if(buyUnit == BuyUnit.Coins) {
             map.Add("Title", local.Get("txt_NotEnoughCoinTitle"));
             map.Add("Message", local.Get("txt_NotEnoughCoinMsg"));
         } else {

@@ -17,7 +17,7 @@ public class UpgradePanel : MonoBehaviour
         int nStageCount = Manager.UserProfileManager.GetSelectedProfile().CurrentStage;
         int nStageNum = Manager.DungeonConfig.GetStageLevel( nDungeonNum, nStageCount );
 
-        if (Manager.UserProfileManager.GetSelectedProfile().GameMode == GameMode.DUNGEON)
+        if (Manager.UserProfileManager.GetSelectedProfile().GameMode == GamePlayMode.PVE)
         {
             stageLabel.text = Localization.instance.Get("txt_StageNum") + " " + 
                               nStageNum;

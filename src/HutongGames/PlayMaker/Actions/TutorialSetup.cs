@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Manager;
+using static Manager;
 using UnityEngine;
 
 namespace HutongGames.PlayMaker.Actions
@@ -27,7 +27,7 @@ namespace HutongGames.PlayMaker.Actions
         /// </summary>
         public override void OnEnter()
         {
-            userProfile = UserProfileManager.GetSelectedProfile();
+            userProfile = Manager.UserProfileManager.GetSelectedProfile();
 
             // Setup Item
             setupItem();
