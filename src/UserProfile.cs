@@ -459,6 +459,7 @@ public class UserProfile
         currentLevel[STAGE_INDEX] = 1;
 
         bounsStages.Clear();
+        bonusStageLastPlayedTime.Clear();
 
         unlockNoteLevel = 0;
         unlockNoteDungeon = 0;
@@ -475,8 +476,8 @@ public class UserProfile
         Debug.Log("Start load "+  heroKey+" profile");
         // Every field is reset first, so any key missing from storage keeps its reset default,
         // such as heroLevel 1 or coins 0. This also makes ReloadUserProfile discard unsaved
-        // changes. One exception is bonusStageLastPlayedTime, which is not cleared by the reset
-        // and is appended to again on every load.
+        // changes. The same object can be reloaded for another hero (UserProfileManager switches
+        // the selected profile in place).
         ResetUserProfile();
         ingameHeroKey = heroKey;
         String tmp = userProfileMgr.GetKeyPairConfig(heroKey + "_" + heroKey);
@@ -975,9 +976,9 @@ public class UserProfile
 
         foreach (KeyValuePair<string, ObjectLevelDefinition> item in allArmyLevel)
         {
-            // Army and support levels are appended with AddListConfig under the same
-            // "<hero>_<key>" key that LoadUnitLevel reads with GetKeyPairConfig.
-            userProfileMgr.AddListConfig(heroKey + "_" + item.Key, item.Value.LevelNum.ToString());
+            // Army and support levels are written as key-pairs under the same "<hero>_<key>" key
+            // that LoadUnitLevel reads with GetKeyPairConfig.
+            userProfileMgr.AddKeyPairConfig(heroKey + "_" + item.Key, item.Value.LevelNum.ToString());
         }
 
         SaveUsedItem();
@@ -987,7 +988,7 @@ public class UserProfile
 
         foreach (KeyValuePair<string, ObjectLevelDefinition> item in allSupportLevel)
         {
-            userProfileMgr.AddListConfig(heroKey + "_" + item.Key, item.Value.LevelNum.ToString());
+            userProfileMgr.AddKeyPairConfig(heroKey + "_" + item.Key, item.Value.LevelNum.ToString());
         }
 
         SaveLevelProgress();

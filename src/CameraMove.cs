@@ -1,0 +1,33 @@
+using UnityEngine;
+
+/// <summary>
+/// On the main camera: follows its target (the player's hero by default) along x; ChangeTarget
+/// points it at another object.
+/// </summary>
+public class CameraMove : MonoBehaviour
+{
+	public GameObject target;
+	public float followSpeed = 10f;
+
+	public void ChangeTarget(GameObject newTarget)
+	{
+		target = newTarget;
+	}
+
+	public void Update()
+	{
+		if (target == null)
+		{
+			GameObject core = GameObject.Find("GameCore");
+			UnitManager unitManager = core == null ? null : core.GetComponent<UnitManager>();
+			if (unitManager == null || unitManager.SummonedHero == null)
+				return;
+			target = unitManager.SummonedHero.gameObject;
+		}
+		Vector3 p = transform.position;
+		float step = followSpeed * Time.deltaTime;
+		float dx = target.transform.position.x - p.x;
+		p.x += Mathf.Clamp(dx, -step, step);
+		transform.position = p;
+	}
+}

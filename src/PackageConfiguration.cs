@@ -1,0 +1,35 @@
+using System.Collections;
+
+/// <summary>
+/// Store packages (Resources/Data/Packages.xml); packageType is a PackageType name. The Muneris
+/// store stand-in takes its product data from here too.
+/// </summary>
+public class PackageConfiguration : Configuration
+{
+    public enum PackageType
+    {
+        Gem,
+        Coin,
+        LimitedTime
+    }
+
+    protected override string DataPath
+    {
+        get { return "Data/Packages"; }
+    }
+
+    public ArrayList GetGemPackageList()
+    {
+        return GetPackageListByType(PackageType.Gem);
+    }
+
+    public ArrayList GetCoinPackageList()
+    {
+        return GetPackageListByType(PackageType.Coin);
+    }
+
+    public ArrayList GetPackageListByType(PackageType type)
+    {
+        return Select("packageType", type.ToString());
+    }
+}

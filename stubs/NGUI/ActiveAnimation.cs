@@ -1,0 +1,28 @@
+// Stands in for NGUI 2.x ActiveAnimation (plays a legacy Animation in a direction) and AnimationOrTween.Direction.
+// Written from the game's callers.
+using UnityEngine;
+
+namespace AnimationOrTween
+{
+	public enum Direction { Forward }
+}
+
+public class ActiveAnimation : MonoBehaviour
+{
+	Animation mAnim;
+	AnimationOrTween.Direction mDirection;
+
+	/// <summary>Plays anim in the given direction; returns the ActiveAnimation that drives it (null without anim).</summary>
+	public static ActiveAnimation Play(Animation anim, AnimationOrTween.Direction playDirection)
+	{
+		if (anim == null) return null;
+		ActiveAnimation aa = anim.GetComponent<ActiveAnimation>();
+		if (aa == null) aa = anim.gameObject.AddComponent<ActiveAnimation>();
+		aa.mAnim = anim;
+		aa.mDirection = playDirection;
+		aa.enabled = true;
+		anim.enabled = true;
+		anim.Play();
+		return aa;
+	}
+}
