@@ -38,7 +38,7 @@ public class Character : MonoBehaviour
 
 	public float Hp { get { return hp; } }
 	public float MaxHp { get { return maxHp; } }
-	public float Damage { get { return damage; } }
+	public float Damage { get { return damage; } set { damage = value; } }
 	public bool IsDead { get { return dead; } }
 	public float Defense { get { return defense; } set { defense = value; } }
 	public float MoveSpeed { get { return moveSpeed; } set { moveSpeed = value; } }

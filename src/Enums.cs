@@ -154,9 +154,10 @@ public enum CustomRequest
     UpgradeMP
 }
 
+// Numbered after CustomRequest: a response's code is no request's, and the other way round.
 public enum CustomResponse
 {
-    StartGameReady,
+    StartGameReady = 6,
     UpgradeMP
 }
 

@@ -159,6 +159,7 @@ public class LevelManager : MonoBehaviour {
 	{
 		if(Manager.PhotonNetworkManager != null ) {
 			Manager.PhotonNetworkManager.ResetCustomEventHandler();
+			Manager.PhotonNetworkManager.EventHandler -= new PhotonNetworkManager.PhotonEventHandler(HandleNetworkEvent);
 		}
 	}
 	

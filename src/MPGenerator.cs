@@ -464,12 +464,12 @@ public class MPGenerator : MonoBehaviour {
 		else
 		{
 			bool result = UpgradeEnemyMp();
-			// This is the same table, not a copy, so the added result and data are sent back in
-			// the response.
+			// This is the same table, not a copy: the result replaces the client's flag and the
+			// data goes under the key MPButton reads, so the response applies a done upgrade.
 			Hashtable content = evData;
 			
-			content.Add(ParamKeyUpgradeMP.UpgradeSuccess, result);
-			content.Add(ParamKeyUpgradeMP.MPData, enemyData);
+			content[ParamKeyUpgradeMP.IsHostUpgrade] = result;
+			content[ParamKeyUpgradeMP.MPDataSyncData] = enemyData;
 
 			Manager.ResponseManager.SendResponseUpgradeMP(evData);	
 		}

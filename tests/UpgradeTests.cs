@@ -94,6 +94,8 @@ public class UpgradeTests : GameTest
 		Click("SupportTab");
 		UpgradeCreatureButton catapult = Row<UpgradeCreatureButton>("SupportTable", "EN02_Catapult");
 		Assert.Equal(-1, catapult.CurrentLevel);
+		Assert.Equal("Unlock", catapult.transform.Find("Label").GetComponent<UILabel>().text);
+		Assert.Equal("400", catapult.transform.Find("Price").GetComponent<UILabel>().text);
 		int coins = P.Coins;
 		Click(catapult.gameObject);
 		Assert.Equal("1", P.AllArmyLevel["EN02_Catapult"].LevelNum);
@@ -152,7 +154,7 @@ public class UpgradeTests : GameTest
 		Step(30);
 		ShopPopup shop = (ShopPopup)UnityEngine.Object.FindObjectOfType(typeof(ShopPopup));
 		Assert.NotNull(shop);
-		Assert.All(shop.GetComponentsInChildren<ShopPackage>(), p => Assert.StartsWith("coins_", p.PackageKey));
+		Assert.All(GameObject.Find("PackageTable").GetComponentsInChildren<ShopPackage>(), p => Assert.StartsWith("coins_", p.PackageKey));
 	}
 
 	[Fact]

@@ -90,6 +90,7 @@ namespace Host.Scenes
 			HostApp.Set(infoPanel, "attackLabel", Child(info, "Attack").AddComponent<UILabel>());
 			HostApp.Set(infoPanel, "healthLabel", Child(info, "Health").AddComponent<UILabel>());
 			HostApp.Set(controller, "infoPanel", infoPanel);
+			info.SetActive(false);      // shown once a cell is picked
 
 			GameObject drawer = Child(root, "ItemDrawer");
 			ItemPanel itemPanel = drawer.AddComponent<ItemPanel>();

@@ -26,7 +26,7 @@ public class UIImageButton : MonoBehaviour
 
 	void OnPress(bool pressed)
 	{
-		if (enabled) Show(pressed ? pressedSprite : (UICamera.IsHighlighted(gameObject) ? hoverSprite : normalSprite));
+		if (enabled) Show(pressed ? pressedSprite : normalSprite);
 	}
 
 	void Show(string sprite)

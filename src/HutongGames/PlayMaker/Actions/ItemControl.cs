@@ -6,7 +6,7 @@ namespace HutongGames.PlayMaker.Actions
 {
 	/// <summary>
 	/// The battle's items (entered with the match): the before-game items take effect, the item
-	/// slots are set up (the PVE items, or the PVP slot items), and a slot item is used through ItemManager,
+	/// slots are set up (the shared and PVE items, or the PVP slot items), and a slot item is used through ItemManager,
 	/// its quantity saved, with a cooldown shared by the slots.
 	/// </summary>
 	[ActionCategory("Game Logic - Battle")]
@@ -35,10 +35,12 @@ namespace HutongGames.PlayMaker.Actions
 			foreach (Object found in Object.FindObjectsOfType(typeof(SlotItemButton)))
 				slots.Add((SlotItemButton)found);
 			slots.Sort();
-			// PVE offers the PVE in-game items; PVP the slot items chosen for it.
+			// PVE offers the shared and the PVE in-game items; PVP the slot items chosen for it.
 			List<string> slotKeys = new List<string>();
 			if (profile.GameMode == GamePlayMode.PVE)
 			{
+				foreach (Definition def in Manager.ItemConfig.GetSharedInGameItemList())
+					slotKeys.Add(def.Key);
 				foreach (Definition def in Manager.ItemConfig.GetPVEInGameItemList())
 					slotKeys.Add(def.Key);
 			}

@@ -1,0 +1,378 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Issue 10: the PVE battle.
+public class BattleTests : GameTest
+{
+	static UserProfile P { get { return Manager.UserProfileManager.GetSelectedProfile(); } }
+	static GameObject Core { get { return GameObject.Find("GameCore"); } }
+	static UnitManager Units { get { return Core.GetComponent<UnitManager>(); } }
+	static LevelManager Level { get { return Core.GetComponent<LevelManager>(); } }
+	static MPGenerator MP { get { return Core.GetComponent<MPGenerator>(); } }
+
+	// The battle of (dungeon, stage), its match started.
+	void Enter(int dungeon = 1, int stage = 1)
+	{
+		StartGame();
+		P.CurrentDungeon = dungeon;
+		P.CurrentStage = stage;
+		Load(Scene.GamePlay, 2);
+	}
+
+	void StepUntil(Func<bool> done, int frames = 3000)
+	{
+		for (int i = 0; i < frames && !done(); i++) Step();
+		Assert.True(done());
+	}
+
+	static Character Spawn(string key, float x)
+	{
+		Definition def = Manager.ArmyUnitConfig.GetDefinitionByInternalKey(key);
+		return Units.UnitSpawn("Test_" + key, def, new Vector3(x, 0.08f, 0), UnitOwner.Enemy).GetComponent<Character>();
+	}
+
+	static string Popup(string label)
+	{
+		return UnityEngine.Object.FindObjectsOfType(typeof(MessagePopup)).Cast<MessagePopup>()
+			.Select(p => p.transform.Find(label).GetComponent<UILabel>().text).LastOrDefault();
+	}
+
+	[Fact]
+	public void EnterStageSidesStandMPFillsWavesComeAndBarCounts()
+	{
+		Enter();
+		Assert.True(Units.SummonedHero.Hp > 0);
+		Assert.True(Units.HomePortal.Hp > 0);
+		Assert.True(Units.EnemyPortal.Hp > 0);
+		Assert.InRange(MPGenerator.PlayerMP, 10f, 10.2f);     // defaultMP
+		Seconds(2f);
+		Assert.InRange(MPGenerator.PlayerMP, 13.8f, 14.3f);   // level 1: 2 a second
+		Assert.Empty(Units.UnitCounter.EnemySpawnList);
+		Seconds(1.5f);                                         // first wave after 3 s, a unit a second
+		Assert.Single(Units.UnitCounter.EnemySpawnList);
+		Seconds(1.2f);
+		Assert.Equal(2, Units.UnitCounter.EnemySpawnList.Count);
+
+		UIFilledSprite bar = GameObject.Find("WaveBar").GetComponent<UIFilledSprite>();
+		Units.UnitCounter.EnemySpawnList[0].GetComponent<Character>().TakeDamage(1000);
+		Assert.Equal(4f / 5f, bar.fillAmount, 3);              // 5 enemies in the stage's waves
+		StepUntil(() => Units.UnitCounter.EnemySpawnList.Count == 4);  // second wave after 5 s more
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
+	public void SummonTakesMPAndCoolsDownRefusedWithoutMPOrDuringCooldown()
+	{
+		Enter();
+		SummonButton button = Find<SummonButton>("Summon01");
+		string key = P.SelectedSummonArmy[button.summonIndex];
+		Definition def = Manager.ArmyUnitConfig.GetDefinitionByInternalKey(key);
+		float cost = float.Parse(def.GetAttributeValue("requireMP"));
+		int before = Units.GetUnits(UnitOwner.Player).Count;
+
+		MPGenerator.PlayerMP = cost + 1;
+		Assert.True(Click("Summon01"));
+		Assert.Equal(before + 1, Units.GetUnits(UnitOwner.Player).Count);
+		Assert.InRange(MPGenerator.PlayerMP, 1f, 1.2f);
+		Assert.True(button.FilledButton.IsFilling);
+
+		MPGenerator.PlayerMP = cost + 1;                       // cooling down
+		Click("Summon01");
+		Assert.Equal(before + 1, Units.GetUnits(UnitOwner.Player).Count);
+
+		Seconds(float.Parse(def.GetAttributeValue("coolDownTime")));
+		Assert.False(button.FilledButton.IsFilling);
+		MPGenerator.PlayerMP = cost - 1;                       // not enough MP
+		Click("Summon01");
+		Assert.Equal(before + 1, Units.GetUnits(UnitOwner.Player).Count);
+		MPGenerator.PlayerMP = cost;
+		Click("Summon01");
+		Assert.Equal(before + 2, Units.GetUnits(UnitOwner.Player).Count);
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
+	public void MPLevelUpRaisesRateAndCapacityNotPastTheTop()
+	{
+		Enter();
+		MPGenerator.PlayerMP = 25;                             // level 1 costs 20
+		Click("PopCorn");
+		Assert.Equal(1, MP.CurrentMPLevel);
+		Assert.Equal(3.0, MP.GenMPRate);
+		Assert.Equal(45.0, MP.Capacity);
+		Assert.InRange(MPGenerator.PlayerMP, 5f, 5.3f);
+
+		MP.CurrentMPLevel = 4;                                 // the top row
+		MPGenerator.PlayerMP = 40;
+		Click("PopCorn");
+		Assert.Equal(4, MP.CurrentMPLevel);
+		Assert.InRange(MPGenerator.PlayerMP, 40f, 40.3f);
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
+	public void SkillHurtsFoesInReachAndIsRefusedDuringCooldown()
+	{
+		Enter();
+		Hero hero = Units.SummonedHero;
+		Character near = Spawn("E04_Ogre", hero.transform.position.x + 4);
+		Character far = Spawn("E04_Ogre", hero.transform.position.x + 15);
+		near.TriggerFreezeUnit(true);
+		far.TriggerFreezeUnit(true);
+		hero.TriggerFreezeUnit(true);
+		SkillButton skill = Find<SkillButton>("Skill01");
+
+		Assert.True(Click("Skill01"));
+		Assert.True(near.Hp < near.MaxHp);
+		Assert.Equal(far.MaxHp, far.Hp);
+		Assert.True(skill.heroControl.SpCoolDownTimer[0] > 0);
+		Assert.True(skill.FilledButton.IsFilling);
+
+		float hp = near.Hp;
+		Click("Skill01");
+		Assert.Equal(hp, near.Hp);
+		AssertNoScriptErrors();
+	}
+
+	static void Hold(string button, bool press)
+	{
+		GameObject.Find(button).SendMessage("OnPress", press, SendMessageOptions.DontRequireReceiver);
+	}
+
+	[Fact]
+	public void HeroMovesWhileHeldAndStaysInTheMap()
+	{
+		Enter();
+		Transform hero = Units.SummonedHero.transform;
+		float start = hero.position.x;
+		Hold("Right", true);
+		Seconds(1f);
+		Hold("Right", false);
+		float moved = hero.position.x;
+		Assert.True(moved > start + 1f);
+		Seconds(1f);
+		Assert.Equal(moved, hero.position.x, 3);
+
+		Hold("Left", true);
+		Seconds(10f);
+		Hold("Left", false);
+		Assert.Equal(1f, hero.position.x, 3);                 // map edge (x 0) plus the hero's margin
+		AssertNoScriptErrors();
+	}
+
+	static string Qty(string item)
+	{
+		return Manager.UserProfileManager.GetKeyPairConfig(P.HeroKey + "_" + item + "_ItemQty");
+	}
+
+	[Fact]
+	public void SlotItemTakesEffectAndItsQuantityDropsSavedRefusedAtZero()
+	{
+		StartGame();
+		P.InGameItemQty["CI01_HealPotion"] = 1;
+		P.CurrentDungeon = 1;
+		P.CurrentStage = 1;
+		Load(Scene.GamePlay, 2);
+		SlotItemButton slot = Find<SlotItemButton>("ItemButton01");
+		Assert.Equal("CI01_HealPotion", slot.ItemKey);
+		Assert.Equal("1", slot.FilledButton.Label.text);
+		Hero hero = Units.SummonedHero;
+		hero.TakeDamage(150);
+
+		Click("ItemButton01");
+		Assert.Equal(hero.MaxHp - 150 + 100, hero.Hp);
+		Assert.Equal(0, P.InGameItemQty["CI01_HealPotion"]);
+		Assert.Equal("0", Qty("CI01_HealPotion"));
+		Assert.Equal("0", slot.FilledButton.Label.text);
+
+		Seconds(5f);
+		float hp = hero.Hp;
+		Click("ItemButton01");
+		Assert.Equal(hp, hero.Hp);
+		Assert.Equal(0, P.InGameItemQty["CI01_HealPotion"]);
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
+	public void BeforeGameItemAppliesAtTheStartAndIsUsedUp()
+	{
+		StartGame();
+		P.BeforeGameItemQty["CI10_PowerPotion"] = 1;
+		P.ActivatedItem.Add("CI10_PowerPotion");
+		P.CurrentDungeon = 1;
+		P.CurrentStage = 1;
+		Load(Scene.GamePlay, 2);
+		Hero hero = Units.SummonedHero;
+		Assert.Equal(20f * 1.2f, hero.Damage, 3);             // Hero1 level 1: 20
+		Assert.Equal(0, P.BeforeGameItemQty["CI10_PowerPotion"]);
+		Assert.Equal("0", Qty("CI10_PowerPotion"));
+		Assert.Empty(Manager.UserProfileManager.GetListConfig(P.HeroKey + "_UsedItem"));
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
+	public void FallenEnemiesDropCoinsAndItemsThatArePickedUp()
+	{
+		Enter();
+		ItemManager items = Core.GetComponent<ItemManager>();
+		int potions = P.InGameItemQty["CI01_HealPotion"];
+		Spawn("E04_Ogre", 20).TakeDamage(10000);
+		Step();
+		Assert.True(Click("Drop_DropCoins"));
+		Assert.Equal(25, items.CollectedCoin);
+		Assert.True(Click("Drop_CI01_HealPotion"));
+		Assert.Equal(potions + 1, P.InGameItemQty["CI01_HealPotion"]);
+		Assert.Equal((potions + 1).ToString(), Qty("CI01_HealPotion"));
+
+		Spawn("E01_Goblin", 20).TakeDamage(10000);
+		Seconds(Item.DEFAULT_APPEAR_TIME + 1);                 // left lying, it goes
+		Assert.Null(Find("Drop_DropCoins"));
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
+	public void PauseStopsTimeAndThePopupAnswerResumes()
+	{
+		Enter();
+		GameTimer timer = Find<GameTimer>("Timer");
+		Click("Pause");
+		Assert.True(Level.isGamePaused());
+		Assert.Equal(0f, Time.timeScale);
+		float t = timer.GetTimeBaseOnSecond();
+		float mp = MPGenerator.PlayerMP;
+		Seconds(2f);
+		Assert.Equal(t, timer.GetTimeBaseOnSecond());
+		Assert.Equal(mp, MPGenerator.PlayerMP);
+
+		Assert.True(Click("OKButton"));
+		Assert.False(Level.isGamePaused());
+		Assert.Equal(1f, Time.timeScale);
+		Seconds(1f);
+		Assert.True(timer.GetTimeBaseOnSecond() > t + 0.9f);
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
+	public void WinAdvancesTheStageAddsCoinsAndSaves()
+	{
+		Enter(1, 1);
+		int coins = P.Coins;
+		Core.GetComponent<ItemManager>().CollectedCoin = 30;
+		Units.EnemyPortal.TakeDamage(100000);
+		Step();
+		Assert.Equal(PlayerWinLose.Win, Level.PlayerWinLose);
+		Seconds(Level.endGameWaitTime + 0.5f);
+		Assert.Equal("Victory", Popup("Title"));
+		Assert.Contains("GameCore/GAME_END", Core.GetComponent<PlayMakerFSM>().SentEvents);
+		Assert.Equal(2, P.CurrentStage);
+		Assert.Equal(coins + 30, P.Coins);
+
+		Click("OKButton");
+		StepUntil(() => Application.loadedLevelName == Scene.MapSelection.ToString(), 300);
+		Relaunch();
+		Assert.Equal(2, P.LevelProgress[1]);
+		Assert.Equal(2, P.CurrentStage);
+		Assert.Equal(coins + 30, P.Coins);
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
+	public void WinOfTheDungeonsLastStageOpensTheNextDungeon()
+	{
+		Enter(1, 4);
+		P.LevelProgress[1] = 4;
+		Units.EnemyPortal.TakeDamage(100000);
+		Seconds(Level.endGameWaitTime + 0.5f);
+		Assert.Equal(2, P.CurrentDungeon);
+		Assert.Equal(1, P.CurrentStage);
+		Relaunch();
+		Assert.True(P.IsDungeonUnlocked(2));
+		Assert.Equal(2, P.CurrentDungeon);
+	}
+
+	[Fact]
+	public void LastStageWinLeadsToTheEndingWhichShowsTheHeroAndGoesToTheMap()
+	{
+		Enter(3, 3);
+		P.LevelProgress[3] = 3;
+		Units.EnemyPortal.TakeDamage(100000);
+		Seconds(Level.endGameWaitTime + 0.5f);
+		Assert.True(P.IsGameEnded);
+		Click("OKButton");
+		StepUntil(() => Application.loadedLevelName == Scene.Ending.ToString(), 300);
+		Step();
+		Assert.Equal("Hero 1 has saved the land. Thank you for playing!", Find<UILabel>("EndingMessage").text);
+		Assert.True(Find("Hero1").GetComponent<Renderer>().enabled);
+		Assert.False(Find("Hero2").GetComponent<Renderer>().enabled);
+		Click("ContinueButton");
+		StepUntil(() => Application.loadedLevelName == Scene.MapSelection.ToString(), 300);
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
+	public void LoseWhenTheHeroFallsProgressStays()
+	{
+		Enter(1, 1);
+		int coins = P.Coins;
+		Core.GetComponent<ItemManager>().CollectedCoin = 30;
+		Units.SummonedHero.TakeDamage(100000);
+		Step();
+		Assert.Equal(PlayerWinLose.Lose, Level.PlayerWinLose);
+		Seconds(2f);
+		Assert.Equal("Defeat", Popup("Title"));
+		Assert.Equal(1, P.CurrentStage);
+		Assert.Equal(coins, P.Coins);
+		Relaunch();
+		Assert.Equal(1, P.LevelProgress[1]);
+	}
+
+	[Fact]
+	public void LoseWhenTheHomePortalFalls()
+	{
+		Enter(1, 1);
+		Units.HomePortal.TakeDamage(100000);
+		Step();
+		Assert.Equal(PlayerWinLose.Lose, Level.PlayerWinLose);
+	}
+
+	[Fact]
+	public void LoseWhenTheTimeLimitRunsOut()
+	{
+		Enter(1, 2);                                           // timeLimit 180
+		GameTimer timer = Find<GameTimer>("Timer");
+		Assert.Equal(180f, timer.TimeLimit);
+		timer.EllapsedTime = 179.5f;
+		Step();
+		Assert.Equal(PlayerWinLose.Normal, Level.PlayerWinLose);
+		Seconds(1f);
+		Assert.Equal(PlayerWinLose.Lose, Level.PlayerWinLose);
+		Seconds(2f);
+		Assert.Equal("Defeat", Popup("Title"));
+		Assert.Equal(2, P.CurrentStage);
+	}
+
+	[Fact]
+	public void RevivePopupShowsWhatItIsGiven()
+	{
+		StartGame();
+		Definition def = new Definition(((int)PopupType.Revive).ToString());
+		def.AttributeMap.Add("Title", "Revive?");
+		def.AttributeMap.Add("Message", "Use a potion");
+		def.AttributeMap.Add("PickedCoinNum", "12");
+		def.AttributeMap.Add("revivePotionQty", "2");
+		def.AttributeMap.Add("PickedItemIcons", "icon_a,icon_b");
+		PopupResponse answer = PopupResponse.FinishHide;
+		Manager.PopupManager.ShowPopup(r => { if (r != PopupResponse.FinishHide) answer = r; }, def);
+		Step(2);
+		Transform popup = ((RevivePopup)UnityEngine.Object.FindObjectsOfType(typeof(RevivePopup))[0]).transform;
+		Assert.Equal("Revive?", popup.Find("Title").GetComponent<UILabel>().text);
+		Assert.Equal("Use a potion", popup.Find("Message").GetComponent<UILabel>().text);
+		Assert.Equal(" x 12", popup.Find("CoinNum").GetComponent<UILabel>().text);
+		Assert.Equal(" x 2", popup.Find("GemNum").GetComponent<UILabel>().text);
+		Assert.Equal(new[] { "icon_a", "icon_b" }, popup.Find("ItemPanel").GetComponentsInChildren<UISprite>().Select(s => s.spriteName).ToArray());
+		Click(popup.Find("OKButton").gameObject);
+		Assert.Equal(PopupResponse.Confirm, answer);
+	}
+}

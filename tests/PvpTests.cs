@@ -1,0 +1,316 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Issue 11: PVP over Photon and the fake PVP match. The game is one side; the other player is a
+// second client of the game's PhotonNetworkManager in the same process ("peer"), whose messages
+// are the ones the other side's game code sends (its code, as a number, under key 0xec).
+public class PvpTests : GameTest
+{
+	const byte KeyCode = 0xec;
+
+	readonly PhotonNetworkManager peer = new PhotonNetworkManager();
+	readonly List<Hashtable> received = new List<Hashtable>();
+
+	static UserProfile P { get { return Manager.UserProfileManager.GetSelectedProfile(); } }
+	static GameObject Core { get { return GameObject.Find("GameCore"); } }
+	static UnitManager Units { get { return Core.GetComponent<UnitManager>(); } }
+	static LevelManager Level { get { return Core.GetComponent<LevelManager>(); } }
+	static MPGenerator Generator { get { return Core.GetComponent<MPGenerator>(); } }
+	static PlayMakerFSM Fsm { get { return Core.GetComponent<PlayMakerFSM>(); } }
+
+	public PvpTests()
+	{
+		peer.CustomEventHandler += (code, data) => received.Add(data);
+	}
+
+	public override void Dispose()
+	{
+		base.Dispose();                         // the battle is gone, and its handlers with it
+		Manager.PhotonNetworkManager.Disconnect();
+		peer.Disconnect();
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+	}
+
+	/// <summary>A PVP battle against the peer; the room's first player is the host.</summary>
+	void EnterBattle(bool host)
+	{
+		if (!started) StartGame();
+		started = true;
+		P.GameMode = GamePlayMode.PVP;
+		if (!host) Assert.True(peer.JoinRoom("peer"));
+		Assert.True(Manager.NetworkEventManager.JoinPVPRoom());
+		if (host) Assert.True(peer.JoinRoom("peer"));
+		Assert.Equal(host, Manager.PhotonNetworkManager.IsHost());
+		Load(Scene.GamePlay, 2);
+	}
+	bool started;
+
+	/// <summary>Both sides ready: after its 3 s the game asks, the peer answers; the match runs.</summary>
+	void StartMatch()
+	{
+		Seconds(3.1f);
+		Assert.NotNull(Got(CustomRequest.StartGameReady));
+		peer.SendCustomEvent(0, Response(CustomResponse.StartGameReady));
+		Step(2);
+		Assert.False(Level.PendingStartGame);
+	}
+
+	static Hashtable Request(CustomRequest code)
+	{
+		Hashtable data = new Hashtable();
+		data[KeyCode] = ((int)code).ToString();
+		return data;
+	}
+
+	static Hashtable Response(CustomResponse code)
+	{
+		Hashtable data = new Hashtable();
+		data[KeyCode] = ((int)code).ToString();
+		return data;
+	}
+
+	/// <summary>The last request of that code that reached the peer (the game's own check), or null.</summary>
+	Hashtable Got(CustomRequest code)
+	{
+		peer.Service();
+		return received.LastOrDefault(m => Manager.RequestManager.CheckCustomRequestCode(code, m));
+	}
+
+	Hashtable Got(CustomResponse code)
+	{
+		peer.Service();
+		return received.LastOrDefault(m => Manager.ResponseManager.CheckCustomResponseCode(code, m));
+	}
+
+	static string PopupMessages
+	{
+		get
+		{
+			return string.Join("|", UnityEngine.Object.FindObjectsOfType(typeof(MessagePopup))
+				.Select(p => ((MessagePopup)p).transform.Find("Message").GetComponent<UILabel>().text));
+		}
+	}
+
+	[Fact]
+	public void LobbyJoinsWaitsForSecondPlayerThenSelectionCountdownStartsTheBattle()
+	{
+		StartGame();
+		P.GameMode = GamePlayMode.PVP;                         // LobbyButton's confirm
+		Manager.SceneManager.LoadSceneWithLoadingScreen(Scene.Lobby);
+		Seconds(1f);
+		Assert.Equal(Scene.Lobby, Manager.SceneManager.CurrentScene);
+		Assert.Equal(1, Manager.PhotonNetworkManager.CurrentRoom.PlayerCount);
+		Seconds(1f);
+		Assert.Equal(Scene.Lobby, Manager.SceneManager.CurrentScene);    // alone: it waits
+
+		Assert.True(peer.JoinRoom("peer"));
+		Seconds(1f);
+		Assert.Equal(Scene.SelectionMenu, Manager.SceneManager.CurrentScene);
+		Assert.Equal(GamePlayMode.PVP, P.GameMode);
+		Assert.Equal(StartGameState.WaitingSetup, Manager.NetworkEventManager.StartGameState);
+
+		Seconds(11f);                                           // the 10 s countdown
+		Assert.Equal(Scene.GamePlay, Manager.SceneManager.CurrentScene);
+		Assert.Equal(StartGameState.WaitingStartGame, Manager.NetworkEventManager.StartGameState);
+		Assert.True(Level.PendingStartGame);
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
+	public void StartHandshakeBothSidesAskAnswerAndLeavePending()
+	{
+		EnterBattle(host: true);
+		Assert.Equal("peer", Find("EnemyLife").transform.Find("Name").GetComponent<UILabel>().text);
+		Assert.Equal(Manager.NetworkEventManager.PlayerName, Find("PlayerLife").transform.Find("Name").GetComponent<UILabel>().text);
+		Assert.True(Level.PendingStartGame);
+		Seconds(2f);
+		Assert.Null(Got(CustomRequest.StartGameReady));         // 3 s first
+		Seconds(1.1f);
+		Assert.NotNull(Got(CustomRequest.StartGameReady));
+		Assert.True(Level.PendingStartGame);                    // not answered yet
+
+		// The peer's own ask: the game answers it and may start.
+		peer.SendCustomEvent(0, Request(CustomRequest.StartGameReady));
+		Step(2);
+		Assert.NotNull(Got(CustomResponse.StartGameReady));
+		Assert.False(Level.PendingStartGame);
+		Assert.Equal("InGame", Fsm.ActiveStateName);
+		Assert.True(GameObject.Find("Timer").GetComponent<GameTimer>().IsRunning);
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
+	public void ResponseToTheGamesAskAlsoEndsPending()
+	{
+		EnterBattle(host: false);
+		Assert.Equal(-1f, Find("StageBGPVP").transform.localScale.x);   // the client sees the map mirrored
+		StartMatch();
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
+	public void MPUpgradeByHostAppliesHereAndTellsClientAndClientsRequestIsAnsweredUpgraded()
+	{
+		EnterBattle(host: true);
+		StartMatch();
+		Assert.True(MPGenerator.PlayerMP >= Generator.RequireMP);
+		Click("PopCorn");
+		Assert.Equal(1, Generator.CurrentMPLevel);
+		Assert.Equal(45.0, Generator.Capacity);
+		Hashtable told = Got(CustomRequest.UpgradeMP);
+		Assert.True((bool)told[ParamKeyUpgradeMP.IsHostUpgrade]);
+
+		// The client asks: the host upgrades the client's side (its enemy) and answers with the data.
+		Seconds(1f);
+		Hashtable ask = Request(CustomRequest.UpgradeMP);
+		ask.Add(ParamKeyUpgradeMP.IsHostUpgrade, false);
+		peer.SendCustomEvent(0, ask);
+		Step(2);
+		Assert.Equal(1, Manager.UserProfileManager.EnemyProfile.MpData.CurrentMPLevel);
+		Hashtable answer = Got(CustomResponse.UpgradeMP);
+		Assert.True((bool)answer[ParamKeyUpgradeMP.IsHostUpgrade]);
+		MPData data = (MPData)answer[ParamKeyUpgradeMP.MPDataSyncData];
+		Assert.Equal(1, data.CurrentMPLevel);
+		Assert.Equal(45.0, data.Capacity);
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
+	public void MPUpgradeByClientWaitsForTheHostsAnswerThenApplies()
+	{
+		EnterBattle(host: false);
+		StartMatch();
+		Click("PopCorn");
+		Assert.False((bool)Got(CustomRequest.UpgradeMP)[ParamKeyUpgradeMP.IsHostUpgrade]);
+		Assert.Equal(0, Generator.CurrentMPLevel);               // only the host upgrades
+
+		// The host's answer, as MPGenerator makes it: the request with the result and the data.
+		MPData upgraded = new MPData { CurrentMPLevel = 1, CurrentMP = 2f, GenMPRate = 3, RequireMP = 30, Capacity = 45 };
+		Hashtable answer = Response(CustomResponse.UpgradeMP);
+		answer[ParamKeyUpgradeMP.IsHostUpgrade] = true;
+		answer[ParamKeyUpgradeMP.MPDataSyncData] = upgraded;
+		peer.SendCustomEvent(0, answer);
+		Step(2);
+		Assert.Equal(1, Generator.CurrentMPLevel);
+		Assert.Equal(45.0, Generator.Capacity);
+		Assert.Equal("2", Find("PopCorn").transform.Find("PopCornLv").GetComponent<UILabel>().text);
+
+		// The host's own upgrade shows on the enemy hero here.
+		Hashtable hostUpgraded = Request(CustomRequest.UpgradeMP);
+		hostUpgraded.Add(ParamKeyUpgradeMP.IsHostUpgrade, true);
+		peer.SendCustomEvent(0, hostUpgraded);
+		Step(2);
+		Assert.NotNull(Units.SummonedEnemyHero.transform.Find("LevelUpEffect(Clone)"));
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
+	public void EndHostDecidesSavesAndSendsTheOppositeWithPointsClientSavesAndShowsThem()
+	{
+		EnterBattle(host: true);
+		StartMatch();
+		Definition soldier = Manager.ArmyUnitConfig.GetDefinitionByInternalKey("S01_Soldier");
+		Units.UnitSpawn("Soldier", soldier, Vector3.zero, UnitOwner.Player).GetComponent<Character>().TakeDamage(1e6f);
+		Units.EnemyPortal.TakeDamage(1e6f);
+		Step(2);
+		Assert.Equal(PlayerWinLose.Win, Level.PlayerWinLose);
+		Assert.Equal(20, Level.PvpAwardPoint);                   // the enemy portal
+		Assert.Contains("20", PopupMessages);
+		Assert.Equal("1", Manager.UserProfileManager.GetKeyPairConfig(UserProfileManager.KEY_PVP_WIN));
+		Hashtable end = Got(CustomRequest.GameEnd);
+		Assert.Equal(PlayerWinLose.Lose, end[ParamKeyGameEnd.PlayerWinLose]);
+		Assert.Equal(1, end[ParamKeyGameEnd.PVPAwardPoint]);    // the peer's one kill
+
+		// The same message reaching the game as the client of a new match.
+		EnterBattle(host: false);
+		StartMatch();
+		received.Clear();
+		peer.SendCustomEvent(0, end);
+		Step(2);
+		Assert.Equal(PlayerWinLose.Lose, Level.PlayerWinLose);
+		Assert.Equal(1, Level.PvpAwardPoint);
+		Assert.Contains("PVP points: 1", PopupMessages);
+		Assert.Equal("1", Manager.UserProfileManager.GetKeyPairConfig(UserProfileManager.KEY_PVP_LOSE));
+		Assert.Null(Got(CustomRequest.GameEnd));                 // only the host sends the end
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
+	public void OpponentLeavingEndsInDrawWithDisconnectPopup()
+	{
+		EnterBattle(host: false);
+		StartMatch();
+		peer.Disconnect();
+		Step(2);
+		Assert.Equal(PlayerWinLose.Draw, Level.PlayerWinLose);
+		int who = Fsm.FsmVariables.GetFsmInt("playerDisconnect").Value;
+		Assert.Equal((int)DisconnectState.Opponent, who);
+		Level.ShowDisconnectPopup(who);                           // the FSM's disconnect state
+		Step();
+		Assert.Contains("Your opponent left", PopupMessages);
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
+	public void OwnDisconnectEndsInDraw()
+	{
+		EnterBattle(host: true);
+		StartMatch();
+		Manager.PhotonNetworkManager.Disconnect();
+		Step(2);
+		Assert.Equal(PlayerWinLose.Draw, Level.PlayerWinLose);
+		Assert.Equal((int)DisconnectState.Player, Fsm.FsmVariables.GetFsmInt("playerDisconnect").Value);
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
+	public void RetryRequestReachesTheFsmVariable()
+	{
+		EnterBattle(host: false);
+		StartMatch();
+		Assert.False(Fsm.FsmVariables.GetFsmBool("receiveRetryRequest").Value);
+		Hashtable retry = Request(CustomRequest.Retry);
+		retry[ParamKeyRetry.Retry] = true;
+		peer.SendCustomEvent(0, retry);
+		Step(2);
+		Assert.True(Fsm.FsmVariables.GetFsmBool("receiveRetryRequest").Value);
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
+	public void FakePvpWithoutNetworkStartsAfterThreeSecondsEnemyMPGrowsAndTimeUpDecides()
+	{
+		StartGame();
+		P.GameMode = GamePlayMode.PVP;
+		Application.internetReachability = NetworkReachability.NotReachable;
+		Manager.SceneManager.LoadSceneWithLoadingScreen(Scene.Lobby);
+		Seconds(1f);
+		Assert.Equal(GamePlayMode.FakePVP, P.GameMode);
+		Assert.Equal(Scene.SelectionMenu, Manager.SceneManager.CurrentScene);
+		Assert.Null(Manager.PhotonNetworkManager.CurrentRoom);
+
+		Load(Scene.GamePlay, 2);
+		Seconds(2.5f);
+		Assert.True(Level.PendingStartGame);
+		Seconds(1f);
+		Assert.False(Level.PendingStartGame);
+		Step();
+		float enemyMP = Manager.UserProfileManager.EnemyProfile.MpData.CurrentMP;
+		Seconds(2f);
+		Assert.Equal(enemyMP + 4f, Manager.UserProfileManager.EnemyProfile.MpData.CurrentMP, 0);
+
+		Units.EnemyPortal.TakeDamage(Units.EnemyPortal.Defense + 10f);
+		GameTimer timer = GameObject.Find("Timer").GetComponent<GameTimer>();
+		timer.EllapsedTime = timer.TimeLimit - 0.5f;
+		Seconds(1f);
+		Assert.Equal(180f, timer.TimeLimit);
+		Assert.Equal(PlayerWinLose.Win, Level.PlayerWinLose);   // the home portal kept more life
+		Assert.Contains("Victory", string.Join("|", UnityEngine.Object.FindObjectsOfType(typeof(MessagePopup))
+			.Select(p => ((MessagePopup)p).transform.Find("Title").GetComponent<UILabel>().text)));
+		AssertNoScriptErrors();
+	}
+}

@@ -1,0 +1,329 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Muneris.PushNotification;
+using Muneris.VirtualStore;
+using UnityEngine;
+using Xunit;
+
+// Issue 9: the shop, the gem-to-coin transfer, in-app purchases, store credits and ads.
+public class ShopTests : GameTest
+{
+	static UserProfile P { get { return Manager.UserProfileManager.GetSelectedProfile(); } }
+
+	// The upgrade menu (it has the shop's BuyButtons) with this money.
+	void Open(int coins, int gems)
+	{
+		StartGame();
+		P.Coins = coins;
+		P.Gems = gems;
+		Load(Scene.UpgradeMenu, 2);
+	}
+
+	static ShopPopup Shop { get { return (ShopPopup)UnityEngine.Object.FindObjectOfType(typeof(ShopPopup)); } }
+
+	static ShopPackage[] Listed { get { return GameObject.Find("PackageTable").GetComponentsInChildren<ShopPackage>(); } }
+
+	static string Music { get { return Manager.Audio.GetComponents<AudioSource>()[0].clip.name; } }
+
+	static string Label(string name) { return GameObject.Find(name).GetComponent<UILabel>().text; }
+
+	void OpenShop(string buyButton)
+	{
+		Assert.True(Click(buyButton));
+		Step(15);
+	}
+
+	// What Debug.Log writes while the action runs.
+	static string Log(Action action)
+	{
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try { action(); }
+		finally { Console.SetOut(console); }
+		return log.ToString();
+	}
+
+	// The store's product data, as the store's side would hold it for the game's packages.
+	static IEnumerable<ProductPackage> Products()
+	{
+		foreach (PackageConfiguration.PackageType type in Enum.GetValues(typeof(PackageConfiguration.PackageType)))
+			foreach (Definition def in Manager.PackageConfig.GetPackageListByType(type))
+			{
+				List<ProductPackageBundle> bundles = new List<ProductPackageBundle>();
+				string unit = def.GetAttributeValue("unitType");
+				if (unit == "Gems") bundles.Add(new ProductPackageBundle(new Product("gems"), int.Parse(def.GetAttributeValue("quantity"))));
+				if (unit == "Coins") bundles.Add(new ProductPackageBundle(new Product("cookies"), int.Parse(def.GetAttributeValue("quantity"))));
+				if (unit == "Both")
+				{
+					bundles.Add(new ProductPackageBundle(new Product("cookies"), int.Parse(def.GetAttributeValue("qtyCoins"))));
+					bundles.Add(new ProductPackageBundle(new Product("gems"), int.Parse(def.GetAttributeValue("qtyGems"))));
+				}
+				yield return new ProductPackage(def.Key, def.Key, def.GetAttributeValue("price"), bundles);
+			}
+	}
+
+	// Buys the package with the store answering paid.
+	void BuyPaid(ShopPackage package)
+	{
+		try
+		{
+			VirtualStore.AnswerPaidForTests(true);
+			VirtualStore.SetProductPackages(Products());
+			Assert.True(Click(package.gameObject));
+		}
+		finally
+		{
+			VirtualStore.AnswerPaidForTests(false);
+			VirtualStore.SetProductPackages(new ProductPackage[0]);
+		}
+	}
+
+	[Fact]
+	public void BuyButtonOpensGemShopWithItsMusicAndCloseRestoresMusic()
+	{
+		Open(0, 0);
+		Assert.Equal("bgm_upgrade", Music);
+		OpenShop("BuyGemsButton");
+		Assert.Equal(new[] { "gems_10", "gems_60" }, Listed.Select(p => p.PackageKey).OrderBy(k => k));
+		ShopPackage gems10 = Listed.First(p => p.PackageKey == "gems_10");
+		Assert.Equal("10", gems10.transform.Find("Quantity").GetComponent<UILabel>().text);
+		Assert.Equal("US$0.99", gems10.transform.Find("Price").GetComponent<UILabel>().text);
+		Assert.Equal("bgm_shop", Music);
+
+		Assert.True(Click("ShopCloseButton"));
+		Step(15);
+		Assert.Null(Shop);
+		Assert.Equal("bgm_upgrade", Music);
+		Assert.Empty(Runtime.Exceptions);
+	}
+
+	[Fact]
+	public void CoinBuyButtonListsCoinPackages()
+	{
+		Open(0, 0);
+		OpenShop("BuyCoinsButton");
+		Assert.Equal(new[] { "coins_1000", "coins_6000" }, Listed.Select(p => p.PackageKey).OrderBy(k => k));
+	}
+
+	[Fact]
+	public void LimitedOfferShowsOnlyWithinItsRetentionPeriod()
+	{
+		Open(0, 0);
+		OpenShop("BuyGemsButton");
+		ShopPackage offer = GameObject.Find("SpecialPackageSlot").GetComponentInChildren<ShopPackage>();
+		Assert.Equal("starter_pack", offer.PackageKey);
+		Assert.Equal("2000 + 20", offer.transform.Find("Quantity").GetComponent<UILabel>().text);
+		Assert.Equal("48h", Label("TimeLabel"));
+		Assert.Null(GameObject.Find("ShopCoinInfo"));
+
+		// installed 49 hours ago: the offer is over
+		PlayerPrefs.SetString("InstallTime", DateTime.Now.ToUniversalTime().AddHours(-49).Ticks.ToString());
+		Relaunch();
+		Load(Scene.UpgradeMenu, 2);
+		OpenShop("BuyGemsButton");
+		Assert.Null(GameObject.Find("SpecialPackageSlot").GetComponentInChildren<ShopPackage>());
+		Assert.Null(GameObject.Find("TimeLabel"));
+		Assert.NotNull(GameObject.Find("ShopCoinInfo"));
+	}
+
+	[Fact]
+	public void UnpaidPurchaseShowsLoadingThenFailureAndCreditsNothing()
+	{
+		Open(0, 0);
+		OpenShop("BuyGemsButton");
+		string log = Log(() => HostApp.Click(Listed.First(p => p.PackageKey == "gems_10").gameObject));
+		// the loading popup was shown and is hidden again; the store was asked
+		Assert.NotNull(GameObject.Find("LoadingIAP(Clone)"));
+		Assert.Contains("Muneris VirtualStore: purchase gems_10", log);
+		Step(2);
+		Assert.Null(GameObject.Find("LoadingIAP(Clone)"));
+		Assert.Equal("Failed", Label("Title"));
+		Assert.Equal("The purchase of gems_10 did not go through on Google Play.", Label("Message"));
+		Assert.Equal(0, P.Gems);
+		Assert.Null(Manager.UserProfileManager.GetKeyPairConfig("PaidMoneyTotal"));
+		Assert.Empty(Runtime.Exceptions);
+	}
+
+	[Fact]
+	public void UnpaidPurchaseOnAnotherStoreShowsNoFailurePopup()
+	{
+		Open(0, 0);
+		OpenShop("BuyGemsButton");
+		try
+		{
+			Manager.CurrentStore = "ITunes";
+			Assert.True(Click(Listed[0].gameObject));
+		}
+		finally { Manager.CurrentStore = "Google"; }
+		Assert.Equal(1, Manager.PopupManager.NumOfPopupOnTop());
+		Assert.NotNull(Shop);
+	}
+
+	[Fact]
+	public void PaidPurchaseCreditsGemsSavesAndKeepsPaidTotal()
+	{
+		Open(0, 3);
+		OpenShop("BuyGemsButton");
+		BuyPaid(Listed.First(p => p.PackageKey == "gems_60"));
+		Assert.Null(GameObject.Find("LoadingIAP(Clone)"));
+		Assert.Equal(63, P.Gems);
+		Assert.Equal("Success", Label("Title"));
+		Assert.Equal("You received 60 gems. Thank you!", Label("Message"));
+		Assert.Equal(4.99f, float.Parse(Manager.UserProfileManager.GetKeyPairConfig("PaidMoneyTotal")), 3);
+
+		Assert.True(Click("OKButton"));
+		BuyPaid(Listed.First(p => p.PackageKey == "gems_10"));
+		Assert.Equal(73, P.Gems);
+		Assert.Equal(5.98f, float.Parse(Manager.UserProfileManager.GetKeyPairConfig("PaidMoneyTotal")), 3);
+
+		Relaunch();
+		Assert.Equal(73, P.Gems);
+		Assert.Empty(Runtime.Exceptions);
+	}
+
+	[Fact]
+	public void PaidLimitedOfferCreditsCoinsAndGems()
+	{
+		Open(100, 0);
+		OpenShop("BuyGemsButton");
+		BuyPaid(GameObject.Find("SpecialPackageSlot").GetComponentInChildren<ShopPackage>());
+		Assert.Equal(2100, P.Coins);
+		Assert.Equal(20, P.Gems);
+		Assert.Equal("You received 2000 coins and 20 gems. Thank you!", Label("Message"));
+	}
+
+	[Fact]
+	public void TransferTurnsGemsIntoCoinsAndGreysWhatCannotBePaid()
+	{
+		Open(0, 15);
+		Manager.PopupManager.ShowPopup(PopupType.Transfer, null, null, null);
+		Step(15);
+		Assert.Equal("Gems to coins", Label("TransferTitle"));
+		Assert.Equal("15", Label("CurrentGems"));
+
+		Assert.True(Click("TransferButton"));
+		Assert.Equal(14, P.Gems);
+		Assert.Equal(100, P.Coins);
+		Assert.Equal("14", Label("CurrentGems"));
+		Assert.Equal("100", Label("CurrentCoins"));
+		Assert.Equal("- 1", Label("GemEffect"));
+		Assert.Equal("+ 100", Label("CoinEffect"));
+
+		Assert.True(Click("TransferX10Button"));
+		Assert.Equal(4, P.Gems);
+		Assert.Equal(1100, P.Coins);
+		Assert.Equal("x 1000", Label("TransferCoins"));
+		Assert.Equal(Color.gray, Find<UIImageButton>("TransferX10Button").target.color);
+		Assert.Equal(Color.white, Find<UIImageButton>("TransferButton").target.color);
+
+		// 4 gems: ten cannot be paid
+		Click("TransferX10Button");
+		Assert.Equal(4, P.Gems);
+		Assert.Equal(1100, P.Coins);
+
+		Relaunch();
+		Assert.Equal(4, P.Gems);
+		Assert.Equal(1100, P.Coins);
+		Assert.Empty(Runtime.Exceptions);
+	}
+
+	[Fact]
+	public void TransferWithNoGemsGreysBothAndChangesNothing()
+	{
+		Open(50, 0);
+		Manager.PopupManager.ShowPopup(PopupType.Transfer, null, null, null);
+		Step(15);
+		Assert.Equal(Color.gray, Find<UIImageButton>("TransferButton").target.color);
+		Assert.Equal(Color.gray, Find<UIImageButton>("TransferX10Button").target.color);
+		Click("TransferButton");
+		Assert.Equal(0, P.Gems);
+		Assert.Equal(50, P.Coins);
+		Assert.Equal(" ", Label("GemEffect"));
+	}
+
+	[Fact]
+	public void TransferGetGemsButtonOpensTheGemShopOnceHidden()
+	{
+		Open(0, 0);
+		Manager.PopupManager.ShowPopup(PopupType.Transfer, null, null, null);
+		Step(15);
+		Assert.True(Click("GetGemsButton"));
+		Step(15);
+		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(TransferPopup)));
+		Assert.NotNull(Shop);
+		Assert.Equal(new[] { "gems_10", "gems_60" }, Listed.Select(p => p.PackageKey).OrderBy(k => k));
+	}
+
+	[Fact]
+	public void StoreGemsAndCoinsAreCreditedOnceOnTheNextScreen()
+	{
+		StartGame();
+		Muneris.Muneris.Deliver(new ProductMessage("reward", "A gift!", new List<ProductPackageBundle> {
+			new ProductPackageBundle(new Product("gems"), 5) }));
+		Muneris.Muneris.Deliver(new ProductMessage("reward", "Coins!", new List<ProductPackageBundle> {
+			new ProductPackageBundle(new Product("cookies"), 300) }));
+		// a purchase's own message is not a credit
+		Muneris.Muneris.Deliver(new ProductMessage("iap", "paid", new List<ProductPackageBundle> {
+			new ProductPackageBundle(new Product("gems"), 99) }));
+		Assert.Equal(5, Manager.UserProfileManager.CachedGems);
+		Assert.Equal(0, P.Gems);
+
+		Load(Scene.UpgradeMenu, 2);
+		Assert.Equal(5, P.Gems);
+		Assert.Equal("A gift!\nYou received 5 gems.", Label("Message"));
+		Assert.Equal(0, P.Coins);
+		Assert.True(Click("OKButton"));
+		Step(2);
+		Assert.Equal(300, P.Coins);
+		Assert.Equal("Coins!\nYou received 300 coins.", Label("Message"));
+		Assert.True(Click("OKButton"));
+		Step(2);
+		Assert.False(Manager.PopupManager.IsShowing);
+
+		Relaunch();
+		Load(Scene.UpgradeMenu, 2);
+		Assert.Equal(5, P.Gems);
+		Assert.Equal(300, P.Coins);
+		Assert.False(Manager.PopupManager.IsShowing);
+	}
+
+	[Fact]
+	public void StoreGemsAreCreditedOnTheHeroProfileScreen()
+	{
+		StartGame();
+		Muneris.Muneris.Deliver(new ProductMessage("reward", "A gift!", new List<ProductPackageBundle> {
+			new ProductPackageBundle(new Product("gems"), 7) }));
+		Load(Scene.UserProfile, 2);
+		Assert.Equal(7, P.Gems);
+		Assert.Equal(0, Manager.UserProfileManager.CachedGems);
+		Assert.Equal("A gift!\nYou received 7 gems.", Label("Message"));
+	}
+
+	[Fact]
+	public void StoreTextMessageShowsOnce()
+	{
+		StartGame();
+		Muneris.Muneris.Deliver(new TextMessage("Happy holidays"));
+		Load(Scene.UpgradeMenu, 2);
+		Assert.Equal("Happy holidays", Label("Message"));
+		Assert.True(Click("OKButton"));
+		Load(Scene.SelectionMenu, 2);
+		Load(Scene.UpgradeMenu, 2);
+		Assert.False(Manager.PopupManager.IsShowing);
+	}
+
+	[Fact]
+	public void FreeGemsIsHiddenWithoutOffersAndItsRequestReachesTheLog()
+	{
+		Open(0, 0);
+		OpenShop("BuyGemsButton");
+		Assert.False(Find<UISprite>("FreeGemsIcon").enabled);
+		Assert.False(Find<UISprite>("FreeGemsLabel").enabled);
+		Assert.False(Click("FreeGemsButton"));
+		Assert.Contains("Muneris AppEvent: offers", Log(() => Shop.FreeGemPressed()));
+		Assert.Contains("Muneris AppEvent: moreapps", Log(() => Manager.M3Wrapper.ShowMoreApps()));
+	}
+}
