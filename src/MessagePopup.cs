@@ -3,7 +3,7 @@ using System.Collections;
 
 /// <summary>
 /// The plain message popup: title, message, icon and the OK, Cancel and Close buttons, set from the
-/// Definition's attributes (Title, Message, PopupIcon, OKButtonLabel, CancelButtonLabel,
+/// Definition's attributes (Title, Message or the energy warning's TimeRemain, PopupIcon, OKButtonLabel, CancelButtonLabel,
 /// OKButtonVisible, CancelButtonVisible, CloseButtonVisible). A button shows when it has a label
 /// or its Visible attribute says true; Close shows unless CloseButtonVisible says false.
 /// </summary>
@@ -36,7 +36,7 @@ public class MessagePopup : PopupController {
 		Hashtable attr = (pDef != null && pDef.AttributeMap != null) ? pDef.AttributeMap : new Hashtable();
 
 		title.text = Text(attr, "Title") ?? " ";
-		message.text = Text(attr, "Message") ?? Text(attr, AttributeKey.TEXT) ?? " ";
+		message.text = Text(attr, "Message") ?? Text(attr, AttributeKey.TEXT) ?? Text(attr, "TimeRemain") ?? " ";
 
 		if (icon != null) {
 			string iconName = Text(attr, "PopupIcon");

@@ -16,8 +16,6 @@ public class PopupController : MonoBehaviour {
 	/// against the top-level PopupType.
 	/// </summary>
 	public enum PopupType {
-		DisplayMessage,
-		PurchaseOffer,
 		Massage,
 		Revive,
 		Shop,

@@ -345,8 +345,6 @@ public class UnitManager : MonoBehaviour
 
 	private void ResultAnswered(PopupResponse response)
 	{
-		if (Time.timeScale == 0)
-			Time.timeScale = 1;
 		if (profile.GameMode == GamePlayMode.PVE && profile.IsGameEnded)
 			Manager.SceneManager.LoadSceneWithLoadingScreen(Scene.Ending);
 		else

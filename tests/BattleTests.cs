@@ -251,6 +251,9 @@ public class BattleTests : GameTest
 		Assert.Equal(1f, Time.timeScale);
 		Seconds(1f);
 		Assert.True(timer.GetTimeBaseOnSecond() > t + 0.9f);
+
+		Key(KeyCode.Escape);                                   // Escape pauses too
+		Assert.True(Level.isGamePaused());
 		AssertNoScriptErrors();
 	}
 
@@ -374,5 +377,67 @@ public class BattleTests : GameTest
 		Assert.Equal(new[] { "icon_a", "icon_b" }, popup.Find("ItemPanel").GetComponentsInChildren<UISprite>().Select(s => s.spriteName).ToArray());
 		Click(popup.Find("OKButton").gameObject);
 		Assert.Equal(PopupResponse.Confirm, answer);
+	}
+
+	[Fact]
+	public void RewardPopupShowsWhatItIsGiven()
+	{
+		StartGame();
+		Definition def = new Definition(((int)PopupType.Reward).ToString());
+		def.AttributeMap.Add("Title", "Reward");
+		def.AttributeMap.Add("Message", "Well done");
+		def.AttributeMap.Add(RewardPopup.KEY_REWARDED_ITEM, "icon_coin,30;icon_item_heal,1;icon_none,0;");
+		Manager.PopupManager.ShowPopup(null, def);
+		Step(2);
+		Transform popup = ((RewardPopup)UnityEngine.Object.FindObjectsOfType(typeof(RewardPopup))[0]).transform;
+		Assert.Equal("Reward", popup.Find("Title").GetComponent<UILabel>().text);
+		Assert.Equal("Well done", popup.Find("Message").GetComponent<UILabel>().text);
+		Transform table = popup.GetComponentInChildren<UITable>().transform;
+		Assert.Equal(new[] { "x 30", "x 1" }, table.GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray());
+	}
+
+	[Fact]
+	public void CriticalWaveIsHeldUntilItsFoesThinOutThenWarnsAndComes()
+	{
+		Enter(1, 4);                                           // second wave critical
+		StepUntil(() => Units.UnitCounter.EnemySpawnList.Count == 2);
+		Seconds(6f);
+		Assert.Equal(2, Units.UnitCounter.EnemySpawnList.Count);   // held past its interval
+		Units.UnitCounter.EnemySpawnList[0].GetComponent<Character>().TakeDamage(10000);
+		Assert.Contains(Manager.Audio.GetComponents<AudioSource>(), a => a.lastOneShot != null && a.lastOneShot.name == "sfx_Warning");
+		Seconds(1.5f);
+		Assert.Single(Units.UnitCounter.EnemySpawnList);
+		Seconds(2f);                                           // released 2 s after the death
+		Assert.True(Units.UnitCounter.EnemySpawnList.Count > 1);
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
+	public void AutoHeroSlotWaitsWhileItsHeroFightsAndCoolsDownAfterItFalls()
+	{
+		StartGame();
+		P.SelectedSummonArmy[0] = "B02";
+		P.CurrentDungeon = 1;
+		P.CurrentStage = 1;
+		Load(Scene.GamePlay, 2);
+		AutoHeroSummonButton button = Find<AutoHeroSummonButton>("AutoSummon01");
+		MPGenerator.PlayerMP = 45;
+		Click("AutoSummon01");
+		Character b02 = Units.GetUnits(UnitOwner.Player).Single(u => u.unitDef.Key == "B02");
+		MPGenerator.PlayerMP = 45;
+		Click("AutoSummon01");
+		Assert.Single(Units.GetUnits(UnitOwner.Player).Where(u => u.unitDef.Key == "B02"));
+
+		b02.TakeDamage(100000);
+		Step();
+		Assert.True(button.FilledButton.IsFilling);
+		Seconds(10f);
+		Click("AutoSummon01");                                 // 30 s cooldown
+		Assert.Empty(Units.GetUnits(UnitOwner.Player).Where(u => u.unitDef.Key == "B02"));
+		Seconds(21f);
+		MPGenerator.PlayerMP = 45;
+		Click("AutoSummon01");
+		Assert.Single(Units.GetUnits(UnitOwner.Player).Where(u => u.unitDef.Key == "B02"));
+		AssertNoScriptErrors();
 	}
 }

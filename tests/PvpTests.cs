@@ -10,10 +10,11 @@ using Xunit;
 // are the ones the other side's game code sends (its code, as a number, under key 0xec).
 public class PvpTests : GameTest
 {
-	const byte KeyCode = 0xec;
+	const byte CodeKey = 0xec;
 
 	readonly PhotonNetworkManager peer = new PhotonNetworkManager();
 	readonly List<Hashtable> received = new List<Hashtable>();
+	bool gameStarted;
 
 	static UserProfile P { get { return Manager.UserProfileManager.GetSelectedProfile(); } }
 	static GameObject Core { get { return GameObject.Find("GameCore"); } }
@@ -32,44 +33,36 @@ public class PvpTests : GameTest
 		base.Dispose();                         // the battle is gone, and its handlers with it
 		Manager.PhotonNetworkManager.Disconnect();
 		peer.Disconnect();
-		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 	}
 
 	/// <summary>A PVP battle against the peer; the room's first player is the host.</summary>
 	void EnterBattle(bool host)
 	{
-		if (!started) StartGame();
-		started = true;
+		if (!gameStarted) StartGame();
+		gameStarted = true;
 		P.GameMode = GamePlayMode.PVP;
-		if (!host) Assert.True(peer.JoinRoom("peer"));
+		if (!host && peer.CurrentRoom == null) Assert.True(peer.JoinRoom("peer"));
 		Assert.True(Manager.NetworkEventManager.JoinPVPRoom());
-		if (host) Assert.True(peer.JoinRoom("peer"));
+		if (host && peer.CurrentRoom == null) Assert.True(peer.JoinRoom("peer"));
 		Assert.Equal(host, Manager.PhotonNetworkManager.IsHost());
 		Load(Scene.GamePlay, 2);
 	}
-	bool started;
 
 	/// <summary>Both sides ready: after its 3 s the game asks, the peer answers; the match runs.</summary>
 	void StartMatch()
 	{
 		Seconds(3.1f);
 		Assert.NotNull(Got(CustomRequest.StartGameReady));
-		peer.SendCustomEvent(0, Response(CustomResponse.StartGameReady));
+		peer.SendCustomEvent(0, Message(CustomResponse.StartGameReady));
 		Step(2);
 		Assert.False(Level.PendingStartGame);
 	}
 
-	static Hashtable Request(CustomRequest code)
+	/// <summary>A request or response as the other side's RequestManager / ResponseManager sends it.</summary>
+	static Hashtable Message(Enum code)
 	{
 		Hashtable data = new Hashtable();
-		data[KeyCode] = ((int)code).ToString();
-		return data;
-	}
-
-	static Hashtable Response(CustomResponse code)
-	{
-		Hashtable data = new Hashtable();
-		data[KeyCode] = ((int)code).ToString();
+		data[CodeKey] = Convert.ToInt32(code).ToString();
 		return data;
 	}
 
@@ -86,13 +79,11 @@ public class PvpTests : GameTest
 		return received.LastOrDefault(m => Manager.ResponseManager.CheckCustomResponseCode(code, m));
 	}
 
-	static string PopupMessages
+	/// <summary>That label of every popup up, joined.</summary>
+	static string Popups(string label = "Message")
 	{
-		get
-		{
-			return string.Join("|", UnityEngine.Object.FindObjectsOfType(typeof(MessagePopup))
-				.Select(p => ((MessagePopup)p).transform.Find("Message").GetComponent<UILabel>().text));
-		}
+		return string.Join("|", UnityEngine.Object.FindObjectsOfType(typeof(MessagePopup))
+			.Select(p => ((MessagePopup)p).transform.Find(label).GetComponent<UILabel>().text));
 	}
 
 	[Fact]
@@ -134,7 +125,7 @@ public class PvpTests : GameTest
 		Assert.True(Level.PendingStartGame);                    // not answered yet
 
 		// The peer's own ask: the game answers it and may start.
-		peer.SendCustomEvent(0, Request(CustomRequest.StartGameReady));
+		peer.SendCustomEvent(0, Message(CustomRequest.StartGameReady));
 		Step(2);
 		Assert.NotNull(Got(CustomResponse.StartGameReady));
 		Assert.False(Level.PendingStartGame);
@@ -166,7 +157,7 @@ public class PvpTests : GameTest
 
 		// The client asks: the host upgrades the client's side (its enemy) and answers with the data.
 		Seconds(1f);
-		Hashtable ask = Request(CustomRequest.UpgradeMP);
+		Hashtable ask = Message(CustomRequest.UpgradeMP);
 		ask.Add(ParamKeyUpgradeMP.IsHostUpgrade, false);
 		peer.SendCustomEvent(0, ask);
 		Step(2);
@@ -190,7 +181,7 @@ public class PvpTests : GameTest
 
 		// The host's answer, as MPGenerator makes it: the request with the result and the data.
 		MPData upgraded = new MPData { CurrentMPLevel = 1, CurrentMP = 2f, GenMPRate = 3, RequireMP = 30, Capacity = 45 };
-		Hashtable answer = Response(CustomResponse.UpgradeMP);
+		Hashtable answer = Message(CustomResponse.UpgradeMP);
 		answer[ParamKeyUpgradeMP.IsHostUpgrade] = true;
 		answer[ParamKeyUpgradeMP.MPDataSyncData] = upgraded;
 		peer.SendCustomEvent(0, answer);
@@ -200,7 +191,7 @@ public class PvpTests : GameTest
 		Assert.Equal("2", Find("PopCorn").transform.Find("PopCornLv").GetComponent<UILabel>().text);
 
 		// The host's own upgrade shows on the enemy hero here.
-		Hashtable hostUpgraded = Request(CustomRequest.UpgradeMP);
+		Hashtable hostUpgraded = Message(CustomRequest.UpgradeMP);
 		hostUpgraded.Add(ParamKeyUpgradeMP.IsHostUpgrade, true);
 		peer.SendCustomEvent(0, hostUpgraded);
 		Step(2);
@@ -219,7 +210,7 @@ public class PvpTests : GameTest
 		Step(2);
 		Assert.Equal(PlayerWinLose.Win, Level.PlayerWinLose);
 		Assert.Equal(20, Level.PvpAwardPoint);                   // the enemy portal
-		Assert.Contains("20", PopupMessages);
+		Assert.Contains("PVP points: 20", Popups());
 		Assert.Equal("1", Manager.UserProfileManager.GetKeyPairConfig(UserProfileManager.KEY_PVP_WIN));
 		Hashtable end = Got(CustomRequest.GameEnd);
 		Assert.Equal(PlayerWinLose.Lose, end[ParamKeyGameEnd.PlayerWinLose]);
@@ -233,7 +224,7 @@ public class PvpTests : GameTest
 		Step(2);
 		Assert.Equal(PlayerWinLose.Lose, Level.PlayerWinLose);
 		Assert.Equal(1, Level.PvpAwardPoint);
-		Assert.Contains("PVP points: 1", PopupMessages);
+		Assert.Contains("PVP points: 1", Popups());
 		Assert.Equal("1", Manager.UserProfileManager.GetKeyPairConfig(UserProfileManager.KEY_PVP_LOSE));
 		Assert.Null(Got(CustomRequest.GameEnd));                 // only the host sends the end
 		AssertNoScriptErrors();
@@ -251,7 +242,7 @@ public class PvpTests : GameTest
 		Assert.Equal((int)DisconnectState.Opponent, who);
 		Level.ShowDisconnectPopup(who);                           // the FSM's disconnect state
 		Step();
-		Assert.Contains("Your opponent left", PopupMessages);
+		Assert.Contains("Your opponent left", Popups());
 		AssertNoScriptErrors();
 	}
 
@@ -273,7 +264,7 @@ public class PvpTests : GameTest
 		EnterBattle(host: false);
 		StartMatch();
 		Assert.False(Fsm.FsmVariables.GetFsmBool("receiveRetryRequest").Value);
-		Hashtable retry = Request(CustomRequest.Retry);
+		Hashtable retry = Message(CustomRequest.Retry);
 		retry[ParamKeyRetry.Retry] = true;
 		peer.SendCustomEvent(0, retry);
 		Step(2);
@@ -293,7 +284,12 @@ public class PvpTests : GameTest
 		Assert.Equal(Scene.SelectionMenu, Manager.SceneManager.CurrentScene);
 		Assert.Null(Manager.PhotonNetworkManager.CurrentRoom);
 
-		Load(Scene.GamePlay, 2);
+		Click("NextButton");                                    // allies, skills, PVP items: on to the battle
+		Click("NextButton");
+		Click("NextButton");
+		Assert.Equal(StartGameState.WaitingStartGame, Manager.NetworkEventManager.ClientStartState);
+		Step(5);
+		Assert.Equal(Scene.GamePlay, Manager.SceneManager.CurrentScene);
 		Seconds(2.5f);
 		Assert.True(Level.PendingStartGame);
 		Seconds(1f);
@@ -305,12 +301,11 @@ public class PvpTests : GameTest
 
 		Units.EnemyPortal.TakeDamage(Units.EnemyPortal.Defense + 10f);
 		GameTimer timer = GameObject.Find("Timer").GetComponent<GameTimer>();
+		Assert.Equal(180f, timer.TimeLimit);
 		timer.EllapsedTime = timer.TimeLimit - 0.5f;
 		Seconds(1f);
-		Assert.Equal(180f, timer.TimeLimit);
 		Assert.Equal(PlayerWinLose.Win, Level.PlayerWinLose);   // the home portal kept more life
-		Assert.Contains("Victory", string.Join("|", UnityEngine.Object.FindObjectsOfType(typeof(MessagePopup))
-			.Select(p => ((MessagePopup)p).transform.Find("Title").GetComponent<UILabel>().text)));
+		Assert.Contains("Victory", Popups("Title"));
 		AssertNoScriptErrors();
 	}
 }

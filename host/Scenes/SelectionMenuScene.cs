@@ -78,6 +78,7 @@ namespace Host.Scenes
 			HostApp.Set(controller, "scrollPanel", scrollPanel.transform);
 			HostApp.Set(controller, "slidePanel", slidePanel.transform);
 			HostApp.Set(controller, "scrollTableController", Table(scrollPanel, "ScrollTable"));
+			HostApp.Set(controller, "tableController", scrollPanel.GetComponentInChildren<SelectTableController>());  // the inspector value PVP keeps
 			HostApp.Set(controller, "slideTableController", Table(slidePanel, "SlideTable"));
 			HostApp.Set(controller, "backButtonDispatcher", back);
 			HostApp.Set(controller, "nextButtonDispatcher", next);

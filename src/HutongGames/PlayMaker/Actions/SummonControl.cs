@@ -50,7 +50,7 @@ namespace HutongGames.PlayMaker.Actions
 				AutoHeroSummonButton autoButton = button as AutoHeroSummonButton;
 				if (autoButton != null)
 				{
-					autoButton.CoolDownTimerLimit = button.coolDownTime;
+					autoButton.CoolDownTimerLimit = float.Parse(unitDef.GetAttributeValue("coolDownTime"));
 					if (autoButton.TweenBGColor == null)
 						autoButton.TweenBGColor = autoButton.GetComponentInChildren<TweenColor>();
 				}
