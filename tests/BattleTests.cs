@@ -276,8 +276,11 @@ public class BattleTests : GameTest
 		StepUntil(() => Application.loadedLevelName == Scene.MapSelection.ToString(), 300);
 		Relaunch();
 		Assert.Equal(2, P.LevelProgress[1]);
-		Assert.Equal(2, P.CurrentStage);
 		Assert.Equal(coins + 30, P.Coins);
+		Load(Scene.MapSelection, 15);
+		Assert.True(Find("002").GetComponent<Collider>().enabled);    // stage 2 reached on the map
+		Assert.False(Find("003").GetComponent<Collider>().enabled);
+		Assert.Equal(2, P.CurrentStage);
 		AssertNoScriptErrors();
 	}
 
