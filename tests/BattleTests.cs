@@ -429,18 +429,18 @@ public class BattleTests : GameTest
 		Character b02 = Units.GetUnits(UnitOwner.Player).Single(u => u.unitDef.Key == "B02");
 		MPGenerator.PlayerMP = 45;
 		Click("AutoSummon01");
-		Assert.Single(Units.GetUnits(UnitOwner.Player).Where(u => u.unitDef.Key == "B02"));
+		Assert.Single(Units.GetUnits(UnitOwner.Player), u => u.unitDef.Key == "B02");
 
 		b02.TakeDamage(100000);
 		Step();
 		Assert.True(button.FilledButton.IsFilling);
 		Seconds(10f);
 		Click("AutoSummon01");                                 // 30 s cooldown
-		Assert.Empty(Units.GetUnits(UnitOwner.Player).Where(u => u.unitDef.Key == "B02"));
+		Assert.DoesNotContain(Units.GetUnits(UnitOwner.Player), u => u.unitDef.Key == "B02");
 		Seconds(21f);
 		MPGenerator.PlayerMP = 45;
 		Click("AutoSummon01");
-		Assert.Single(Units.GetUnits(UnitOwner.Player).Where(u => u.unitDef.Key == "B02"));
+		Assert.Single(Units.GetUnits(UnitOwner.Player), u => u.unitDef.Key == "B02");
 		AssertNoScriptErrors();
 	}
 }
