@@ -575,6 +575,7 @@ public class MapPanel : MonoBehaviour
         {
             table.Reposition();
         }
+        StartCoroutine(UpdateBonusStageCooldown());
     }
 
     private void HandleStageButtonClick(GameObject sender)

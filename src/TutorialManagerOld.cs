@@ -30,6 +30,8 @@ public class TutorialManagerOld : MonoBehaviour {
 	private SummonButton summonButton;
 	[SerializeField]
 	private SkillButton skillButton;
+	[SerializeField]
+	private TutorialManager tutorialManager;
 
 	private Dictionary<string, Transform> tutorialPointsObject;
 	private LevelManager levelManager;
@@ -411,8 +413,8 @@ public class TutorialManagerOld : MonoBehaviour {
 		
 		case 11:
 			summonLock.GetComponent<UISprite>().enabled = false;
-			summonButton.SetupButton(Manager.ArmyUnitConfig.GetDefinitionByInternalKey("Trump"));
-			summonButton.coolDownTimerIndex = 2;
+			// TutorialSetup turned the summon buttons off; the tutorial manager brings this one back.
+			tutorialManager.setupSummon();
 			// Sets MP to a fixed amount for the summon step.
 			MPGenerator.PlayerMP = 9;
 			tutorialChecking = TutorialChecking.None;

@@ -308,9 +308,9 @@ public class UnitManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The end of the battle. A PVE win advances the stage progress, adds the coins picked up and
-	/// saves; then the result is announced, and its answer goes on to the map, or to the ending scene
-	/// after the last stage.
+	/// The end of the battle. A PVE win advances the stage progress, adds the coins picked up (and a
+	/// bonus stage's award) and saves; then the result is announced, and its answer goes on to the
+	/// map, or to the ending scene after the last stage.
 	/// </summary>
 	public void GameFinish()
 	{
@@ -320,6 +320,18 @@ public class UnitManager : MonoBehaviour
 		{
 			if (itemManager != null)
 				profile.Coins += itemManager.CollectedCoin;
+			if (profile.CurrentDungeon == -10)
+			{
+				// A bonus stage won pays the award its intro shows (saved below with the coins) and
+				// starts its cooldown on the map.
+				LevelDefinition bonus = Manager.LevelConfig.GetLevel(-10, profile.CurrentStage);
+				string award;
+				if (bonus.LevelSetting.TryGetValue("award", out award))
+					profile.Coins += int.Parse(award);
+				if (bonus.LevelSetting.TryGetValue("awardGems", out award))
+					profile.Gems += int.Parse(award);
+				profile.SaveBounsStageLastPlayedTime();
+			}
 			profile.Advance();
 			profile.SaveLevelProgress();
 			profile.SaveCoinsGem();

@@ -443,4 +443,29 @@ public class BattleTests : GameTest
 		Assert.Single(Units.GetUnits(UnitOwner.Player), u => u.unitDef.Key == "B02");
 		AssertNoScriptErrors();
 	}
+
+	[Fact]
+	public void BonusStageWinCreditsItsAwardOnceKeptAcrossRelaunch()
+	{
+		StartGame();
+		P.CurrentDungeon = -10;                  // as the map's bonus stage 1 button does
+		P.CurrentStage = 1;
+		P.LoadPresetUserProfile(-10, 1);
+		int coins = P.Coins, gems = P.Gems;
+		Load(Scene.GamePlay, 2);
+		Core.GetComponent<ItemManager>().CollectedCoin = 30;
+		Units.EnemyPortal.TakeDamage(100000);
+		Seconds(Level.endGameWaitTime + 0.5f);
+		Assert.Equal(coins + 30 + 500, P.Coins);  // level101: award 500, awardGems 0
+
+		Click("OKButton");
+		StepUntil(() => Application.loadedLevelName == Scene.MapSelection.ToString(), 300);
+		Step(15);                                // the map reads the hero's own profile again
+		Assert.Equal(coins + 530, P.Coins);
+		Relaunch();
+		Assert.Equal(coins + 530, P.Coins);
+		Assert.Equal(gems, P.Gems);
+		Assert.InRange((DateTime.Now - P.BonusStageLastPlayedTime[0]).TotalMinutes, 0, 1);   // its cooldown runs
+		AssertNoScriptErrors();
+	}
 }

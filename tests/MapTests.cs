@@ -386,4 +386,27 @@ public class MapTests : GameTest
 		Assert.Equal(GamePlayMode.PVP, P.GameMode);
 		StepUntilScene(Scene.Lobby);
 	}
+
+	[Fact]
+	public void PlayedBonusStageCoolsDownForItsInterval()
+	{
+		Begin(false, 1, 4);                      // past bonus stage 1's parent (level 3)
+		long ticks = DateTime.Now.AddMinutes(-10).Ticks;   // played 10 minutes ago (interval 1 h)
+		PlayerPrefs.SetInt(P.HeroKey + "_1_BonusStageLastPlayedTimeLow", (int)ticks);
+		PlayerPrefs.SetInt(P.HeroKey + "_1_BonusStageLastPlayedTimeHigh", (int)(ticks >> 32));
+		P.CurrentDungeon = -10;                  // back from it: the map reads the profile again
+		EnterMap();
+
+		Transform cooldown = Bonus(0).transform.Find("Cooldown");
+		Assert.True(cooldown.gameObject.activeSelf);
+		Assert.Matches("^00:49:5[0-9]$", cooldown.GetComponent<UILabel>().text);
+		Assert.False(Click(Bonus(0)));
+
+		P.BonusStageLastPlayedTime[0] = DateTime.Now.AddSeconds(-3601);   // the interval has passed
+		Step();
+		Assert.False(cooldown.gameObject.activeSelf);
+		Assert.True(Click(Bonus(0)));
+		Assert.Equal(-10, P.CurrentDungeon);
+		AssertNoScriptErrors();
+	}
 }
