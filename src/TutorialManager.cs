@@ -11,8 +11,11 @@ public class TutorialManager : MonoBehaviour
 {
 	/// <summary>The unit the demo summon button calls.</summary>
 	public const string TUTORIAL_SUMMON_KEY = "Trump";
-	/// <summary>The summon slot the demo button summons from, and the cooldown timer it uses.</summary>
-	public const int TUTORIAL_SUMMON_INDEX = 0;
+	/// <summary>
+	/// The summon slot the demo button summons from (the first after the two auto-hero slots), and
+	/// the cooldown timer it uses.
+	/// </summary>
+	public const int TUTORIAL_SUMMON_INDEX = 2;
 	public const int TUTORIAL_SUMMON_TIMER = 2;
 
 	public int tutorialSection;
@@ -25,6 +28,7 @@ public class TutorialManager : MonoBehaviour
 	private UISprite pointer;
 
 	private TutorialObjectCollector collector;
+	private string originalSummonKey;
 
 	void Awake()
 	{
@@ -73,11 +77,16 @@ public class TutorialManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The first summon button comes back (TutorialSetup turned it off with no unit) showing the
-	/// tutorial's ally, summoning from the first summon slot on its own cooldown timer.
+	/// The first summon button comes back (TutorialSetup turned it off with no unit) with the
+	/// tutorial's ally, which takes the first summon slot of the profile for this battle (given
+	/// back in OnDisable), on its own cooldown timer.
 	/// </summary>
 	public void setupSummon()
 	{
+		List<string> army = Manager.UserProfileManager.GetSelectedProfile().SelectedSummonArmy;
+		if (originalSummonKey == null) originalSummonKey = army[TUTORIAL_SUMMON_INDEX];
+		army[TUTORIAL_SUMMON_INDEX] = TUTORIAL_SUMMON_KEY;
+
 		SummonButton summonButton = collector.summonButton;
 		summonButton.summonIndex = TUTORIAL_SUMMON_INDEX;
 		summonButton.coolDownTimerIndex = TUTORIAL_SUMMON_TIMER;
@@ -85,5 +94,13 @@ public class TutorialManager : MonoBehaviour
 		summonButton.collider.enabled = true;
 		summonButton.SetupButton(Manager.ArmyUnitConfig.GetDefinitionByInternalKey(TUTORIAL_SUMMON_KEY));
 		summonButton.DisableButton(false);
+	}
+
+	void OnDisable()
+	{
+		if (originalSummonKey != null) {
+			Manager.UserProfileManager.GetSelectedProfile().SelectedSummonArmy[TUTORIAL_SUMMON_INDEX] = originalSummonKey;
+			originalSummonKey = null;
+		}
 	}
 }

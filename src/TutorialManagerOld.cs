@@ -32,6 +32,8 @@ public class TutorialManagerOld : MonoBehaviour {
 	private SkillButton skillButton;
 	[SerializeField]
 	private TutorialManager tutorialManager;
+	[SerializeField]
+	private SlotItemButton itemButton;
 
 	private Dictionary<string, Transform> tutorialPointsObject;
 	private LevelManager levelManager;
@@ -296,6 +298,9 @@ public class TutorialManagerOld : MonoBehaviour {
 				// Picking up the potion doesn't add it to the profile here, so the tutorial grants
 				// one directly.
 				currentPorfile.InGameItemQty["CI07_MPPotion"]++;
+				// TutorialSetup locked the item slots: the potion's slot comes back, showing it.
+				itemButton.gameObject.active = true;
+				itemButton.SetupButton(Manager.ItemConfig.GetDefinitionByInternalKey("CI07_MPPotion"));
 				LoadTutorialSection(6);
 			}
 			break;

@@ -309,8 +309,8 @@ public class UnitManager : MonoBehaviour
 
 	/// <summary>
 	/// The end of the battle. A PVE win advances the stage progress, adds the coins picked up (and a
-	/// bonus stage's award) and saves; then the result is announced, and its answer goes on to the
-	/// map, or to the ending scene after the last stage.
+	/// bonus stage's award) and saves; a won tutorial is marked passed; then the result is announced,
+	/// and its answer goes on to the map, or to the ending scene after the last stage.
 	/// </summary>
 	public void GameFinish()
 	{
@@ -336,6 +336,13 @@ public class UnitManager : MonoBehaviour
 			profile.SaveLevelProgress();
 			profile.SaveCoinsGem();
 			profile.SaveInGameQty();
+		}
+		else if (result == PlayerWinLose.Win && levelManager.tutorialMode)
+		{
+			// The opening battle won: the hero's tutorial is passed (only that key is saved, as the
+			// tutorial lends the profile its demo skill and summon until the scene ends).
+			profile.isPassedTutorial = true;
+			Manager.UserProfileManager.AddKeyPairConfig(profile.HeroKey + "_PassedTutorial", "1");
 		}
 
 		Localization loc = Localization.instance;

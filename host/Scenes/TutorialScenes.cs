@@ -1,5 +1,6 @@
 using HutongGames.PlayMaker.Actions;
 using UnityEngine;
+using static SceneKit;
 
 namespace Host.Scenes
 {
@@ -22,16 +23,13 @@ namespace Host.Scenes
 		public static readonly Vector3 ItemPoint = new Vector3(400f, 0f, 0f);
 		public static readonly Vector3 MPPoint = new Vector3(-400f, -250f, 0f);
 
+		public const string Potion = "CI07_MPPotion";
+
 		public static void Register()
 		{
 			Runtime.RegisterScene(Scene.OP_Hero1.ToString(), Build);
 			Runtime.RegisterScene(Scene.OP_Hero2.ToString(), Build);
 			Runtime.RegisterScene(Scene.OP_Hero3.ToString(), Build);
-		}
-
-		static GameObject Child(GameObject parent, string name)
-		{
-			return InitSceneScene.Child(parent, name);
 		}
 
 		static GameObject Point(GameObject ui, string name, Vector3 position)
@@ -84,8 +82,9 @@ namespace Host.Scenes
 
 			GameObject tutorial = new GameObject("Tutorial");
 			tutorial.AddComponent<PlayMakerFSM>();
-			tutorial.AddComponent<TutorialObjectCollector>();
+			TutorialObjectCollector collector = tutorial.AddComponent<TutorialObjectCollector>();
 			TutorialManager manager = tutorial.AddComponent<TutorialManager>();
+			collector.tutorialManager = manager;
 			HostApp.Set(manager, "arrow", arrow);
 			HostApp.Set(manager, "pointer", pointer);
 
@@ -103,15 +102,31 @@ namespace Host.Scenes
 			HostApp.Set(steps, "summonButton", GameObject.Find("Summon01").GetComponent<SummonButton>());
 			HostApp.Set(steps, "skillButton", GameObject.Find("Skill01").GetComponent<SkillButton>());
 			HostApp.Set(steps, "tutorialManager", manager);
+			HostApp.Set(steps, "itemButton", GameObject.Find(PotionSlot()).GetComponent<SlotItemButton>());
 
 			tutorial.AddComponent<TutorialFsm>();
+		}
+
+		/// <summary>
+		/// The item slot that ItemControl gives the tutorial's MP potion: the slots take the shared,
+		/// then the PVE in-game items in order.
+		/// </summary>
+		static string PotionSlot()
+		{
+			System.Collections.ArrayList items = Manager.ItemConfig.GetSharedInGameItemList();
+			items.AddRange(Manager.ItemConfig.GetPVEInGameItemList());
+			for (int i = 0; i < items.Count; i++)
+			{
+				if (((Definition)items[i]).Key == Potion) return "ItemButton0" + (i + 1);
+			}
+			return null;
 		}
 
 		/// <summary>A lock overlay: a tap on it goes to the tutorial (its delegate), not the button under it.</summary>
 		static ButtonTransponder Lock(GameObject ui, string name, Vector3 position)
 		{
-			GameObject go = Point(ui, name, position);
-			go.AddComponent<BoxCollider>();
+			GameObject go = Button(ui, name);
+			go.transform.localPosition = position;
 			go.AddComponent<UISprite>();
 			ButtonTransponder transponder = go.AddComponent<ButtonTransponder>();
 			transponder.trigger = ButtonTransponder.ButtonAction.onClick;
@@ -120,9 +135,9 @@ namespace Host.Scenes
 	}
 
 	/// <summary>
-	/// Plays the tutorial FSM's part, which is editor data: once the game-core FSM is in the match
-	/// (its battle actions entered), it has the collector find the scene's objects and enters
-	/// TutorialSetup on its owner.
+	/// Plays the tutorial FSM's part, which is editor data: at the start it has the collector find
+	/// the scene's objects; once the game-core FSM is in the match (its battle actions entered), it
+	/// enters TutorialSetup on its owner.
 	/// </summary>
 	public class TutorialFsm : MonoBehaviour
 	{
@@ -131,9 +146,11 @@ namespace Host.Scenes
 		PlayMakerFSM coreFsm;
 		bool setUp;
 
+		/// <summary>The FSM's first state: the collector finds the objects while all are active.</summary>
 		void Start()
 		{
 			coreFsm = GameObject.Find("GameCore").GetComponent<PlayMakerFSM>();
+			GetComponent<TutorialObjectCollector>().FindObjects();
 		}
 
 		void Update()
@@ -141,7 +158,6 @@ namespace Host.Scenes
 			if (!setUp && coreFsm.ActiveStateName == BattleFsm.InGame)
 			{
 				setUp = true;
-				GetComponent<TutorialObjectCollector>().FindObjects();
 				setup.Enter(gameObject);
 			}
 		}
