@@ -84,21 +84,28 @@ public class Character : MonoBehaviour
 	{
 		if (dead || frozen || unitManager == null)
 			return;
-		Character foe = unitManager.FirstFoeInRange(this, range);
-		if (foe != null)
-		{
-			attackTimer -= Time.deltaTime;
-			if (attackTimer <= 0f)
-			{
-				attackTimer = attackInterval;
-				Act(foe);
-			}
-		}
-		else
+		if (!Fight())
 		{
 			attackTimer = 0f;
 			Walk();
 		}
+	}
+
+	/// <summary>
+	/// While a foe is in range, acts on it at each attack beat; false when none is in range.
+	/// </summary>
+	protected bool Fight()
+	{
+		Character foe = unitManager.FirstFoeInRange(this, range);
+		if (foe == null)
+			return false;
+		attackTimer -= Time.deltaTime;
+		if (attackTimer <= 0f)
+		{
+			attackTimer = attackInterval;
+			Act(foe);
+		}
+		return true;
 	}
 
 	/// <summary>

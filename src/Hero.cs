@@ -26,16 +26,7 @@ public class Hero : Character
 	{
 		if (dead || frozen || unitManager == null)
 			return;
-		Character foe = unitManager.FirstFoeInRange(this, range);
-		if (foe != null)
-		{
-			attackTimer -= Time.deltaTime;
-			if (attackTimer <= 0f)
-			{
-				attackTimer = attackInterval;
-				Act(foe);
-			}
-		}
+		Fight();
 		Walk();
 	}
 

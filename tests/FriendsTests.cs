@@ -8,7 +8,6 @@ public class FriendsTests : GameTest
 {
 	static readonly string[] Icons = { "icon_garfield", "icon_odie", "icon_nermal" };
 
-	static UserProfile P { get { return Manager.UserProfileManager.GetSelectedProfile(); } }
 	static SocialProfile Social { get { return Manager.UserProfileManager.SocialProfile; } }
 
 	// Another player's code with that picture.

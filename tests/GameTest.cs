@@ -97,6 +97,24 @@ public abstract class GameTest : IDisposable
 		if (Runtime.Exceptions.Count > 0) throw new Exception("A script threw", Runtime.Exceptions[0]);
 	}
 
+	/// <summary>
+	/// The selected profile.
+	/// </summary>
+	protected static UserProfile P { get { return Manager.UserProfileManager.GetSelectedProfile(); } }
+
+	/// <summary>
+	/// What Debug.Log (and anything else on the console) writes while the action runs.
+	/// </summary>
+	protected static string Log(Action action)
+	{
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try { action(); }
+		finally { Console.SetOut(console); }
+		return log.ToString();
+	}
+
 	protected GameObject Find(string name)
 	{
 		return HostApp.Find(name);

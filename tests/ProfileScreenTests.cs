@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -25,15 +23,11 @@ public class ProfileScreenTests : GameTest
 	/// </summary>
 	string Arrive()
 	{
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try
+		string log = Log(() =>
 		{
 			for (int i = 0; i < 30 && (Application.loadedLevelName == "Loading" || Application.loadedLevelName == "UserProfile"); i++) Step();
-		}
-		finally { Console.SetOut(console); }
-		Match refused = Regex.Match(log.ToString(), "Level '(\\w+)' \\(-1\\) couldn't be loaded");
+		});
+		Match refused = Regex.Match(log, "Level '(\\w+)' \\(-1\\) couldn't be loaded");
 		return refused.Success ? refused.Groups[1].Value : Application.loadedLevelName;
 	}
 
@@ -102,7 +96,7 @@ public class ProfileScreenTests : GameTest
 	public void ResetConfirmRestoresTheShownHeroAndCancelKeepsIt()
 	{
 		StartGame();
-		UserProfile profile = Profiles.GetSelectedProfile();
+		UserProfile profile = P;
 		profile.Coins = 500;
 		profile.HeroLevel = 3;
 		profile.LevelProgress[1] = 8;
@@ -158,7 +152,7 @@ public class ProfileScreenTests : GameTest
 	public void CountersShowTheSelectedProfilesCoinsAndGems()
 	{
 		StartGame();
-		UserProfile profile = Profiles.GetSelectedProfile();
+		UserProfile profile = P;
 		profile.Coins = 120;
 		profile.Gems = 7;
 		profile.SaveCoinsGem();

@@ -16,7 +16,6 @@ public class PvpTests : GameTest
 	readonly List<Hashtable> received = new List<Hashtable>();
 	bool gameStarted;
 
-	static UserProfile P { get { return Manager.UserProfileManager.GetSelectedProfile(); } }
 	static GameObject Core { get { return GameObject.Find("GameCore"); } }
 	static UnitManager Units { get { return Core.GetComponent<UnitManager>(); } }
 	static LevelManager Level { get { return Core.GetComponent<LevelManager>(); } }

@@ -7,8 +7,6 @@ using Xunit;
 // Issue 7: the selection menu.
 public class SelectionTests : GameTest
 {
-	static UserProfile P { get { return Manager.UserProfileManager.GetSelectedProfile(); } }
-
 	void Open(int dungeon = 1, int stage = 1)
 	{
 		StartGame();

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Muneris.PushNotification;
 using Muneris.VirtualStore;
@@ -10,8 +9,6 @@ using Xunit;
 // Issue 9: the shop, the gem-to-coin transfer, in-app purchases, store credits and ads.
 public class ShopTests : GameTest
 {
-	static UserProfile P { get { return Manager.UserProfileManager.GetSelectedProfile(); } }
-
 	// The upgrade menu (it has the shop's BuyButtons) with this money.
 	void Open(int coins, int gems)
 	{
@@ -35,15 +32,12 @@ public class ShopTests : GameTest
 		Step(15);
 	}
 
-	// What Debug.Log writes while the action runs.
-	static string Log(Action action)
+	// The transfer popup, over the upgrade menu with this money.
+	void OpenTransfer(int coins, int gems)
 	{
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try { action(); }
-		finally { Console.SetOut(console); }
-		return log.ToString();
+		Open(coins, gems);
+		Manager.PopupManager.ShowPopup(PopupType.Transfer, null, null, null);
+		Step(15);
 	}
 
 	// The store's product data, as the store's side would hold it for the game's packages.
@@ -198,9 +192,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void TransferTurnsGemsIntoCoinsAndGreysWhatCannotBePaid()
 	{
-		Open(0, 15);
-		Manager.PopupManager.ShowPopup(PopupType.Transfer, null, null, null);
-		Step(15);
+		OpenTransfer(0, 15);
 		Assert.Equal("Gems to coins", Label("TransferTitle"));
 		Assert.Equal("15", Label("CurrentGems"));
 
@@ -233,9 +225,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void TransferWithNoGemsGreysBothAndChangesNothing()
 	{
-		Open(50, 0);
-		Manager.PopupManager.ShowPopup(PopupType.Transfer, null, null, null);
-		Step(15);
+		OpenTransfer(50, 0);
 		Assert.Equal(Color.gray, Find<UIImageButton>("TransferButton").target.color);
 		Assert.Equal(Color.gray, Find<UIImageButton>("TransferX10Button").target.color);
 		Click("TransferButton");
@@ -247,9 +237,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void TransferGetGemsButtonOpensTheGemShopOnceHidden()
 	{
-		Open(0, 0);
-		Manager.PopupManager.ShowPopup(PopupType.Transfer, null, null, null);
-		Step(15);
+		OpenTransfer(0, 0);
 		Assert.True(Click("GetGemsButton"));
 		Step(15);
 		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(TransferPopup)));

@@ -6,8 +6,6 @@ using Xunit;
 // Issue 6: the upgrade menu.
 public class UpgradeTests : GameTest
 {
-	static UserProfile P { get { return Manager.UserProfileManager.GetSelectedProfile(); } }
-
 	// The menu opened with this money, the furthest stage reached being (dungeon, stage).
 	void Open(int coins, int gems, int dungeon = 1, int stage = 1)
 	{

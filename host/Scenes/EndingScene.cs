@@ -1,4 +1,5 @@
 using UnityEngine;
+using static SceneKit;
 
 namespace Host.Scenes
 {
@@ -17,17 +18,15 @@ namespace Host.Scenes
 		{
 			GameObject root = new GameObject("Ending");
 			EndingPanel panel = root.AddComponent<EndingPanel>();
-			HostApp.Set(panel, "endingMessage", InitSceneScene.Child(root, "EndingMessage").AddComponent<UILabel>());
+			HostApp.Set(panel, "endingMessage", Child(root, "EndingMessage").AddComponent<UILabel>());
 			GameObject[] heroes = new GameObject[3];
 			for (int i = 0; i < heroes.Length; i++)
 			{
-				heroes[i] = InitSceneScene.Child(root, "Hero" + (i + 1));
+				heroes[i] = Child(root, "Hero" + (i + 1));
 				heroes[i].AddComponent<Renderer>();
 			}
 			HostApp.Set(panel, "heroSprite", heroes);
-			GameObject next = InitSceneScene.Child(root, "ContinueButton");
-			next.AddComponent<BoxCollider>();
-			next.AddComponent<ContinueButton>();
+			Button(root, "ContinueButton").AddComponent<ContinueButton>();
 		}
 	}
 }

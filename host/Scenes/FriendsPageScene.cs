@@ -1,4 +1,5 @@
 using UnityEngine;
+using static SceneKit;
 
 namespace Host.Scenes
 {
@@ -18,29 +19,18 @@ namespace Host.Scenes
 			Runtime.RegisterPrefab(FriendRowPrefab, BuildFriendRow);
 		}
 
-		static GameObject Child(GameObject parent, string name)
-		{
-			return InitSceneScene.Child(parent, name);
-		}
-
 		static void Build()
 		{
 			GameObject root = new GameObject("FriendsPage");
 
-			GameObject back = Child(root, "BackButton");
-			back.AddComponent<BoxCollider>();
+			GameObject back = Button(root, "BackButton");
 			back.AddComponent<UIButtonEventDispatcher>();
 
-			GameObject input = Child(root, "FriendCodeInput");
-			input.AddComponent<BoxCollider>();
+			GameObject input = Button(root, "FriendCodeInput");
 			InputController inputController = input.AddComponent<InputController>();
 			HostApp.Set(inputController, "label", Child(input, "Label").AddComponent<UILabel>());
 
-			GameObject list = Child(root, "FriendPanel");
-			list.AddComponent<UIPanel>();
-			list.AddComponent<UIDraggablePanel>();
-			UITable table = Child(list, "FriendList").AddComponent<UITable>();
-			table.columns = 1;
+			UITable table = DragTable(root, "FriendPanel", "FriendList", 1);
 
 			FriendPagePanel panel = Child(root, "FriendPagePanel").AddComponent<FriendPagePanel>();
 			HostApp.Set(panel, "backButton", back);

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using static SceneKit;
 
 namespace Host.Scenes
 {
@@ -93,13 +94,13 @@ namespace Host.Scenes
 			HostApp.Set(popup, "icon", Child(root, "Icon").AddComponent<UISprite>());
 			if (buttons)
 			{
-				ButtonTransponder ok = Button(root, "OKButton");
+				ButtonTransponder ok = DelegateButton(root, "OKButton");
 				HostApp.Set(popup, "okButton", ok);
 				HostApp.Set(popup, "okButtonLabel", Child(ok.gameObject, "Label").AddComponent<UILabel>());
-				ButtonTransponder cancel = Button(root, "CancelButton");
+				ButtonTransponder cancel = DelegateButton(root, "CancelButton");
 				HostApp.Set(popup, "cancelButton", cancel);
 				HostApp.Set(popup, "cancelButtonLabel", Child(cancel.gameObject, "Label").AddComponent<UILabel>());
-				HostApp.Set(popup, "closeButton", Button(root, "CloseButton"));
+				HostApp.Set(popup, "closeButton", DelegateButton(root, "CloseButton"));
 			}
 			return root;
 		}
@@ -113,26 +114,25 @@ namespace Host.Scenes
 			TutorialPopup popup = root.AddComponent<TutorialPopup>();
 			HostApp.Set(popup, "title", Child(root, "Title").AddComponent<UILabel>());
 			HostApp.Set(popup, "message", Child(root, "Message").AddComponent<UILabel>());
-			HostApp.Set(popup, "nextButton", Button(root, "NextButton"));
-			HostApp.Set(popup, "closeButton", Button(root, "CloseButton"));
+			HostApp.Set(popup, "nextButton", DelegateButton(root, "NextButton"));
+			HostApp.Set(popup, "closeButton", DelegateButton(root, "CloseButton"));
 			return root;
 		}
 
-		static ButtonTransponder Button(GameObject parent, string name)
+		static ButtonTransponder DelegateButton(GameObject parent, string name)
 		{
-			GameObject button = Child(parent, name);
-			button.AddComponent<BoxCollider>();
-			ButtonTransponder transponder = button.AddComponent<ButtonTransponder>();
+			ButtonTransponder transponder = Button(parent, name).AddComponent<ButtonTransponder>();
 			transponder.mode = ButtonTransponder.ButtonMode.byDelegate;
 			transponder.trigger = ButtonTransponder.ButtonAction.onClick;
 			return transponder;
 		}
 
+		/// <summary>
+		/// SceneKit.Child, by the name the battle and map builders call it.
+		/// </summary>
 		public static GameObject Child(GameObject parent, string name)
 		{
-			GameObject go = new GameObject(name);
-			go.transform.parent = parent.transform;
-			return go;
+			return SceneKit.Child(parent, name);
 		}
 	}
 }

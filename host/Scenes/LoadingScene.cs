@@ -1,4 +1,5 @@
 using UnityEngine;
+using static SceneKit;
 
 namespace Host.Scenes
 {
@@ -18,13 +19,13 @@ namespace Host.Scenes
 			GameObject root = new GameObject("Loading");
 			Loading loading = root.AddComponent<Loading>();
 
-			tk2dSpriteCollectionData icons = InitSceneScene.Child(root, "LoadingIcons").AddComponent<tk2dSpriteCollectionData>();
+			tk2dSpriteCollectionData icons = Child(root, "LoadingIcons").AddComponent<tk2dSpriteCollectionData>();
 			icons.spriteNames.AddRange(new[] { "loading_icon_1", "loading_icon_2", "loading_icon_3" });
-			tk2dSprite icon = InitSceneScene.Child(root, "RandomIcon").AddComponent<tk2dSprite>();
+			tk2dSprite icon = Child(root, "RandomIcon").AddComponent<tk2dSprite>();
 			icon.collection = icons;
 
 			HostApp.Set(loading, "randomIcon", icon);
-			HostApp.Set(loading, "progressText", InitSceneScene.Child(root, "ProgressText").AddComponent<UILabel>());
+			HostApp.Set(loading, "progressText", Child(root, "ProgressText").AddComponent<UILabel>());
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using static SceneKit;
 
 namespace Host.Scenes
 {
@@ -15,10 +16,9 @@ namespace Host.Scenes
 		static void Build()
 		{
 			GameObject root = new GameObject("Option");
-			GameObject back = InitSceneScene.Child(root, "BackButton");
-			back.AddComponent<BoxCollider>();
+			GameObject back = Button(root, "BackButton");
 			back.AddComponent<BackButton>();
-			InitSceneScene.Child(back, "Background").AddComponent<UISprite>().spriteName = "btn_back";
+			Child(back, "Background").AddComponent<UISprite>().spriteName = "btn_back";
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using static SceneKit;
 
 namespace Host.Scenes
 {
@@ -15,42 +16,19 @@ namespace Host.Scenes
 			Runtime.RegisterPrefab(InitSceneScene.PopupPrefabs + PopupType.Revive, Build);
 		}
 
-		static GameObject Child(GameObject parent, string name)
-		{
-			return InitSceneScene.Child(parent, name);
-		}
-
 		static GameObject Build()
 		{
-			GameObject root = new GameObject(PopupType.Revive.ToString());
-			root.AddComponent<UIPanel>();
-			RevivePopup popup = root.AddComponent<RevivePopup>();
-			HostApp.Set(popup, "screenPlane", Child(root, "ScreenPlane").AddComponent<UISprite>());
+			RevivePopup popup = Popup<RevivePopup>(PopupType.Revive);
+			GameObject root = popup.gameObject;
 			HostApp.Set(popup, "title", Child(root, "Title").AddComponent<UILabel>());
 			HostApp.Set(popup, "message", Child(root, "Message").AddComponent<UILabel>());
 			HostApp.Set(popup, "coinNum", Child(root, "CoinNum").AddComponent<UILabel>());
 			HostApp.Set(popup, "gemNum", Child(root, "GemNum").AddComponent<UILabel>());
-			HostApp.Set(popup, "okButton", Button(root, "OKButton", "ConfirmPressed"));
-			HostApp.Set(popup, "okButtonLabel", Child(root.transform.Find("OKButton").gameObject, "Label").AddComponent<UILabel>());
-			HostApp.Set(popup, "cancelButton", Button(root, "CancelButton", "CancelPressed"));
-			HostApp.Set(popup, "cancelButtonLabel", Child(root.transform.Find("CancelButton").gameObject, "Label").AddComponent<UILabel>());
+			PopupButton(popup, "okButton", root, "OKButton", "ConfirmPressed");
+			PopupButton(popup, "cancelButton", root, "CancelButton", "CancelPressed");
 			HostApp.Set(popup, "itemPanel", Child(root, "ItemPanel").transform);
 			HostApp.Set(popup, "iconPrefab", Child(root, "IconTemplate").AddComponent<UISprite>());
 			return root;
-		}
-
-		static UIImageButton Button(GameObject parent, string name, string answer)
-		{
-			GameObject go = Child(parent, name);
-			go.AddComponent<BoxCollider>();
-			UIImageButton button = go.AddComponent<UIImageButton>();
-			button.target = Child(go, "Background").AddComponent<UISprite>();
-			ButtonTransponder transponder = go.AddComponent<ButtonTransponder>();
-			transponder.mode = ButtonTransponder.ButtonMode.byMessage;
-			transponder.trigger = ButtonTransponder.ButtonAction.onClick;
-			transponder.msgReceiver = parent;
-			transponder.msgCall = answer;
-			return button;
 		}
 	}
 }

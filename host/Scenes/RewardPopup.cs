@@ -1,4 +1,5 @@
 using UnityEngine;
+using static SceneKit;
 
 namespace Host.Scenes
 {
@@ -21,46 +22,23 @@ namespace Host.Scenes
 			Runtime.RegisterPrefab(ItemPrefab, BuildItem);
 		}
 
-		static GameObject Child(GameObject parent, string name)
-		{
-			return InitSceneScene.Child(parent, name);
-		}
-
 		static GameObject Build()
 		{
-			GameObject root = new GameObject(PopupType.Reward.ToString());
-			root.AddComponent<UIPanel>();
-			RewardPopup popup = root.AddComponent<RewardPopup>();
-			HostApp.Set(popup, "screenPlane", Child(root, "ScreenPlane").AddComponent<UISprite>());
+			RewardPopup popup = Popup<RewardPopup>(PopupType.Reward);
+			GameObject root = popup.gameObject;
 			HostApp.Set(popup, "icon", Child(root, "Icon").AddComponent<UISprite>());
 			HostApp.Set(popup, "title", Child(root, "Title").AddComponent<UILabel>());
 			HostApp.Set(popup, "message", Child(root, "Message").AddComponent<UILabel>());
 			HostApp.Set(popup, "bottomMessage", Child(root, "BottomMessage").AddComponent<UILabel>());
-			HostApp.Set(popup, "okButton", Button(root, "OKButton", "ConfirmPressed"));
-			HostApp.Set(popup, "okButtonLabel", Child(root.transform.Find("OKButton").gameObject, "Label").AddComponent<UILabel>());
-			HostApp.Set(popup, "cancelButton", Button(root, "CancelButton", "CancelPressed"));
-			HostApp.Set(popup, "cancelButtonLabel", Child(root.transform.Find("CancelButton").gameObject, "Label").AddComponent<UILabel>());
-			HostApp.Set(popup, "closeButton", Button(root, "CloseButton", "ClosePressed"));
+			PopupButton(popup, "okButton", root, "OKButton", "ConfirmPressed");
+			PopupButton(popup, "cancelButton", root, "CancelButton", "CancelPressed");
+			HostApp.Set(popup, "closeButton", ImageButton(Button(root, "CloseButton", root, "ClosePressed")));
 
 			GameObject items = Child(root, "Items");
 			HostApp.Set(popup, "itemDragPanel", items.AddComponent<UIPanel>());
 			HostApp.Set(popup, "itemPanel", Child(items, "ItemTable").AddComponent<UITable>().transform);
 			HostApp.Set(popup, "itemPrefab", Resources.Load(ItemPrefab));
 			return root;
-		}
-
-		static UIImageButton Button(GameObject parent, string name, string answer)
-		{
-			GameObject go = Child(parent, name);
-			go.AddComponent<BoxCollider>();
-			UIImageButton button = go.AddComponent<UIImageButton>();
-			button.target = Child(go, "Background").AddComponent<UISprite>();
-			ButtonTransponder transponder = go.AddComponent<ButtonTransponder>();
-			transponder.mode = ButtonTransponder.ButtonMode.byMessage;
-			transponder.trigger = ButtonTransponder.ButtonAction.onClick;
-			transponder.msgReceiver = parent;
-			transponder.msgCall = answer;
-			return button;
 		}
 
 		static GameObject BuildItem()

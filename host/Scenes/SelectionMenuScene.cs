@@ -1,4 +1,5 @@
 using UnityEngine;
+using static SceneKit;
 
 namespace Host.Scenes
 {
@@ -20,18 +21,6 @@ namespace Host.Scenes
 			Runtime.RegisterScene(Scene.SelectionMenu.ToString(), Build);
 			Runtime.RegisterPrefab(SlotPrefab, BuildSlot);
 			Runtime.RegisterPrefab(CellPrefab, BuildCell);
-		}
-
-		static GameObject Child(GameObject parent, string name)
-		{
-			return InitSceneScene.Child(parent, name);
-		}
-
-		static GameObject Button(GameObject parent, string name)
-		{
-			GameObject go = Child(parent, name);
-			go.AddComponent<BoxCollider>();
-			return go;
 		}
 
 		static void Build()
@@ -66,11 +55,7 @@ namespace Host.Scenes
 			GameObject selection = Child(root, "Selection");
 			SelectionController controller = selection.AddComponent<SelectionController>();
 			HostApp.Set(controller, "titleLabel", Child(selection, "Title").AddComponent<UILabel>());
-			UILabel stageLabel = Child(selection, "StageLabel").AddComponent<UILabel>();
-			stageLabel.font = Child(selection, "Font").AddComponent<UIFont>();
-			HostApp.Set(controller, "stageLabel", stageLabel);
-			HostApp.Set(controller, "epIcon", Child(selection, "EPIcon").AddComponent<UISprite>());
-			HostApp.Set(controller, "epLabel", Child(selection, "EPLabel").AddComponent<UILabel>());
+			StageHeader(controller, selection);
 			HostApp.Set(controller, "countDownMessage", Child(selection, "CountDown").AddComponent<UILabel>());
 			HostApp.Set(controller, "slotController", slotController);
 			GameObject scrollPanel = Child(selection, "ScrollPanel");
@@ -103,11 +88,7 @@ namespace Host.Scenes
 			tween.callWhenFinished = "FinishTweenItemPanel";
 			tween.enabled = false;
 			HostApp.Set(itemPanel, "panelTweenPosition", tween);
-			ButtonTransponder drawerButton = Button(drawer, "ItemDrawerButton").AddComponent<ButtonTransponder>();
-			drawerButton.mode = ButtonTransponder.ButtonMode.byMessage;
-			drawerButton.trigger = ButtonTransponder.ButtonAction.onClick;
-			drawerButton.msgReceiver = drawer;
-			drawerButton.msgCall = "OnReleaseItemButton";
+			Button(drawer, "ItemDrawerButton", drawer, "OnReleaseItemButton");
 		}
 
 		static SelectTableController Table(GameObject panel, string name)

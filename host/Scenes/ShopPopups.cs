@@ -1,4 +1,5 @@
 using UnityEngine;
+using static SceneKit;
 
 namespace Host.Scenes
 {
@@ -28,12 +29,9 @@ namespace Host.Scenes
 		/// </summary>
 		static GameObject BuildShop()
 		{
-			GameObject root = new GameObject(PopupType.Shop.ToString());
-			root.AddComponent<UIPanel>();
-			ShopPopup shop = root.AddComponent<ShopPopup>();
-			HostApp.Set(shop, "screenPlane", Child(root, "ScreenPlane").AddComponent<UISprite>());
-			GameObject window = Child(root, "Window");
-			HostApp.Set(shop, "animationObject", Grow(window));
+			ShopPopup shop = Popup<ShopPopup>(PopupType.Shop);
+			GameObject root = shop.gameObject;
+			GameObject window = Window(shop);
 
 			HostApp.Set(shop, "packageTable", Child(window, "PackageTable").AddComponent<UITable>());
 			HostApp.Set(shop, "shopPackage", ((GameObject)Resources.Load(PackagePrefab)).GetComponent<ShopPackage>());
@@ -75,12 +73,9 @@ namespace Host.Scenes
 		/// </summary>
 		static GameObject BuildTransfer()
 		{
-			GameObject root = new GameObject(PopupType.Transfer.ToString());
-			root.AddComponent<UIPanel>();
-			TransferPopup popup = root.AddComponent<TransferPopup>();
-			HostApp.Set(popup, "screenPlane", Child(root, "ScreenPlane").AddComponent<UISprite>());
-			GameObject window = Child(root, "Window");
-			HostApp.Set(popup, "animationObject", Grow(window));
+			TransferPopup popup = Popup<TransferPopup>(PopupType.Transfer);
+			GameObject root = popup.gameObject;
+			GameObject window = Window(popup);
 
 			HostApp.Set(popup, "title", Child(window, "TransferTitle").AddComponent<UILabel>());
 			HostApp.Set(popup, "message", Child(window, "TransferMessage").AddComponent<UILabel>());
@@ -91,13 +86,9 @@ namespace Host.Scenes
 			HostApp.Set(popup, "transferCookieEffect", Effect(window, "CoinEffect"));
 			HostApp.Set(popup, "transferGemEffect", Effect(window, "GemEffect"));
 
-			GameObject ok = Button(window, "TransferButton", root, "TransferPressed");
-			HostApp.Set(popup, "okButton", ImageButton(ok));
-			HostApp.Set(popup, "okButtonLabel", Child(ok, "Label").AddComponent<UILabel>());
+			GameObject ok = PopupButton(popup, "okButton", window, "TransferButton", "TransferPressed");
 			HostApp.Set(popup, "okBtnGem", Child(ok, "Gem").AddComponent<UISprite>());
-			GameObject x10 = Button(window, "TransferX10Button", root, "TransferX10Pressed");
-			HostApp.Set(popup, "x10Button", ImageButton(x10));
-			HostApp.Set(popup, "x10ButtonLabel", Child(x10, "Label").AddComponent<UILabel>());
+			GameObject x10 = PopupButton(popup, "x10Button", window, "TransferX10Button", "TransferX10Pressed");
 			HostApp.Set(popup, "x10Btngem", Child(x10, "Gem").AddComponent<UISprite>());
 			HostApp.Set(popup, "freeGemButton", ImageButton(Button(window, "GetGemsButton", root, "GetGemsPressed")));
 			HostApp.Set(popup, "closeButton", ImageButton(Button(window, "TransferCloseButton", root, "ClosePressed")));
@@ -105,17 +96,20 @@ namespace Host.Scenes
 		}
 
 		/// <summary>
-		/// The popup window's grow-in tween (started by the popup's Show and Hide), off until then.
+		/// The popup's "Window" with the grow-in tween the popup binds as animationObject (started by
+		/// the popup's Show and Hide), off until then.
 		/// </summary>
-		static TweenScaleWithBounce Grow(GameObject window)
+		static GameObject Window(Component popup)
 		{
+			GameObject window = Child(popup.gameObject, "Window");
 			TweenScaleWithBounce tween = window.AddComponent<TweenScaleWithBounce>();
 			tween.from = Vector3.zero;
 			tween.to = Vector3.one;
 			tween.duration = 0.3f;
 			tween.bounceVolume = 0.2f;
 			tween.enabled = false;
-			return tween;
+			HostApp.Set(popup, "animationObject", tween);
+			return window;
 		}
 
 		static UILabel Effect(GameObject parent, string name)
@@ -127,33 +121,6 @@ namespace Host.Scenes
 			color.to = new Color(1f, 1f, 1f, 0f);
 			color.enabled = false;
 			return label;
-		}
-
-		static UIImageButton ImageButton(GameObject button)
-		{
-			UIImageButton image = button.AddComponent<UIImageButton>();
-			image.target = Child(button, "Background").AddComponent<UISprite>();
-			return image;
-		}
-
-		/// <summary>
-		/// A tappable child whose click sends method to receiver.
-		/// </summary>
-		static GameObject Button(GameObject parent, string name, GameObject receiver, string method)
-		{
-			GameObject button = Child(parent, name);
-			button.AddComponent<BoxCollider>();
-			ButtonTransponder transponder = button.AddComponent<ButtonTransponder>();
-			transponder.mode = ButtonTransponder.ButtonMode.byMessage;
-			transponder.trigger = ButtonTransponder.ButtonAction.onClick;
-			transponder.msgReceiver = receiver;
-			transponder.msgCall = method;
-			return button;
-		}
-
-		static GameObject Child(GameObject parent, string name)
-		{
-			return InitSceneScene.Child(parent, name);
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using static SceneKit;
 
 namespace Host.Scenes
 {
@@ -22,11 +23,6 @@ namespace Host.Scenes
 		{
 			Runtime.RegisterScene(Scene.Title.ToString(), Build);
 			Runtime.RegisterPrefab(FontPath, () => new GameObject(FontName, typeof(UIFont)));
-		}
-
-		static GameObject Child(GameObject parent, string name)
-		{
-			return InitSceneScene.Child(parent, name);
 		}
 
 		static void Build()
@@ -97,8 +93,7 @@ namespace Host.Scenes
 		/// </summary>
 		static GameObject Button(GameObject parent, string name, string sprite)
 		{
-			GameObject button = Child(parent, name);
-			button.AddComponent<BoxCollider>();
+			GameObject button = SceneKit.Button(parent, name);
 			button.AddComponent<UIButtonEventDispatcher>();
 			UIEnhancedImageButton image = button.AddComponent<UIEnhancedImageButton>();
 			image.target = Child(button, "Background").AddComponent<UISprite>();

@@ -1,4 +1,5 @@
 using UnityEngine;
+using static SceneKit;
 
 namespace Host.Scenes
 {
@@ -24,18 +25,6 @@ namespace Host.Scenes
 			Runtime.RegisterPrefab(Rows + "ItemRow", () => Row<UpgradeItemButton>("ItemRow", false));
 		}
 
-		static GameObject Child(GameObject parent, string name)
-		{
-			return InitSceneScene.Child(parent, name);
-		}
-
-		static GameObject Button(GameObject parent, string name)
-		{
-			GameObject go = Child(parent, name);
-			go.AddComponent<BoxCollider>();
-			return go;
-		}
-
 		static void Build()
 		{
 			GameObject root = new GameObject("UpgradeMenu");
@@ -45,15 +34,9 @@ namespace Host.Scenes
 			UpgradePanel upgradePanel = header.AddComponent<UpgradePanel>();
 			HostApp.Set(upgradePanel, "continueButton", Button(header, "ContinueButton").AddComponent<UIButtonEventDispatcher>());
 			HostApp.Set(upgradePanel, "backButton", Button(header, "BackButton").AddComponent<UIButtonEventDispatcher>());
-			UILabel stageLabel = Child(header, "StageLabel").AddComponent<UILabel>();
-			stageLabel.font = Child(header, "Font").AddComponent<UIFont>();
-			HostApp.Set(upgradePanel, "stageLabel", stageLabel);
-			HostApp.Set(upgradePanel, "epIcon", Child(header, "EPIcon").AddComponent<UISprite>());
-			HostApp.Set(upgradePanel, "epLabel", Child(header, "EPLabel").AddComponent<UILabel>());
+			StageHeader(upgradePanel, header);
 
-			CoinInfo coinInfo = Child(root, "CoinInfo").AddComponent<CoinInfo>();
-			coinInfo.CoinText = Child(coinInfo.gameObject, "CoinText").AddComponent<UILabel>();
-			coinInfo.GemText = Child(coinInfo.gameObject, "GemText").AddComponent<UILabel>();
+			Counters(root);
 
 			// The tab host's panel owns every row (UpgradeButton finds the host through it).
 			GameObject hostObject = Child(root, "UpgradeTabHost");
@@ -78,14 +61,19 @@ namespace Host.Scenes
 				HostApp.Set(tab.TabController, "tabHost", tabHost);
 			}
 
-			BuyButton buyCoins = Button(root, "BuyCoinsButton").AddComponent<BuyButton>();
-			HostApp.Set(buyCoins, "popupType", PopupType.Shop);
-			HostApp.Set(buyCoins, "buyUnit", BuyUnit.Coins);
-			HostApp.Set(buyCoins, "tabHost", tabHost);
-			BuyButton buyGems = Button(root, "BuyGemsButton").AddComponent<BuyButton>();
-			HostApp.Set(buyGems, "popupType", PopupType.Shop);
-			HostApp.Set(buyGems, "buyUnit", BuyUnit.Gems);
-			HostApp.Set(buyGems, "tabHost", tabHost);
+			ShopButton(root, "BuyCoinsButton", BuyUnit.Coins, tabHost);
+			ShopButton(root, "BuyGemsButton", BuyUnit.Gems, tabHost);
+		}
+
+		/// <summary>
+		/// A BuyButton opening the shop on the packages of that unit.
+		/// </summary>
+		static void ShopButton(GameObject root, string name, BuyUnit unit, UITabHost tabHost)
+		{
+			BuyButton buy = Button(root, name).AddComponent<BuyButton>();
+			HostApp.Set(buy, "popupType", PopupType.Shop);
+			HostApp.Set(buy, "buyUnit", unit);
+			HostApp.Set(buy, "tabHost", tabHost);
 		}
 
 		/// <summary>
@@ -100,17 +88,13 @@ namespace Host.Scenes
 			tabObject.AddComponent<UIButton>();
 			UITab tab = tabObject.AddComponent<UITab>();
 
-			GameObject panelObject = Child(hostObject, name + "Panel");
-			UIPanel panel = panelObject.AddComponent<UIPanel>();
-			panelObject.AddComponent<UIDraggablePanel>();
-			UITable table = Child(panelObject, name + "Table").AddComponent<UITable>();
-			table.columns = 1;
+			UITable table = DragTable(hostObject, name + "Panel", name + "Table", 1);
 
 			T controller = tabObject.AddComponent<T>();
 			HostApp.Set(controller, "tabIcon", tabIcon);
 			HostApp.Set(controller, "tabLabel", tabLabel);
 			HostApp.Set(controller, "addTarget", table);
-			HostApp.Set(tab, "panel", panel);
+			HostApp.Set(tab, "panel", table.transform.parent.GetComponent<UIPanel>());
 			tab.TabController = controller;
 			return tab;
 		}

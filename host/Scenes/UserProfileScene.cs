@@ -1,4 +1,5 @@
 using UnityEngine;
+using static SceneKit;
 
 namespace Host.Scenes
 {
@@ -19,15 +20,12 @@ namespace Host.Scenes
 			Runtime.RegisterScene(Scene.UserProfile.ToString(), Build);
 		}
 
-		static GameObject Child(GameObject parent, string name)
+		/// <summary>
+		/// A tappable child with its "Background" sprite.
+		/// </summary>
+		static GameObject BackedButton(GameObject parent, string name)
 		{
-			return InitSceneScene.Child(parent, name);
-		}
-
-		static GameObject Button(GameObject parent, string name)
-		{
-			GameObject button = Child(parent, name);
-			button.AddComponent<BoxCollider>();
+			GameObject button = Button(parent, name);
 			Child(button, "Background").AddComponent<UISprite>();
 			return button;
 		}
@@ -45,7 +43,7 @@ namespace Host.Scenes
 				heroes[i].transform.localPosition = new Vector3(i == 0 ? 0f : (i == 1 ? 250f : -250f), 0f, 0f);
 				heroes[i].gameObject.AddComponent<TweenPosition>().duration = 0.3f;
 
-				GameObject select = Button(panelObject, "Hero" + (i + 1) + "Button");
+				GameObject select = BackedButton(panelObject, "Hero" + (i + 1) + "Button");
 				SelectHeroButton selectButton = select.AddComponent<SelectHeroButton>();
 				selectButton.summonIndex = i;
 				selectButton.userProfilePanel = panel;
@@ -53,15 +51,15 @@ namespace Host.Scenes
 			}
 			HostApp.Set(panel, "heroImages", heroes);
 
-			GameObject back = Button(panelObject, "BackButton");
+			GameObject back = BackedButton(panelObject, "BackButton");
 			back.AddComponent<BackButton>();
-			GameObject next = Button(panelObject, "ContinueButton");
+			GameObject next = BackedButton(panelObject, "ContinueButton");
 			next.AddComponent<ContinueButton>();
-			GameObject reset = Button(panelObject, "ResetButton");
+			GameObject reset = BackedButton(panelObject, "ResetButton");
 			HostApp.Set(reset.AddComponent<ResetButton>(), "userProfielPanel", panel);
-			GameObject left = Button(panelObject, "LeftArrow");
+			GameObject left = BackedButton(panelObject, "LeftArrow");
 			left.AddComponent<UIButtonEventDispatcher>();
-			GameObject right = Button(panelObject, "RightArrow");
+			GameObject right = BackedButton(panelObject, "RightArrow");
 			right.AddComponent<UIButtonEventDispatcher>();
 			HostApp.Set(panel, "backButton", back);
 			HostApp.Set(panel, "continueButton", next);
@@ -81,9 +79,7 @@ namespace Host.Scenes
 			}
 			HostApp.Set(panel, "statusSpriteObject", rows);
 
-			CoinInfo coins = Child(root, "CoinInfo").AddComponent<CoinInfo>();
-			coins.CoinText = Child(coins.gameObject, "CoinText").AddComponent<UILabel>();
-			coins.GemText = Child(coins.gameObject, "GemText").AddComponent<UILabel>();
+			Counters(root);
 		}
 	}
 }
