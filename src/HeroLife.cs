@@ -53,8 +53,8 @@ public class HeroLife : MonoBehaviour
         }
         else
         {
-            // The enemy bar only gets a hero in PVP modes; otherwise hero stays unset, and Update
-            // needs it.
+            // The enemy bar only gets a hero in PVP modes; otherwise it has none to show and turns
+            // itself off (Update needs the hero).
             if (userProfile.GameMode == GamePlayMode.PVP || userProfile.GameMode == GamePlayMode.FakePVP)
             {
                 this.name.text = Manager.UserProfileManager.EnemyProfile.PlayerName;
@@ -64,6 +64,7 @@ public class HeroLife : MonoBehaviour
             else
             {
                 name.text = string.Empty;
+                this.gameObject.SetActive(false);
             }
         }
 

@@ -6,6 +6,8 @@ using System.Collections;
 /// Definition's attributes (Title, Message or the energy warning's TimeRemain, PopupIcon, OKButtonLabel, CancelButtonLabel,
 /// OKButtonVisible, CancelButtonVisible, CloseButtonVisible). A button shows when it has a label
 /// or its Visible attribute says true; Close shows unless CloseButtonVisible says false.
+/// The pause popup's RestartButtonLabel and ExitButtonLabel get no button: PopupResponse has no
+/// answer for them and PauseButton.PauseResponse resumes on every answer.
 /// </summary>
 public class MessagePopup : PopupController {
 	[SerializeField]

@@ -1,8 +1,8 @@
 using System.Collections;
 
 /// <summary>
-/// Store packages (Resources/Data/Packages.xml); packageType is a PackageType name. The Muneris
-/// store stand-in takes its product data from here too.
+/// Store packages (Resources/Data/Packages.xml); packageType is a PackageType name. The host gives
+/// the Muneris store stand-in its product data from these packages, as the store's catalogue.
 /// </summary>
 public class PackageConfiguration : Configuration
 {

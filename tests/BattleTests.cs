@@ -136,6 +136,23 @@ public class BattleTests : GameTest
 		AssertNoScriptErrors();
 	}
 
+	[Fact]
+	public void SummonedUnitFightsByItselfHitsForDamageLessDefenceAndFallsAtZeroHp()
+	{
+		Enter();
+		Units.SummonedHero.TriggerFreezeUnit(true);            // the fight is the unit's alone
+		MPGenerator.PlayerMP = 20;
+		Click("Summon01");
+		Character soldier = Units.GetUnits(UnitOwner.Player).Last();
+		Assert.Equal("S01_Soldier", soldier.unitDef.Key);
+		Character ogre = Spawn("E04_Ogre", soldier.transform.position.x + 4);
+		StepUntil(() => ogre.Hp < ogre.MaxHp, 300);            // both walk until in range
+		Assert.Equal(400f - (8f - 3f), ogre.Hp);               // Soldier level 1: damage 8; Ogre: defence 3
+		StepUntil(() => soldier == null, 600);                 // the Ogre's 25 a blow: 80 HP last 4 blows
+		Assert.DoesNotContain(soldier, Units.GetUnits(UnitOwner.Player));
+		AssertNoScriptErrors();
+	}
+
 	static void Hold(string button, bool press)
 	{
 		GameObject.Find(button).SendMessage("OnPress", press, SendMessageOptions.DontRequireReceiver);
@@ -192,6 +209,26 @@ public class BattleTests : GameTest
 		Click("ItemButton01");
 		Assert.Equal(hp, hero.Hp);
 		Assert.Equal(0, P.InGameItemQty["CI01_HealPotion"]);
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
+	public void FreezePotionHoldsTheFoesForItsSecondsThenTheyWalkAgain()
+	{
+		StartGame();
+		P.InGameItemQty["CI03_FreezePotion"] = 1;
+		P.CurrentDungeon = 1;
+		P.CurrentStage = 1;
+		Load(Scene.GamePlay, 2);
+		Character goblin = Spawn("E01_Goblin", 20);
+		Click(UnityEngine.Object.FindObjectsOfType(typeof(SlotItemButton)).Cast<SlotItemButton>()
+			.Single(s => s.ItemKey == "CI03_FreezePotion").gameObject);
+		float x = goblin.transform.position.x;
+		Seconds(2.8f);
+		Assert.Equal(x, goblin.transform.position.x);         // affectedValue 3 s
+		Assert.Equal(0, P.InGameItemQty["CI03_FreezePotion"]);
+		Seconds(0.5f);
+		Assert.True(goblin.transform.position.x < x);
 		AssertNoScriptErrors();
 	}
 
@@ -318,29 +355,29 @@ public class BattleTests : GameTest
 	}
 
 	[Fact]
-	public void LoseWhenTheHeroFallsProgressStays()
+	public void LoseWhenTheHeroOrTheHomePortalFallsProgressStays()
 	{
-		Enter(1, 1);
+		StartGame();
 		int coins = P.Coins;
-		Core.GetComponent<ItemManager>().CollectedCoin = 30;
-		Units.SummonedHero.TakeDamage(100000);
-		Step();
-		Assert.Equal(PlayerWinLose.Lose, Level.PlayerWinLose);
-		Seconds(2f);
-		Assert.Equal("Defeat", Popup("Title"));
-		Assert.Equal(1, P.CurrentStage);
-		Assert.Equal(coins, P.Coins);
+		foreach (bool heroFalls in new[] { true, false })
+		{
+			P.CurrentDungeon = 1;
+			P.CurrentStage = 1;
+			Load(Scene.GamePlay, 2);
+			Core.GetComponent<ItemManager>().CollectedCoin = 30;
+			(heroFalls ? Units.SummonedHero : Units.HomePortal).TakeDamage(100000);
+			Step();
+			Assert.Equal(PlayerWinLose.Lose, Level.PlayerWinLose);
+			Seconds(2f);
+			Assert.Equal("Defeat", Popup("Title"));
+			Assert.Equal(1, P.CurrentStage);
+			Assert.Equal(coins, P.Coins);
+			Manager.PopupManager.HideLastPopup();
+			Step(30);
+			Assert.NotEqual("Defeat", Popup("Title"));
+		}
 		Relaunch();
 		Assert.Equal(1, P.LevelProgress[1]);
-	}
-
-	[Fact]
-	public void LoseWhenTheHomePortalFalls()
-	{
-		Enter(1, 1);
-		Units.HomePortal.TakeDamage(100000);
-		Step();
-		Assert.Equal(PlayerWinLose.Lose, Level.PlayerWinLose);
 	}
 
 	[Fact]
@@ -466,6 +503,16 @@ public class BattleTests : GameTest
 		Assert.Equal(coins + 530, P.Coins);
 		Assert.Equal(gems, P.Gems);
 		Assert.InRange((DateTime.Now - P.BonusStageLastPlayedTime[0]).TotalMinutes, 0, 1);   // its cooldown runs
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
+	public void PveEnemyLifeBarTurnsItselfOffWithoutAnEnemyHero()
+	{
+		Enter();
+		Assert.Null(GameObject.Find("EnemyLife"));
+		Assert.NotNull(GameObject.Find("PlayerLife"));
+		Seconds(1f);
 		AssertNoScriptErrors();
 	}
 }

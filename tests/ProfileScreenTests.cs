@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -18,17 +17,12 @@ public class ProfileScreenTests : GameTest
 	}
 
 	/// <summary>
-	/// Steps until the level after the loading screen is in and returns its name, or, when that
-	/// level is not in the build (yet), the name the engine's load refused.
+	/// Steps until the level after the loading screen is in and returns its name.
 	/// </summary>
 	string Arrive()
 	{
-		string log = Log(() =>
-		{
-			for (int i = 0; i < 30 && (Application.loadedLevelName == "Loading" || Application.loadedLevelName == "UserProfile"); i++) Step();
-		});
-		Match refused = Regex.Match(log, "Level '(\\w+)' \\(-1\\) couldn't be loaded");
-		return refused.Success ? refused.Groups[1].Value : Application.loadedLevelName;
+		for (int i = 0; i < 30 && (Application.loadedLevelName == "Loading" || Application.loadedLevelName == "UserProfile"); i++) Step();
+		return Application.loadedLevelName;
 	}
 
 	static int[] LitStatusIcons()

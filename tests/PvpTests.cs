@@ -143,7 +143,7 @@ public class PvpTests : GameTest
 	}
 
 	[Fact]
-	public void MPUpgradeByHostAppliesHereAndTellsClientAndClientsRequestIsAnsweredUpgraded()
+	public void MPUpgradeByHostAndByClientIsAppliedOnBothSides()
 	{
 		EnterBattle(host: true);
 		StartMatch();
@@ -166,33 +166,21 @@ public class PvpTests : GameTest
 		MPData data = (MPData)answer[ParamKeyUpgradeMP.MPDataSyncData];
 		Assert.Equal(1, data.CurrentMPLevel);
 		Assert.Equal(45.0, data.Capacity);
-		AssertNoScriptErrors();
-	}
 
-	[Fact]
-	public void MPUpgradeByClientWaitsForTheHostsAnswerThenApplies()
-	{
+		// The game as the client of a new match: its ask waits for the host, whose answer (the one
+		// the host side above made) applies here, and the host's own upgrade shows on the enemy hero.
+		received.Clear();
 		EnterBattle(host: false);
 		StartMatch();
 		Click("PopCorn");
 		Assert.False((bool)Got(CustomRequest.UpgradeMP)[ParamKeyUpgradeMP.IsHostUpgrade]);
 		Assert.Equal(0, Generator.CurrentMPLevel);               // only the host upgrades
-
-		// The host's answer, as MPGenerator makes it: the request with the result and the data.
-		MPData upgraded = new MPData { CurrentMPLevel = 1, CurrentMP = 2f, GenMPRate = 3, RequireMP = 30, Capacity = 45 };
-		Hashtable answer = Message(CustomResponse.UpgradeMP);
-		answer[ParamKeyUpgradeMP.IsHostUpgrade] = true;
-		answer[ParamKeyUpgradeMP.MPDataSyncData] = upgraded;
 		peer.SendCustomEvent(0, answer);
 		Step(2);
 		Assert.Equal(1, Generator.CurrentMPLevel);
 		Assert.Equal(45.0, Generator.Capacity);
 		Assert.Equal("2", Find("PopCorn").transform.Find("PopCornLv").GetComponent<UILabel>().text);
-
-		// The host's own upgrade shows on the enemy hero here.
-		Hashtable hostUpgraded = Message(CustomRequest.UpgradeMP);
-		hostUpgraded.Add(ParamKeyUpgradeMP.IsHostUpgrade, true);
-		peer.SendCustomEvent(0, hostUpgraded);
+		peer.SendCustomEvent(0, told);
 		Step(2);
 		Assert.NotNull(Units.SummonedEnemyHero.transform.Find("LevelUpEffect(Clone)"));
 		AssertNoScriptErrors();

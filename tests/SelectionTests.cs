@@ -103,13 +103,18 @@ public class SelectionTests : GameTest
 	}
 
 	[Fact]
-	public void SkillAndItemTabsKeepTheirLimits()
+	public void SkillAndItemTabsKeepTheirLimitsAndNextSavesThem()
 	{
-		Open();
+		StartGame();
+		P.SPLevel["HEROSP02"] = Manager.SpConfig.GetSpecificLevel("HEROSP02", 1);   // a second skill owned
+		Load(Scene.SelectionMenu, 2);
 		Click("NextButton");
 		Assert.Equal(P.SpSlotLimit, Slots.Count);
 		Assert.Equal(new[] { "HEROSP01", null }, SlotKeys);
 		Assert.True(Cell("HEROSP01").IsLocked);
+		Click(Cell("HEROSP02").gameObject);
+		Assert.Equal(new[] { "HEROSP01", "HEROSP02" }, SlotKeys);
+		Assert.All(Cells(), c => Assert.True(c.IsLocked));
 
 		Click("NextButton");
 		Assert.Equal("Select Item", Title);
@@ -118,6 +123,11 @@ public class SelectionTests : GameTest
 		Assert.Equal(new[] { "CI09_LuckyPotion" }, SlotKeys);
 		Assert.All(Cells(), c => Assert.True(c.IsLocked));      // full: nothing more to pick
 		Assert.Equal("x 0", Cell("CI10_PowerPotion").transform.Find("Value").GetComponent<UILabel>().text);
+
+		Click("NextButton");                                    // on to the battle; a new launch first
+		Relaunch();
+		Assert.Equal(new List<string> { "HEROSP01", "HEROSP02" }, P.SelectedSP);
+		Assert.Equal(new List<string> { "CI09_LuckyPotion" }, P.ActivatedItem);
 	}
 
 	[Fact]
@@ -143,7 +153,7 @@ public class SelectionTests : GameTest
 		Click("NextButton");
 		Click("NextButton");
 		Assert.Equal("SelectionMenu", Application.loadedLevelName);
-		Assert.True(Manager.PopupManager.IsShowing);
+		Assert.Equal(new[] { "WarnEP(Clone)" }, Manager.PopupManager.GetComponentsInChildren<PopupController>().Select(p => p.name));
 
 		Manager.PopupManager.HideLastPopup();
 		ep.Energy = 3;

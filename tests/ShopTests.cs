@@ -40,39 +40,15 @@ public class ShopTests : GameTest
 		Step(15);
 	}
 
-	// The store's product data, as the store's side would hold it for the game's packages.
-	static IEnumerable<ProductPackage> Products()
-	{
-		foreach (PackageConfiguration.PackageType type in Enum.GetValues(typeof(PackageConfiguration.PackageType)))
-			foreach (Definition def in Manager.PackageConfig.GetPackageListByType(type))
-			{
-				List<ProductPackageBundle> bundles = new List<ProductPackageBundle>();
-				string unit = def.GetAttributeValue("unitType");
-				if (unit == "Gems") bundles.Add(new ProductPackageBundle(new Product("gems"), int.Parse(def.GetAttributeValue("quantity"))));
-				if (unit == "Coins") bundles.Add(new ProductPackageBundle(new Product("cookies"), int.Parse(def.GetAttributeValue("quantity"))));
-				if (unit == "Both")
-				{
-					bundles.Add(new ProductPackageBundle(new Product("cookies"), int.Parse(def.GetAttributeValue("qtyCoins"))));
-					bundles.Add(new ProductPackageBundle(new Product("gems"), int.Parse(def.GetAttributeValue("qtyGems"))));
-				}
-				yield return new ProductPackage(def.Key, def.Key, def.GetAttributeValue("price"), bundles);
-			}
-	}
-
 	// Buys the package with the store answering paid.
 	void BuyPaid(ShopPackage package)
 	{
 		try
 		{
 			VirtualStore.AnswerPaidForTests(true);
-			VirtualStore.SetProductPackages(Products());
 			Assert.True(Click(package.gameObject));
 		}
-		finally
-		{
-			VirtualStore.AnswerPaidForTests(false);
-			VirtualStore.SetProductPackages(new ProductPackage[0]);
-		}
+		finally { VirtualStore.AnswerPaidForTests(false); }
 	}
 
 	[Fact]

@@ -117,6 +117,17 @@ public class UpgradeTests : GameTest
 		Click(Row<UpgradeSupportButton>("SupportTable", "mpGeneratorLevel").gameObject);
 		Assert.Equal(mp + 1, P.MPLevel);
 		Assert.Empty(Runtime.Exceptions);
+
+		coins = P.Coins;
+		Relaunch();                             // all of it was saved
+		Assert.Equal("1", P.AllAutoHeroLevel[auto].LevelNum);
+		Assert.Equal((skillLevel + 1).ToString(), P.SPLevel[skill].LevelNum);
+		Assert.Equal("1", P.AllArmyLevel["EN02_Catapult"].LevelNum);
+		Assert.Equal("2", P.GetCurrectLevel(Manager.EnvUnitConfig, Manager.EnvUnitConfig.BaseDef.Key).LevelNum);
+		Assert.Equal(slots + 1, P.SpSlotLimit);
+		Assert.Equal(summon + 1, P.SummonLimit);
+		Assert.Equal(mp + 1, P.MPLevel);
+		Assert.Equal(coins, P.Coins);
 	}
 
 	[Fact]
@@ -193,7 +204,7 @@ public class UpgradeTests : GameTest
 		Click("ContinueButton");
 		Step(5);
 		Assert.Equal("UpgradeMenu", Application.loadedLevelName);
-		Assert.True(Manager.PopupManager.IsShowing);
+		Assert.Equal(new[] { "WarnEP(Clone)" }, Manager.PopupManager.GetComponentsInChildren<PopupController>().Select(p => p.name));
 
 		Manager.PopupManager.HideLastPopup();
 		Manager.EnergyControl.GetEPProfile(P.HeroKey).Energy = 5;

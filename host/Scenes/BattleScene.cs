@@ -63,8 +63,6 @@ namespace Host.Scenes
 		/// </summary>
 		public static GameObject BuildBattle()
 		{
-			GamePlayMode mode = Manager.UserProfileManager.GetSelectedProfile().GameMode;
-
 			new GameObject("Timer").AddComponent<GameTimer>();
 			StageBG("StageBG");
 			StageBG("StageBGPVP");
@@ -108,9 +106,7 @@ namespace Host.Scenes
 			BuildItemPanel(ui);
 			BuildPause(ui);
 			BuildLife(ui, "PlayerLife", true);
-			GameObject enemyLife = BuildLife(ui, "EnemyLife", false);
-			// The enemy bar needs an enemy hero, which only PVP has.
-			enemyLife.SetActive(mode != GamePlayMode.PVE);
+			BuildLife(ui, "EnemyLife", false);
 			unitManager.progressBar = BuildProgressBar(ui);
 			return core;
 		}

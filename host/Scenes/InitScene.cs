@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using Muneris.VirtualStore;
 using UnityEngine;
 using static SceneKit;
 
@@ -61,7 +63,7 @@ namespace Host.Scenes
 			config.AddComponent<SpecialAttackConfiguration>();
 			config.AddComponent<ItemConfiguration>();
 			config.AddComponent<DungeonConfiguration>();
-			config.AddComponent<PackageConfiguration>();
+			StockStore(config.AddComponent<PackageConfiguration>());
 			config.AddComponent<GiftConfiguration>();
 			config.AddComponent<TutorialConfiguration>();
 			config.AddComponent<AchievementConfiguration>();
@@ -78,6 +80,27 @@ namespace Host.Scenes
 			root.AddComponent<M3Wrapper>();
 			root.AddComponent<Manager>();
 			return root;
+		}
+
+		/// <summary>
+		/// The store's side, as its server's catalogue: the Muneris store gets a product package for
+		/// each package of the package configuration (id and price; "gems" and/or "cookies" by unitType).
+		/// </summary>
+		static void StockStore(PackageConfiguration config)
+		{
+			List<ProductPackage> packages = new List<ProductPackage>();
+			foreach (PackageConfiguration.PackageType type in Enum.GetValues(typeof(PackageConfiguration.PackageType)))
+				foreach (Definition def in config.GetPackageListByType(type))
+				{
+					string unit = def.GetAttributeValue("unitType");
+					List<ProductPackageBundle> bundles = new List<ProductPackageBundle>();
+					if (unit == "Coins" || unit == "Both")
+						bundles.Add(new ProductPackageBundle(new Product("cookies"), int.Parse(def.GetAttributeValue(unit == "Both" ? "qtyCoins" : "quantity"))));
+					if (unit == "Gems" || unit == "Both")
+						bundles.Add(new ProductPackageBundle(new Product("gems"), int.Parse(def.GetAttributeValue(unit == "Both" ? "qtyGems" : "quantity"))));
+					packages.Add(new ProductPackage(def.Key, def.Key, def.GetAttributeValue("price"), bundles));
+				}
+			VirtualStore.SetProductPackages(packages);
 		}
 
 		/// <summary>
