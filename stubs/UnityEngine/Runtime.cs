@@ -64,8 +64,16 @@ namespace UnityEngine
         /// request. Registrations and built prefabs stay.</summary>
         public static void Reset()
         {
-            foreach (GameObject g in sceneObjects.ToArray()) if (g.tr.mParent == null) DestroyNow(g);
-            sceneObjects.Clear();
+            // OnDisable/OnDestroy handlers may make objects again (a lazy getter loading the Manager prefab): those
+            // go too, as a new process has none; after a few rounds the rest go without their handlers.
+            for (int round = 0; sceneObjects.Count > 0; round++)
+                foreach (GameObject g in sceneObjects.ToArray())
+                {
+                    if (round < 5) { if (g.tr.mParent == null) DestroyNow(g); continue; }
+                    foreach (Component c in g.comps) Forget(c);
+                    g.destroyed = true;
+                    sceneObjects.Remove(g);
+                }
             behaviours.Clear();
             destroyQueue.Clear();
             asyncLoads.Clear();
