@@ -23,9 +23,14 @@ public class LevelConfiguration : Configuration
         return base.GetDefinitionByInternalKey(key) as LevelDefinition;
     }
 
-    /// <summary>Stage <paramref name="stage"/> (1-based) of a dungeon, or of the bonus map -10.</summary>
+    /// <summary>
+    /// Stage <paramref name="stage"/> (1-based) of a dungeon, or of the bonus map -10. The last
+    /// dungeon has no next one: past its end (its progress once the game is ended) is its last stage.
+    /// </summary>
     public LevelDefinition GetLevel(int dungeon, int stage)
     {
+        if (dungeon == Manager.DungeonConfig.GetTotalDungeons())
+            stage = System.Math.Min(stage, Manager.DungeonConfig.GetTotalStages(dungeon));
         return GetDefinitionByInternalKey(LevelKey(Manager.DungeonConfig.GetStageLevel(dungeon, stage)));
     }
 

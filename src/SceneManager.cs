@@ -154,8 +154,9 @@ public class SceneManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The scene left is kept for OnClickBack; going to a scene visited before drops what came after
-	/// it, so back never leads forward again.
+	/// The scene left is kept for OnClickBack (a battle or the ending is never gone back to, so the
+	/// map after the opening battle goes back to the hero profile); going to a scene visited before
+	/// drops what came after it, so back never leads forward again.
 	/// </summary>
 	private void Remember(Scene next) {
 		int index = history.IndexOf(next);
@@ -164,7 +165,7 @@ public class SceneManager : MonoBehaviour {
 			return;
 		}
 		Scene scene;
-		if (IsScene(Application.loadedLevelName, out scene) && scene != next) {
+		if (IsScene(Application.loadedLevelName, out scene) && scene != next && (scene < Scene.GamePlay || scene > Scene.OP_Hero3)) {
 			history.Add(scene);
 		}
 	}
