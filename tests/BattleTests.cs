@@ -351,6 +351,7 @@ public class BattleTests : GameTest
 		Assert.False(Find("Hero2").GetComponent<Renderer>().enabled);
 		Click("ContinueButton");
 		StepUntil(() => Application.loadedLevelName == Scene.MapSelection.ToString(), 300);
+		Step(3);                                        // the ended game's map reads its last stage
 		AssertNoScriptErrors();
 	}
 

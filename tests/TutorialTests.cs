@@ -195,6 +195,8 @@ public class TutorialTests : GameTest
 		StepUntil(() => Application.loadedLevelName == "MapSelection");
 		Assert.Equal(1, P.CurrentDungeon);             // the tutorial is no stage: progress stays
 		Assert.Equal(1, P.CurrentStage);
+		Assert.True(Click("BackButton"));               // back from the map skips the passed battle
+		StepUntil(() => Application.loadedLevelName == "UserProfile");
 
 		Relaunch();
 		Continue(1);
