@@ -9,17 +9,13 @@ namespace AnimationOrTween
 
 public class ActiveAnimation : MonoBehaviour
 {
-	Animation mAnim;
-	AnimationOrTween.Direction mDirection;
-
-	/// <summary>Plays anim in the given direction; returns the ActiveAnimation that drives it (null without anim).</summary>
+	/// <summary>Plays anim (the stand-in's Animation has no clips, so the direction changes nothing); returns the
+	/// ActiveAnimation that drives it (null without anim).</summary>
 	public static ActiveAnimation Play(Animation anim, AnimationOrTween.Direction playDirection)
 	{
 		if (anim == null) return null;
 		ActiveAnimation aa = anim.GetComponent<ActiveAnimation>();
 		if (aa == null) aa = anim.gameObject.AddComponent<ActiveAnimation>();
-		aa.mAnim = anim;
-		aa.mDirection = playDirection;
 		aa.enabled = true;
 		anim.enabled = true;
 		anim.Play();

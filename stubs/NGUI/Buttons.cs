@@ -39,9 +39,7 @@ public class UIImageButton : MonoBehaviour
 
 public class UIButton : MonoBehaviour
 {
-	/// <summary>Object whose widget is coloured; this object when not set.</summary>
-	public GameObject tweenTarget;
-	public Color disabledColor = new Color(0.5f, 0.5f, 0.5f, 1f);
+	static readonly Color disabledColor = new Color(0.5f, 0.5f, 0.5f, 1f);
 
 	UIWidget mWidget;
 	Color mDefaultColor;
@@ -69,8 +67,7 @@ public class UIButton : MonoBehaviour
 	{
 		if (mInit) return;
 		mInit = true;
-		if (tweenTarget == null) tweenTarget = gameObject;
-		mWidget = tweenTarget.GetComponentInChildren<UIWidget>();
+		mWidget = GetComponentInChildren<UIWidget>();
 		mDefaultColor = mWidget != null ? mWidget.color : Color.white;
 	}
 }

@@ -18,9 +18,6 @@ public static class NGUITools
 	/// <summary>The object's path from its root, e.g. "UI Root/Panel/Button".</summary>
 	public static string GetHierarchy(GameObject obj)
 	{
-		if (obj == null) return "";
-		string path = obj.name;
-		for (Transform t = obj.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
-		return path;
+		return obj == null ? "" : Runtime.PathOf(obj);
 	}
 }

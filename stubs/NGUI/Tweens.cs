@@ -9,7 +9,7 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-	public enum Style { Once, Loop, PingPong }
+	public enum Style { Once, PingPong }
 
 	public Style style = Style.Once;
 	public float duration = 1f;
@@ -24,12 +24,7 @@ public abstract class UITweener : MonoBehaviour
 		float delta = Time.unscaledDeltaTime;
 		mFactor += (duration > 0f ? delta / duration : 1f) * mDirection;
 		bool finished = false;
-		if (style == Style.Loop)
-		{
-			if (mFactor > 1f) mFactor -= (float)Math.Floor(mFactor);
-			else if (mFactor < 0f) mFactor -= (float)Math.Floor(mFactor);
-		}
-		else if (style == Style.PingPong)
+		if (style == Style.PingPong)
 		{
 			if (mFactor > 1f) { mFactor = 2f - mFactor; mDirection = -mDirection; }
 			else if (mFactor < 0f) { mFactor = -mFactor; mDirection = -mDirection; }
@@ -133,9 +128,7 @@ public class TweenColor : UITweener
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
 		UIWidget widget = GetComponent<UIWidget>();
-		if (widget != null)
-			widget.color = new Color(from.r + (to.r - from.r) * factor, from.g + (to.g - from.g) * factor,
-				from.b + (to.b - from.b) * factor, from.a + (to.a - from.a) * factor);
+		if (widget != null) widget.color = Color.Lerp(from, to, factor);
 	}
 }
 
@@ -151,7 +144,7 @@ public class TweenAlpha : UITweener
 		if (widget != null)
 		{
 			Color c = widget.color;
-			widget.color = new Color(c.r, c.g, c.b, from + (to - from) * factor);
+			widget.color = new Color(c.r, c.g, c.b, Mathf.Lerp(from, to, factor));
 		}
 	}
 }

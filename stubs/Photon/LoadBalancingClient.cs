@@ -1,7 +1,7 @@
 // Stand-in for Photon LoadBalancing's LoadBalancingClient (ExitGames.Client.Photon.LoadBalancing).
 // The server is in-process: clients of this process meet in rooms by name. Operations apply at once
 // and return false where the server would refuse them; the client's own state changes are reported at
-// once through OnStateChanged. What other clients cause (their events, joins, leaves) is queued for
+// once through OnStateChanged. What other clients cause (their events, leaves) is queued for
 // this client and delivered when it calls Service(), as Photon dispatches incoming messages.
 //   client.Connect(); client.OpJoinOrCreateRoom("room", 2);
 //   client.OpRaiseEvent(code, hashtable, true);  // reaches the others' OnEvent(code, copy, senderId)
@@ -25,7 +25,6 @@ namespace ExitGames.Client.Photon.LoadBalancing
 
 		public event Action<ClientState> OnStateChanged;
 		public event Action<byte, Hashtable, int> OnEvent;      // event code, data, sender's actor number
-		public event Action<Player> OnPlayerJoined;
 		public event Action<Player> OnPlayerLeft;
 
 		public bool IsMasterClient
@@ -105,10 +104,7 @@ namespace ExitGames.Client.Photon.LoadBalancing
 			if (room.MaxPlayers > 0 && room.PlayerCount >= room.MaxPlayers)
 				return false;
 			LocalPlayer = new Player(++room.lastActorId, PlayerName);
-			Player joined = LocalPlayer;
-			foreach (LoadBalancingClient other in room.clients)
-				other.Post(() => { if (other.OnPlayerJoined != null) other.OnPlayerJoined(joined); });
-			room.Players[joined.ID] = joined;
+			room.Players[LocalPlayer.ID] = LocalPlayer;
 			room.clients.Add(this);
 			CurrentRoom = room;
 			SetState(ClientState.Joined);

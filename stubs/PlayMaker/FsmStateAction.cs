@@ -1,6 +1,6 @@
 // Stand-in for PlayMaker's FsmStateAction (HutongGames.PlayMaker), the base of the actions in src/.
 // To run an action as PlayMaker would: action.Enter(ownerGameObject) puts it on the owner's PlayMakerFSM
-// (added if missing): Owner and Fsm are set, OnEnter runs, then OnUpdate each frame until Finish().
+// (added if missing): Fsm is set, OnEnter runs, then OnUpdate each frame until the state is left (ExitActions).
 using UnityEngine;
 
 namespace HutongGames.PlayMaker
@@ -8,19 +8,12 @@ namespace HutongGames.PlayMaker
 	public abstract class FsmStateAction
 	{
 		public Fsm Fsm { get; internal set; }
-		public GameObject Owner { get { return Fsm == null ? null : Fsm.GameObject; } }
-		public bool Finished { get; internal set; }
 
 		public virtual void Reset() { }
 		public virtual void OnEnter() { }
 		public virtual void OnUpdate() { }
 		public virtual void OnFixedUpdate() { }
 		public virtual void OnExit() { }
-
-		public void Finish()
-		{
-			Finished = true;
-		}
 
 		public void Enter(GameObject owner)
 		{

@@ -2,7 +2,7 @@
 // It keeps the FSM's named variables, logs and keeps the events sent to it (SentEvents), and runs the
 // actions that host/ or a test enters as PlayMaker would: EnterAction (or FsmStateAction.Enter) calls
 // OnEnter, then this component calls OnUpdate (and OnFixedUpdate in the fixed step) on each entered
-// action every frame until it calls Finish().
+// action every frame (the game's actions never finish).
 // ExitActions calls OnExit on the entered actions (what PlayMaker does when the state is left).
 // ActiveStateName is set by host/tests, since no graph changes it.
 using System.Collections.Generic;
@@ -32,7 +32,6 @@ public class PlayMakerFSM : MonoBehaviour
 	public void EnterAction(FsmStateAction action)
 	{
 		action.Fsm = Fsm;
-		action.Finished = false;
 		entered.Add(action);
 		action.OnEnter();
 	}
@@ -48,14 +47,12 @@ public class PlayMakerFSM : MonoBehaviour
 	void FixedUpdate()
 	{
 		foreach (FsmStateAction action in entered.ToArray())
-			if (!action.Finished)
-				action.OnFixedUpdate();
+			action.OnFixedUpdate();
 	}
 
 	void Update()
 	{
 		foreach (FsmStateAction action in entered.ToArray())
-			if (!action.Finished)
-				action.OnUpdate();
+			action.OnUpdate();
 	}
 }

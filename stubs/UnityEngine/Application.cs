@@ -13,7 +13,6 @@ namespace UnityEngine
         public static bool genuine { get { return false; } }
 
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
         public static bool runInBackground { get; set; }
         public static string loadedLevelName { get; internal set; } = "";
 
@@ -52,8 +51,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; internal set; } = 960;
-        public static int height { get; internal set; } = 640;
+        public static int width { get; } = 960;
+        public static int height { get; } = 640;
     }
 
     /// <summary>Immediate-mode GUI: draws nothing; buttons are never pressed.</summary>

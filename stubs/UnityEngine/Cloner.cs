@@ -19,8 +19,6 @@ namespace UnityEngine
         {
             GameObject clone = new GameObject(source.name);
             clone.activeSelfFlag = source.activeSelfFlag;
-            clone.tag = source.tag;
-            clone.layer = source.layer;
             map[source] = clone;
             map[source.tr] = clone.tr;
             clone.tr.mLocalPosition = source.tr.mLocalPosition;
@@ -46,31 +44,35 @@ namespace UnityEngine
         internal static void CopyFields(Component from, Component to, Dictionary<object, object> map)
         {
             if (from is Behaviour b) ((Behaviour)to).mEnabled = b.mEnabled;
-            CopyObjectFields(from, to, map, 0);
+            CopyFields(from, to, map, 0, true);
         }
 
         static bool EngineBase(Type t)
         {
-            return t == typeof(object) || t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour)
+            return t == typeof(object) || t == typeof(ValueType) || t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour)
                 || t == typeof(MonoBehaviour) || t == typeof(Transform);
         }
 
-        static void CopyObjectFields(object from, object to, Dictionary<object, object> map, int depth)
+        /// <summary>The serializable fields of a component (ofComponent) or of a [Serializable] class or struct: public and
+        /// [SerializeField] ones, and for a component class of the stubs assembly every one.</summary>
+        static void CopyFields(object from, object to, Dictionary<object, object> map, int depth, bool ofComponent)
         {
             for (Type t = from.GetType(); t != null && !EngineBase(t); t = t.BaseType)
             {
-                bool stub = t.Assembly == stubs;
+                bool all = ofComponent && t.Assembly == stubs;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsDefined(typeof(NonSerializedAttribute), false) || !Serializable(f.FieldType)) continue;
-                    if (!stub && (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)))) continue;
-                    object value = Copy(f.GetValue(from), f.FieldType, map, depth);
+                    if (!all && (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)))) continue;
+                    object value = Copy(f.GetValue(from), map, depth);
                     if (value != Skip) f.SetValue(to, value);
                 }
             }
         }
 
         static bool Plain(Type t) { return t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal); }
+
+        static bool EngineStruct(Type t) { return t.IsValueType && t.Namespace == "UnityEngine" && t.Assembly == stubs; }
 
         static bool Custom(Type t)
         {
@@ -83,11 +85,10 @@ namespace UnityEngine
             if (Plain(t) || typeof(Object).IsAssignableFrom(t)) return true;
             if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
-            if (t.IsValueType && t.Namespace == "UnityEngine" && t.Assembly == stubs) return true;
-            return Custom(t);
+            return EngineStruct(t) || Custom(t);
         }
 
-        static object Copy(object value, Type declared, Dictionary<object, object> map, int depth)
+        static object Copy(object value, Dictionary<object, object> map, int depth)
         {
             if (value == null) return null;
             if (value is Object o) return map.TryGetValue(o, out object mapped) ? mapped : o;
@@ -100,7 +101,7 @@ namespace UnityEngine
                 Array dst = Array.CreateInstance(t.GetElementType(), src.Length);
                 for (int i = 0; i < src.Length; i++)
                 {
-                    object e = Copy(src.GetValue(i), t.GetElementType(), map, depth + 1);
+                    object e = Copy(src.GetValue(i), map, depth + 1);
                     if (e != Skip) dst.SetValue(e, i);
                 }
                 return dst;
@@ -110,31 +111,18 @@ namespace UnityEngine
                 IList dst = (IList)Activator.CreateInstance(t);
                 foreach (object item in list)
                 {
-                    object e = Copy(item, t.GetGenericArguments()[0], map, depth + 1);
+                    object e = Copy(item, map, depth + 1);
                     dst.Add(e == Skip ? null : e);
                 }
                 return dst;
             }
-            if (t.IsValueType && t.Namespace == "UnityEngine" && t.Assembly == stubs) return value;
+            if (EngineStruct(t)) return value;
             if (!Custom(t)) return Skip;
-            object copy = t.IsValueType ? value : RuntimeHelpers.GetUninitializedObject(t);
-            if (!t.IsValueType && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
-                copy = Activator.CreateInstance(t, true);
-            CopyPlainFields(value, copy, map, depth + 1);
+            object copy = t.IsValueType ? value
+                : t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                    ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
+            CopyFields(value, copy, map, depth + 1, false);
             return copy;
-        }
-
-        /// <summary>A [Serializable] class or struct: its public and [SerializeField] fields.</summary>
-        static void CopyPlainFields(object from, object to, Dictionary<object, object> map, int depth)
-        {
-            for (Type t = from.GetType(); t != null && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || !Serializable(f.FieldType)) continue;
-                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
-                    object v = Copy(f.GetValue(from), f.FieldType, map, depth);
-                    if (v != Skip) f.SetValue(to, v);
-                }
         }
     }
 }

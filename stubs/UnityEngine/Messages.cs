@@ -8,38 +8,48 @@ namespace UnityEngine
 {
     internal static class Messages
     {
-        static readonly Dictionary<(Type, string), List<MethodInfo>> cache = new Dictionary<(Type, string), List<MethodInfo>>();
-
-        /// <summary>Instance methods of that name, any access, most derived class first.</summary>
-        static List<MethodInfo> Find(Type type, string name)
+        /// <summary>A method a message can call, with the type of its one parameter (null: it takes none).</summary>
+        sealed class Receiver
         {
-            if (cache.TryGetValue((type, name), out List<MethodInfo> found)) return found;
-            found = new List<MethodInfo>();
+            public MethodInfo method;
+            public Type parameter;
+        }
+
+        static readonly Dictionary<(Type, string), List<Receiver>> cache = new Dictionary<(Type, string), List<Receiver>>();
+
+        /// <summary>Instance methods of that name with at most one parameter, any access, most derived class first.</summary>
+        static List<Receiver> Find(Type type, string name)
+        {
+            if (cache.TryGetValue((type, name), out List<Receiver> found)) return found;
+            found = new List<Receiver>();
             for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1) found.Add(m);
+                {
+                    if (m.Name != name || m.IsGenericMethodDefinition) continue;
+                    ParameterInfo[] ps = m.GetParameters();
+                    if (ps.Length <= 1) found.Add(new Receiver { method = m, parameter = ps.Length == 0 ? null : ps[0].ParameterType });
+                }
             cache[(type, name)] = found;
             return found;
         }
 
-        static MethodInfo Pick(Type type, string name, object value)
+        static Receiver Pick(Type type, string name, object value)
         {
-            MethodInfo none = null, one = null;
-            foreach (MethodInfo m in Find(type, name))
+            Receiver none = null, one = null;
+            foreach (Receiver r in Find(type, name))
             {
-                ParameterInfo[] ps = m.GetParameters();
-                if (ps.Length == 0) { if (none == null) none = m; }
-                else if (one == null && (value == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(value))) one = m;
+                if (r.parameter == null) { if (none == null) none = r; }
+                else if (one == null && (value == null ? !r.parameter.IsValueType : r.parameter.IsInstanceOfType(value))) one = r;
             }
             if (value != null) return one ?? none;
             return none ?? one;
         }
 
-        static object Call(MonoBehaviour target, MethodInfo m, object value)
+        static object Call(MonoBehaviour target, Receiver r, object value)
         {
             try
             {
-                return m.Invoke(target, m.GetParameters().Length == 0 ? null : new object[] { value });
+                return r.method.Invoke(target, r.parameter == null ? null : new object[] { value });
             }
             catch (TargetInvocationException ex)
             {
@@ -51,32 +61,24 @@ namespace UnityEngine
         /// <summary>Runs a lifecycle message (Awake, Start, Update, ...) if the script has it; an IEnumerator Start runs as a coroutine.</summary>
         internal static void Lifecycle(MonoBehaviour mb, string name)
         {
-            MethodInfo m = NoArgs(mb.GetType(), name);
-            if (m == null) return;
-            object result = Call(mb, m, null);
-            if (result is IEnumerator routine) Coroutines.Start(mb, routine, null);
+            foreach (Receiver r in Find(mb.GetType(), name))
+                if (r.parameter == null)
+                {
+                    if (Call(mb, r, null) is IEnumerator routine) Coroutines.Start(mb, routine, null);
+                    return;
+                }
         }
 
-        static readonly Dictionary<(Type, string), MethodInfo> noArgs = new Dictionary<(Type, string), MethodInfo>();
-
-        static MethodInfo NoArgs(Type type, string name)
+        /// <summary>Calls a method by name, without a value, and returns what it returned (for Invoke and StartCoroutine(string)).</summary>
+        internal static object CallByName(MonoBehaviour mb, string name, bool coroutine)
         {
-            if (noArgs.TryGetValue((type, name), out MethodInfo m)) return m;
-            foreach (MethodInfo c in Find(type, name)) if (c.GetParameters().Length == 0) { m = c; break; }
-            noArgs[(type, name)] = m;
-            return m;
-        }
-
-        /// <summary>Calls a method by name and returns what it returned (for Invoke and StartCoroutine(string)).</summary>
-        internal static object CallByName(MonoBehaviour mb, string name, object value, bool coroutine)
-        {
-            MethodInfo m = Pick(mb.GetType(), name, value);
-            if (m == null)
+            Receiver r = Pick(mb.GetType(), name, null);
+            if (r == null)
             {
                 if (!coroutine) Debug.LogError("Trying to Invoke method: " + mb.GetType().Name + "." + name + " couldn't be called.");
                 return null;
             }
-            return Call(mb, m, value);
+            return Call(mb, r, null);
         }
 
         /// <summary>SendMessage on one object: every MonoBehaviour that has the method; inactive objects get nothing.</summary>
@@ -87,11 +89,10 @@ namespace UnityEngine
             foreach (Component c in g.comps.ToArray())
             {
                 if (!(c is MonoBehaviour mb) || mb.destroyed) continue;
-                MethodInfo m = Pick(mb.GetType(), name, value);
-                if (m == null) continue;
+                Receiver r = Pick(mb.GetType(), name, value);
+                if (r == null) continue;
                 received = true;
-                object result = Call(mb, m, value);
-                if (result is IEnumerator routine) Coroutines.Start(mb, routine, null);
+                if (Call(mb, r, value) is IEnumerator routine) Coroutines.Start(mb, routine, null);
             }
             return received;
         }
@@ -109,7 +110,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Coroutine co = new Coroutine { owner = owner, methodName = methodName, root = routine };
+            Coroutine co = new Coroutine { owner = owner, methodName = methodName };
             co.stack.Push(routine);
             all.Add(co);
             Step(co);
@@ -166,11 +167,6 @@ namespace UnityEngine
             foreach (Coroutine co in all) if (co.owner == (object)owner && co.methodName == methodName) co.done = true;
         }
 
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine co in all) if (co.owner == (object)owner && co.root == routine) co.done = true;
-        }
-
         internal static void StopAll(MonoBehaviour owner)
         {
             foreach (Coroutine co in all) if (co.owner == (object)owner) co.done = true;
@@ -197,15 +193,9 @@ namespace UnityEngine
             list.Add(new Entry { owner = owner, method = method, at = Time.time + time, repeat = repeat, frame = Time.frameCount });
         }
 
-        internal static void Cancel(MonoBehaviour owner, string method)
+        internal static void Cancel(MonoBehaviour owner)
         {
-            foreach (Entry e in list) if (e.owner == (object)owner && (method == null || e.method == method)) e.cancelled = true;
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            foreach (Entry e in list) if (!e.cancelled && e.owner == (object)owner && (method == null || e.method == method)) return true;
-            return false;
+            foreach (Entry e in list) if (e.owner == (object)owner) e.cancelled = true;
         }
 
         /// <summary>Calls each invoke whose time has come (scaled time; at most once per frame each).</summary>
@@ -217,7 +207,7 @@ namespace UnityEngine
                 if (e.owner.destroyed) { e.cancelled = true; continue; }
                 if (e.frame >= Time.frameCount || Time.time < e.at) continue;
                 if (e.repeat > 0f) e.at += e.repeat; else e.cancelled = true;
-                Messages.CallByName(e.owner, e.method, null, false);
+                Messages.CallByName(e.owner, e.method, false);
             }
             list.RemoveAll(e => e.cancelled);
         }

@@ -17,8 +17,6 @@ namespace UnityEngine
             set { Component c = this as Component; if (c != null && c.go != null) c.go.name = value; else mName = value; }
         }
 
-        public int GetInstanceID() { return instanceId; }
-
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         internal static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
@@ -46,12 +44,8 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Runtime.Instantiate(original, position, rotation); }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Runtime.Instantiate(original, null, null); }
-
         /// <summary>Takes effect at the end of the current frame.</summary>
         public static void Destroy(Object obj) { Runtime.QueueDestroy(obj); }
-
-        public static void DestroyImmediate(Object obj) { Runtime.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target) { Runtime.Keep(target); }
 

@@ -79,20 +79,13 @@ namespace UnityEngine
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
 
-        public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-
-        public static void DeleteAll() { Values.Clear(); Save(); }
-
-        public static int GetInt(string key) { return GetInt(key, 0); }
-        public static int GetInt(string key, int defaultValue) { return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
+        public static int GetInt(string key) { return Values.TryGetValue(key, out object v) && v is int i ? i : 0; }
         public static void SetInt(string key, int value) { Values[key] = value; Save(); }
 
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { return Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
+        public static float GetFloat(string key) { return Values.TryGetValue(key, out object v) && v is float f ? f : 0f; }
         public static void SetFloat(string key, float value) { Values[key] = value; Save(); }
 
-        public static string GetString(string key) { return GetString(key, ""); }
-        public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
+        public static string GetString(string key) { return Values.TryGetValue(key, out object v) && v is string s ? s : ""; }
         public static void SetString(string key, string value) { Values[key] = value ?? ""; Save(); }
     }
 }

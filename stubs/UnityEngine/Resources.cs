@@ -19,8 +19,7 @@ namespace UnityEngine
             {
                 string file = Path.Combine(Runtime.ResourcesPath, path + ext);
                 if (!File.Exists(file)) continue;
-                byte[] bytes = File.ReadAllBytes(file);
-                return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path), bytes = bytes };
+                return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
             }
             return null;
         }
@@ -30,18 +29,12 @@ namespace UnityEngine
             Object found = Load(path);
             return found != null && systemTypeInstance.IsInstanceOfType(found) ? found : null;
         }
-
-        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1f }; }
     }
 
     public class TextAsset : Object
     {
-        public TextAsset() { text = ""; bytes = new byte[0]; }
-        public TextAsset(string text) { this.text = text; bytes = System.Text.Encoding.UTF8.GetBytes(text); }
+        public TextAsset(string text) { this.text = text; }
         public string text { get; private set; }
-        public byte[] bytes { get; internal set; }
         public override string ToString() { return text; }
     }
 }

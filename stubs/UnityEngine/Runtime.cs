@@ -19,10 +19,8 @@ namespace UnityEngine
         static readonly List<AsyncOperation> asyncApplying = new List<AsyncOperation>();
         static string pendingLevel;
         static int assetDepth, loadingDepth;
-        static bool inFrame;
         internal static bool inEndOfFrame;
         static float fixedTimeLeft;
-        static string resourcesPath;
 
         /// <summary>Exceptions thrown by scripts during lifecycle calls, messages, invokes and coroutines (logged, then
         /// the loop goes on, as in Unity). Tests can check it; Reset clears it.</summary>
@@ -30,11 +28,7 @@ namespace UnityEngine
 
         public static bool QuitRequested { get; internal set; }
 
-        public static string ResourcesPath
-        {
-            get { return resourcesPath ?? Path.Combine(AppContext.BaseDirectory, "Resources"); }
-            set { resourcesPath = value; }
-        }
+        public static string ResourcesPath { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
         internal static bool InAssetMode { get { return assetDepth > 0; } }
 
@@ -88,7 +82,7 @@ namespace UnityEngine
             Application.loadedLevelName = "";
             Application.reachabilityOverride = null;
             Exceptions.Clear();
-            inFrame = inEndOfFrame = false;
+            inEndOfFrame = false;
             assetDepth = loadingDepth = 0;
         }
 
@@ -109,7 +103,7 @@ namespace UnityEngine
             if (loadingDepth == 0) RefreshList(behaviours.ToArray());
         }
 
-        /// <summary>GetKeyDown/GetKey are true during the next frame, GetKeyUp the frame after.</summary>
+        /// <summary>GetKeyDown is true during the next frame, GetKeyUp the frame after.</summary>
         public static void PressKey(KeyCode key) { Input.Press(key); }
 
         internal static void RequestLoad(string name) { pendingLevel = name; }
@@ -134,8 +128,7 @@ namespace UnityEngine
         /// end-of-frame coroutines, destroys, then a level load asked for during the frame.</summary>
         public static void Frame(float deltaTime = 1f / 30f)
         {
-            if (pendingLevel != null) { string level = pendingLevel; pendingLevel = null; LoadScene(level); }
-            inFrame = true;
+            LoadPending();
             try
             {
                 Time.Advance(deltaTime);
@@ -145,7 +138,7 @@ namespace UnityEngine
                     if (!mb.destroyed && mb.onEnabled && !mb.started) { mb.started = true; Messages.Lifecycle(mb, "Start"); }
 
                 fixedTimeLeft += Time.deltaTime;
-                while (fixedTimeLeft >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0f)
+                while (fixedTimeLeft >= Time.fixedDeltaTime)
                 {
                     fixedTimeLeft -= Time.fixedDeltaTime;
                     Time.inFixedUpdate = true;
@@ -169,22 +162,28 @@ namespace UnityEngine
                 {
                     op.framesLeft--;
                     op.progress = Math.Min(0.9f, op.progress + 0.3f);
-                    if (op.framesLeft > 0 || !op.allowSceneActivation) continue;
+                    if (op.framesLeft > 0) continue;
                     asyncLoads.Remove(op);
                     asyncApplying.Add(op);
                     pendingLevel = op.level;
                 }
             }
-            finally { inFrame = false; inEndOfFrame = false; }
+            finally { inEndOfFrame = false; }
 
-            if (pendingLevel != null)
+            if (LoadPending())
             {
-                string level = pendingLevel;
-                pendingLevel = null;
-                LoadScene(level);
                 foreach (AsyncOperation op in asyncApplying) { op.progress = 1f; op.isDone = true; }
                 asyncApplying.Clear();
             }
+        }
+
+        static bool LoadPending()
+        {
+            if (pendingLevel == null) return false;
+            string level = pendingLevel;
+            pendingLevel = null;
+            LoadScene(level);
+            return true;
         }
 
         static void RunPhase(string message)
@@ -229,9 +228,12 @@ namespace UnityEngine
             return found;
         }
 
+        /// <summary>The object itself, or the GameObject a component is on (null for assets such as clips).</summary>
+        static GameObject GameObjectOf(Object obj) { return obj as GameObject ?? (obj as Component)?.go; }
+
         internal static void Keep(Object target)
         {
-            GameObject g = target as GameObject ?? (target as Component)?.go;
+            GameObject g = GameObjectOf(target);
             if (g != null) g.tr.root.go.kept = true;
         }
 
@@ -284,7 +286,7 @@ namespace UnityEngine
 
         static bool IsAsset(Object obj)
         {
-            GameObject g = obj as GameObject ?? (obj as Component)?.go;
+            GameObject g = GameObjectOf(obj);
             return g != null && g.isAsset;
         }
 
@@ -331,7 +333,7 @@ namespace UnityEngine
             {
                 behaviours.Remove(mb);
                 Coroutines.StopAll(mb);
-                Invokes.Cancel(mb, null);
+                Invokes.Cancel(mb);
             }
         }
 
@@ -340,7 +342,7 @@ namespace UnityEngine
         internal static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)
         {
             if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject source = original as GameObject ?? (original as Component)?.go;
+            GameObject source = GameObjectOf(original);
             if (source == null)
             {
                 Object copy = original.ShallowCopy();

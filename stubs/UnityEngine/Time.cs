@@ -13,10 +13,9 @@ namespace UnityEngine
         public static float deltaTime { get { return inFixedUpdate ? fixedDeltaTime * (mTimeScale > 0f ? 1f : 0f) : mDeltaTime; } }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         /// <summary>Unscaled seconds since the start, counted by the frames the host runs.</summary>
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float realtimeSinceStartup { get; private set; }
+        public static float fixedDeltaTime { get { return 0.02f; } }
         public static int frameCount { get; private set; }
 
         public static float timeScale
@@ -29,19 +28,19 @@ namespace UnityEngine
         {
             frameCount++;
             unscaledDeltaTime = dt;
-            unscaledTime += dt;
+            realtimeSinceStartup += dt;
             mDeltaTime = dt * mTimeScale;
             time += mDeltaTime;
         }
 
         internal static void Clear()
         {
-            mDeltaTime = 0f; unscaledDeltaTime = 0f; time = 0f; unscaledTime = 0f; frameCount = 0;
-            mTimeScale = 1f; fixedDeltaTime = 0.02f; inFixedUpdate = false;
+            mDeltaTime = 0f; unscaledDeltaTime = 0f; time = 0f; realtimeSinceStartup = 0f; frameCount = 0;
+            mTimeScale = 1f; inFixedUpdate = false;
         }
     }
 
-    /// <summary>Keys come from Runtime.PressKey: down and held during the next frame, up the frame after.</summary>
+    /// <summary>Keys come from Runtime.PressKey: down during the next frame, up the frame after.</summary>
     public static class Input
     {
         static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
@@ -61,16 +60,8 @@ namespace UnityEngine
 
         internal static void Clear() { pressed.Clear(); down.Clear(); up.Clear(); }
 
-        public static bool GetKey(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-        public static bool anyKey { get { return down.Count > 0; } }
-        public static bool anyKeyDown { get { return down.Count > 0; } }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
-        public static int touchCount { get { return 0; } }
     }
 
     /// <summary>Writes to standard output.</summary>
@@ -78,11 +69,7 @@ namespace UnityEngine
     {
         static string Text(object message) { return message == null ? "Null" : message.ToString(); }
         public static void Log(object message) { Console.WriteLine(Text(message)); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Console.WriteLine("Warning: " + Text(message)); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + Text(message)); }
-        public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
     }
 }

@@ -19,26 +19,19 @@ namespace UnityEngine
         public Transform parent
         {
             get { return mParent; }
-            set { SetParent(value, true); }
-        }
-
-        public void SetParent(Transform newParent) { SetParent(newParent, true); }
-
-        public void SetParent(Transform newParent, bool worldPositionStays)
-        {
-            if (newParent == mParent) return;
-            Vector3 pos = position, scale = lossyScale, euler = eulerAngles;
-            if (mParent != null) mParent.children.Remove(this);
-            mParent = newParent;
-            if (newParent != null) newParent.children.Add(this);
-            if (worldPositionStays)
+            set
             {
+                if (value == mParent) return;
+                Vector3 pos = position, scale = lossyScale, euler = eulerAngles;
+                if (mParent != null) mParent.children.Remove(this);
+                mParent = value;
+                if (value != null) value.children.Add(this);
                 position = pos;
-                Vector3 ps = newParent != null ? newParent.lossyScale : Vector3.one;
+                Vector3 ps = value != null ? value.lossyScale : Vector3.one;
                 mLocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
-                mLocalEuler = newParent != null ? euler - newParent.eulerAngles : euler;
+                mLocalEuler = value != null ? euler - value.eulerAngles : euler;
+                Runtime.Refresh(go);
             }
-            if (go != null && !go.isAsset) Runtime.Refresh(go);
         }
 
         static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
@@ -47,13 +40,7 @@ namespace UnityEngine
         public Vector3 localScale { get { return mLocalScale; } set { mLocalScale = value; } }
         public Vector3 lossyScale { get { return mParent == null ? mLocalScale : Vector3.Scale(mParent.lossyScale, mLocalScale); } }
         public Vector3 localEulerAngles { get { return mLocalEuler; } set { mLocalEuler = value; } }
-        public Vector3 eulerAngles
-        {
-            get { return mParent == null ? mLocalEuler : mParent.eulerAngles + mLocalEuler; }
-            set { mLocalEuler = mParent == null ? value : value - mParent.eulerAngles; }
-        }
-        public Quaternion localRotation { get { return Quaternion.Euler(mLocalEuler); } set { mLocalEuler = value.eulerAngles; } }
-        public Quaternion rotation { get { return Quaternion.Euler(eulerAngles); } set { eulerAngles = value.eulerAngles; } }
+        public Vector3 eulerAngles { get { return mParent == null ? mLocalEuler : mParent.eulerAngles + mLocalEuler; } }
 
         public Vector3 position
         {
@@ -69,19 +56,7 @@ namespace UnityEngine
             return new Vector3(Div(d.x, s.x), Div(d.y, s.y), Div(d.z, s.z));
         }
 
-        public void Translate(Vector3 offset) { position = position + offset; }
-
         public Transform root { get { Transform t = this; while (t.mParent != null) t = t.mParent; return t; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
-
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t.mParent) if (t == other) return true;
-            return false;
-        }
-
-        public void DetachChildren() { foreach (Transform c in children.ToArray()) c.parent = null; }
 
         /// <summary>A child by name (inactive ones too), or a descendant by a path "a/b/c".</summary>
         public Transform Find(string name)
@@ -96,8 +71,6 @@ namespace UnityEngine
             }
             return current;
         }
-
-        public Transform FindChild(string name) { return Find(name); }
 
         /// <summary>Enumerates the children as they were when the loop began.</summary>
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
