@@ -68,7 +68,6 @@ public class AudioManager : MonoBehaviour {
 	/// </summary>
 	public void Play(AudioClip clip, bool loop, Vector3 position, float volume) {
 		if (!loop) {
-			effects.volume = sfxVolume;
 			effects.PlayOneShot(clip, volume);
 			return;
 		}

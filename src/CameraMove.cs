@@ -9,6 +9,15 @@ public class CameraMove : MonoBehaviour
 	public GameObject target;
 	public float followSpeed = 10f;
 
+	private UnitManager unitManager;
+
+	public void Start()
+	{
+		GameObject core = GameObject.Find("GameCore");
+		if (core != null)
+			unitManager = core.GetComponent<UnitManager>();
+	}
+
 	public void ChangeTarget(GameObject newTarget)
 	{
 		target = newTarget;
@@ -18,8 +27,6 @@ public class CameraMove : MonoBehaviour
 	{
 		if (target == null)
 		{
-			GameObject core = GameObject.Find("GameCore");
-			UnitManager unitManager = core == null ? null : core.GetComponent<UnitManager>();
 			if (unitManager == null || unitManager.SummonedHero == null)
 				return;
 			target = unitManager.SummonedHero.gameObject;

@@ -10,18 +10,12 @@ using UnityEngine;
 public class Configuration : MonoBehaviour
 {
     private DefinitionParser parser;
-    private ArrayList definitions;
     private Dictionary<string, Definition> definitionMap;
 
     /// <summary>Resources path of the data file, e.g. "Data/Heroes".</summary>
     protected virtual string DataPath
     {
         get { return null; }
-    }
-
-    /// <summary>Called once, right after the data file is read.</summary>
-    protected virtual void OnLoaded()
-    {
     }
 
     protected DefinitionParser Parser
@@ -34,13 +28,9 @@ public class Configuration : MonoBehaviour
     }
 
     /// <summary>Every record of the data file, in file order.</summary>
-    protected ArrayList Definitions
+    protected List<Definition> Definitions
     {
-        get
-        {
-            EnsureLoaded();
-            return definitions;
-        }
+        get { return Parser.Definitions; }
     }
 
     private void EnsureLoaded()
@@ -49,14 +39,9 @@ public class Configuration : MonoBehaviour
             return;
         TextAsset asset = Resources.Load(DataPath) as TextAsset;
         parser = new DefinitionParser(asset.text);
-        definitions = new ArrayList();
         definitionMap = new Dictionary<string, Definition>();
         foreach (Definition def in parser.Definitions)
-        {
-            definitions.Add(def);
             definitionMap[def.Key] = def;
-        }
-        OnLoaded();
     }
 
     /// <summary>The record with this key, or null.</summary>

@@ -20,8 +20,8 @@ public class InfoPanel : MonoBehaviour {
 	[SerializeField]
 	private UILabel healthLabel;
 
-	// The first of these that the definition has is shown as its attack.
-	private static readonly string[] ATTACK_KEYS = { "attackDamage", "rangeAtkDamage", "rangeHeal", "damage" };
+	// The first of these that the definition has is shown as its attack (also by UpgradeCreatureButton).
+	internal static readonly string[] ATTACK_KEYS = { "attackDamage", "rangeAtkDamage", "rangeHeal", "damage" };
 
 	public void setupInfo(Definition def) {
 		Localization localization = Localization.instance;

@@ -30,10 +30,7 @@ public class PopupManager : MonoBehaviour {
 	}
 
 	public PopupController ShowPopup(PopupType type, PopupController.PopupHandler handler) {
-		PopupController popup = CreatePopup(type.ToString());
-		if (popup == null) return null;
-		popup.SetupPopUp(handler, new Definition(((int)type).ToString()));
-		return Open(popup);
+		return ShowPopup(handler, new Definition(((int)type).ToString()));
 	}
 
 	public PopupController ShowPopup(PopupType type, PopupController.PopupHandler handler, Configuration config, Definition def) {

@@ -9,9 +9,9 @@ public class SelectAlly : SelectList {
 		List<KeyValuePair<Definition, int>> list = new List<KeyValuePair<Definition, int>>();
 		UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
 		foreach (KeyValuePair<string, ObjectLevelDefinition> pair in profile.AllArmyLevel) {
-			if (pair.Value.LevelNum == "-1" || !Manager.ArmyUnitConfig.IsUnitKey(pair.Key)) continue;
+			if (pair.Value.LevelNum == "-1") continue;
 			Definition def = Manager.ArmyUnitConfig.GetDefinitionByInternalKey(pair.Key);
-			if ((string)def.AttributeMap["unitType"] != "SummonUnit") continue;
+			if (def == null || def.GetAttributeValue("unitType") != "SummonUnit") continue;
 			list.Add(new KeyValuePair<Definition, int>(def, -1));
 		}
 		return list;

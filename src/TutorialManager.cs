@@ -66,11 +66,7 @@ public class TutorialManager : MonoBehaviour
 		skillButton.UnLockButton();
 		skillButton.SetupButton(hero.SpDef[0], 0);
 		skillButton.DisableButton(false);
-		if (skillButton.heroControl != null) {
-			List<float> timer = skillButton.heroControl.SpCoolDownTimer;
-			timer[0] = 0;
-			skillButton.heroControl.SpCoolDownTimer = timer;
-		}
+		if (skillButton.heroControl != null) skillButton.heroControl.SpCoolDownTimer[0] = 0;
 		skillButton.FilledButton.FillDuration = 0;
 		skillButton.FilledButton.TriggerButton(false);
 		skillButton.FilledButton.AllowPress = true;

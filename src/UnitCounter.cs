@@ -29,7 +29,7 @@ public class UnitCounter
 			killCount[killer] = GetKillCount(killer) + 1;
 	}
 
-	public int GetKillCount(UnitOwner owner)
+	private int GetKillCount(UnitOwner owner)
 	{
 		int count;
 		return killCount.TryGetValue(owner, out count) ? count : 0;

@@ -81,7 +81,7 @@ public class UnitManager : MonoBehaviour
 		enemyPortal.isPortal = true;
 
 		summonedHero = CreateHero("Hero", UnitOwner.Player, HOME_PORTAL_X + HERO_START_OFFSET);
-		if (profile.GameMode == GamePlayMode.PVP || profile.GameMode == GamePlayMode.FakePVP)
+		if (HasEnemyHero)
 			summonedEnemyHero = CreateHero("EnemyHero", UnitOwner.Enemy, ENEMY_PORTAL_X - HERO_START_OFFSET);
 	}
 
@@ -245,7 +245,7 @@ public class UnitManager : MonoBehaviour
 	/// </summary>
 	public PlayerWinLose CheckWinLose()
 	{
-		bool enemyDown = Fallen(enemyPortal) || (summonedEnemyHeroCreated && Fallen(summonedEnemyHero));
+		bool enemyDown = Fallen(enemyPortal) || (HasEnemyHero && Fallen(summonedEnemyHero));
 		bool playerDown = Fallen(homePortal) || Fallen(summonedHero);
 		if (enemyDown && playerDown)
 			return PlayerWinLose.Draw;
@@ -258,7 +258,8 @@ public class UnitManager : MonoBehaviour
 		return PlayerWinLose.Normal;
 	}
 
-	private bool summonedEnemyHeroCreated
+	/// <summary>The PVP modes put an enemy hero on the field.</summary>
+	private bool HasEnemyHero
 	{
 		get { return profile.GameMode == GamePlayMode.PVP || profile.GameMode == GamePlayMode.FakePVP; }
 	}
@@ -320,11 +321,11 @@ public class UnitManager : MonoBehaviour
 		{
 			if (itemManager != null)
 				profile.Coins += itemManager.CollectedCoin;
-			if (profile.CurrentDungeon == -10)
+			if (profile.CurrentDungeon == DungeonConfiguration.BONUS_MAP)
 			{
 				// A bonus stage won pays the award its intro shows (saved below with the coins) and
 				// starts its cooldown on the map.
-				LevelDefinition bonus = Manager.LevelConfig.GetLevel(-10, profile.CurrentStage);
+				LevelDefinition bonus = Manager.LevelConfig.GetLevel(DungeonConfiguration.BONUS_MAP, profile.CurrentStage);
 				string award;
 				if (bonus.LevelSetting.TryGetValue("award", out award))
 					profile.Coins += int.Parse(award);

@@ -74,14 +74,14 @@ public class UpgradeButton : MonoBehaviour {
 		string priceStr;
 		if (purchaseType == PurchaseType.Item) {
 			// Items without an unlockLevel are never locked, as in UpgradeManager.PurchaseItem.
-			isLocked = def.AttributeMap[KEY_UNLOCK_LEVEL] != null && upgradeManager.IsLocked(purchaseType, def);
-			buyUnitStr = def.AttributeMap[KEY_BUY_UNIT] == null ? "0" : def.AttributeMap[KEY_BUY_UNIT].ToString();
-			priceStr = def.AttributeMap[KEY_UPGRADE_PRICE] == null ? "0" : def.AttributeMap[KEY_UPGRADE_PRICE].ToString();
+			isLocked = def.GetAttributeValue(KEY_UNLOCK_LEVEL) != null && upgradeManager.IsLocked(purchaseType, def);
+			buyUnitStr = def.GetAttributeValue(KEY_BUY_UNIT) ?? "0";
+			priceStr = def.GetAttributeValue(KEY_UPGRADE_PRICE) ?? "0";
 		} else {
 			isLocked = upgradeManager.IsLocked(purchaseType, def);
 			if (currentLevel == -1) {
-				buyUnitStr = def.AttributeMap[KEY_BUY_UNIT] == null ? "0" : def.AttributeMap[KEY_BUY_UNIT].ToString();
-				priceStr = def.AttributeMap[KEY_UNLOCK_PRICE] == null ? "0" : def.AttributeMap[KEY_UNLOCK_PRICE].ToString();
+				buyUnitStr = def.GetAttributeValue(KEY_BUY_UNIT) ?? "0";
+				priceStr = def.GetAttributeValue(KEY_UNLOCK_PRICE) ?? "0";
 			} else {
 				ObjectLevelDefinition level = config.GetSpecificLevel(def.Key, currentLevel);
 				buyUnitStr = level.GetAttributeValue(KEY_BUY_UNIT);

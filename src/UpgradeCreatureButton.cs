@@ -6,8 +6,6 @@ using UnityEngine;
 /// </summary>
 public class UpgradeCreatureButton : UpgradeButton {
 
-	private static readonly string[] ATTACK_KEYS = { "attackDamage", "rangeAtkDamage", "rangeHeal", "damage" };
-
 	[SerializeField] UISprite healthIcon;
 	[SerializeField] UILabel healthText;
 	[SerializeField] UISprite atkIcon;
@@ -22,19 +20,12 @@ public class UpgradeCreatureButton : UpgradeButton {
 		atkText.text = " ";
 		if (isLocked) return;
 
-		string health;
+		// Level -1 is the row of the definition's own attributes.
+		ObjectLevelDefinition level = config.GetSpecificLevel(def.Key, currentLevel);
+		string health = level.GetAttributeValue("maxLife");
 		string attack = null;
-		if (currentLevel != -1) {
-			ObjectLevelDefinition level = config.GetSpecificLevel(def.Key, currentLevel);
-			health = level.GetAttributeValue("maxLife");
-			foreach (string key in ATTACK_KEYS) {
-				if (level.HasAttribute(key)) { attack = level.GetAttributeValue(key); break; }
-			}
-		} else {
-			health = def.GetAttributeValue("maxLife");
-			foreach (string key in ATTACK_KEYS) {
-				if (def.AttributeMap[key] != null) { attack = def.GetAttributeValue(key); break; }
-			}
+		foreach (string key in InfoPanel.ATTACK_KEYS) {
+			if (level.HasAttribute(key)) { attack = level.GetAttributeValue(key); break; }
 		}
 		if (health != null) healthText.text = health;
 		if (attack != null) atkText.text = attack;

@@ -63,7 +63,7 @@ namespace HutongGames.PlayMaker.Actions
 				coolDownTimer[index] = Mathf.Max(0f, coolDownTimer[index] - Time.deltaTime);
 		}
 
-		public float GetCoolDown(int coolDownTimerIndex)
+		private float GetCoolDown(int coolDownTimerIndex)
 		{
 			float timer;
 			return coolDownTimer.TryGetValue(coolDownTimerIndex, out timer) ? timer : 0f;
