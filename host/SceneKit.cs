@@ -33,12 +33,32 @@ public static class SceneKit
 	public static GameObject Button(GameObject parent, string name, GameObject receiver, string method)
 	{
 		GameObject button = Button(parent, name);
+		Transponder(button, receiver, method);
+		return button;
+	}
+
+	/// <summary>
+	/// The ButtonTransponder on button that sends method to receiver by message on click.
+	/// </summary>
+	public static void Transponder(GameObject button, GameObject receiver, string method)
+	{
 		ButtonTransponder transponder = button.AddComponent<ButtonTransponder>();
 		transponder.mode = ButtonTransponder.ButtonMode.byMessage;
 		transponder.trigger = ButtonTransponder.ButtonAction.onClick;
 		transponder.msgReceiver = receiver;
 		transponder.msgCall = method;
-		return button;
+	}
+
+	/// <summary>
+	/// A tappable child whose click goes to the ButtonTransponder's delegate, which the script
+	/// binding it sets.
+	/// </summary>
+	public static ButtonTransponder DelegateButton(GameObject parent, string name)
+	{
+		ButtonTransponder transponder = Button(parent, name).AddComponent<ButtonTransponder>();
+		transponder.mode = ButtonTransponder.ButtonMode.byDelegate;
+		transponder.trigger = ButtonTransponder.ButtonAction.onClick;
+		return transponder;
 	}
 
 	/// <summary>
@@ -98,6 +118,27 @@ public static class SceneKit
 		coinInfo.CoinText = Child(coinInfo.gameObject, "CoinText").AddComponent<UILabel>();
 		coinInfo.GemText = Child(coinInfo.gameObject, "GemText").AddComponent<UILabel>();
 		return coinInfo;
+	}
+
+	/// <summary>
+	/// A scene's "SoundControl": its background music (played on its own), the six common effects
+	/// in SoundControl.CommonSFX order, and the scene's effects; blank clips named after their use.
+	/// </summary>
+	public static SoundControl BuildSoundControl(GameObject parent, string bgm, params string[] sfx)
+	{
+		SoundControl sound = Child(parent, "SoundControl").AddComponent<SoundControl>();
+		sound.BgmSound = new AudioClip(bgm);
+		string[] common = System.Enum.GetNames(typeof(SoundControl.CommonSFX));
+		AudioClip[] commonClips = new AudioClip[common.Length];
+		for (int i = 0; i < common.Length; i++)
+			commonClips[i] = new AudioClip("sfx_" + common[i]);
+		AudioClip[] clips = new AudioClip[sfx.Length];
+		for (int i = 0; i < sfx.Length; i++)
+			clips[i] = new AudioClip(sfx[i]);
+		HostApp.Set(sound, "CommonSFXList", commonClips);
+		HostApp.Set(sound, "SFXList", clips);
+		HostApp.Set(sound, "automaticalPlayBGM", true);
+		return sound;
 	}
 
 	/// <summary>

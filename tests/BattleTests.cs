@@ -6,25 +6,14 @@ using Xunit;
 // Issue 10: the PVE battle.
 public class BattleTests : GameTest
 {
-	static UserProfile P { get { return Manager.UserProfileManager.GetSelectedProfile(); } }
-	static GameObject Core { get { return GameObject.Find("GameCore"); } }
-	static UnitManager Units { get { return Core.GetComponent<UnitManager>(); } }
-	static LevelManager Level { get { return Core.GetComponent<LevelManager>(); } }
-	static MPGenerator MP { get { return Core.GetComponent<MPGenerator>(); } }
-
-	// The battle of (dungeon, stage), its match started.
-	void Enter(int dungeon = 1, int stage = 1)
+	// The battle of (dungeon, stage), its match started; before runs on the profile first.
+	void Enter(int dungeon = 1, int stage = 1, Action before = null)
 	{
 		StartGame();
+		if (before != null) before();
 		P.CurrentDungeon = dungeon;
 		P.CurrentStage = stage;
 		Load(Scene.GamePlay, 2);
-	}
-
-	void StepUntil(Func<bool> done, int frames = 3000)
-	{
-		for (int i = 0; i < frames && !done(); i++) Step();
-		Assert.True(done());
 	}
 
 	static Character Spawn(string key, float x)
@@ -58,7 +47,7 @@ public class BattleTests : GameTest
 		UIFilledSprite bar = GameObject.Find("WaveBar").GetComponent<UIFilledSprite>();
 		Units.UnitCounter.EnemySpawnList[0].GetComponent<Character>().TakeDamage(1000);
 		Assert.Equal(4f / 5f, bar.fillAmount, 3);              // 5 enemies in the stage's waves
-		StepUntil(() => Units.UnitCounter.EnemySpawnList.Count == 4);  // second wave after 5 s more
+		StepUntil(() => Units.UnitCounter.EnemySpawnList.Count == 4, 3000);  // second wave after 5 s more
 		AssertNoScriptErrors();
 	}
 
@@ -173,7 +162,7 @@ public class BattleTests : GameTest
 		Assert.Equal(moved, hero.position.x, 3);
 
 		Hold("Left", true);
-		Seconds(10f);
+		Seconds(4f);                                           // 2 a second: the edge and on past it
 		Hold("Left", false);
 		Assert.Equal(1f, hero.position.x, 3);                 // map edge (x 0) plus the hero's margin
 		AssertNoScriptErrors();
@@ -187,11 +176,7 @@ public class BattleTests : GameTest
 	[Fact]
 	public void SlotItemTakesEffectAndItsQuantityDropsSavedRefusedAtZero()
 	{
-		StartGame();
-		P.InGameItemQty["CI01_HealPotion"] = 1;
-		P.CurrentDungeon = 1;
-		P.CurrentStage = 1;
-		Load(Scene.GamePlay, 2);
+		Enter(before: () => P.InGameItemQty["CI01_HealPotion"] = 1);
 		SlotItemButton slot = Find<SlotItemButton>("ItemButton01");
 		Assert.Equal("CI01_HealPotion", slot.ItemKey);
 		Assert.Equal("1", slot.FilledButton.Label.text);
@@ -215,11 +200,7 @@ public class BattleTests : GameTest
 	[Fact]
 	public void FreezePotionHoldsTheFoesForItsSecondsThenTheyWalkAgain()
 	{
-		StartGame();
-		P.InGameItemQty["CI03_FreezePotion"] = 1;
-		P.CurrentDungeon = 1;
-		P.CurrentStage = 1;
-		Load(Scene.GamePlay, 2);
+		Enter(before: () => P.InGameItemQty["CI03_FreezePotion"] = 1);
 		Character goblin = Spawn("E01_Goblin", 20);
 		Click(UnityEngine.Object.FindObjectsOfType(typeof(SlotItemButton)).Cast<SlotItemButton>()
 			.Single(s => s.ItemKey == "CI03_FreezePotion").gameObject);
@@ -235,12 +216,11 @@ public class BattleTests : GameTest
 	[Fact]
 	public void BeforeGameItemAppliesAtTheStartAndIsUsedUp()
 	{
-		StartGame();
-		P.BeforeGameItemQty["CI10_PowerPotion"] = 1;
-		P.ActivatedItem.Add("CI10_PowerPotion");
-		P.CurrentDungeon = 1;
-		P.CurrentStage = 1;
-		Load(Scene.GamePlay, 2);
+		Enter(before: () =>
+		{
+			P.BeforeGameItemQty["CI10_PowerPotion"] = 1;
+			P.ActivatedItem.Add("CI10_PowerPotion");
+		});
 		Hero hero = Units.SummonedHero;
 		Assert.Equal(20f * 1.2f, hero.Damage, 3);             // Hero1 level 1: 20
 		Assert.Equal(0, P.BeforeGameItemQty["CI10_PowerPotion"]);
@@ -310,7 +290,7 @@ public class BattleTests : GameTest
 		Assert.Equal(coins + 30, P.Coins);
 
 		Click("OKButton");
-		StepUntil(() => Application.loadedLevelName == Scene.MapSelection.ToString(), 300);
+		StepUntilScene(Scene.MapSelection);
 		Relaunch();
 		Assert.Equal(2, P.LevelProgress[1]);
 		Assert.Equal(coins + 30, P.Coins);
@@ -344,13 +324,13 @@ public class BattleTests : GameTest
 		Seconds(Level.endGameWaitTime + 0.5f);
 		Assert.True(P.IsGameEnded);
 		Click("OKButton");
-		StepUntil(() => Application.loadedLevelName == Scene.Ending.ToString(), 300);
+		StepUntilScene(Scene.Ending);
 		Step();
 		Assert.Equal("Hero 1 has saved the land. Thank you for playing!", Find<UILabel>("EndingMessage").text);
 		Assert.True(Find("Hero1").GetComponent<Renderer>().enabled);
 		Assert.False(Find("Hero2").GetComponent<Renderer>().enabled);
 		Click("ContinueButton");
-		StepUntil(() => Application.loadedLevelName == Scene.MapSelection.ToString(), 300);
+		StepUntilScene(Scene.MapSelection);
 		Step(3);                                        // the ended game's map reads its last stage
 		AssertNoScriptErrors();
 	}
@@ -441,7 +421,7 @@ public class BattleTests : GameTest
 	public void CriticalWaveIsHeldUntilItsFoesThinOutThenWarnsAndComes()
 	{
 		Enter(1, 4);                                           // second wave critical
-		StepUntil(() => Units.UnitCounter.EnemySpawnList.Count == 2);
+		StepUntil(() => Units.UnitCounter.EnemySpawnList.Count == 2, 3000);
 		Seconds(6f);
 		Assert.Equal(2, Units.UnitCounter.EnemySpawnList.Count);   // held past its interval
 		Units.UnitCounter.EnemySpawnList[0].GetComponent<Character>().TakeDamage(10000);
@@ -456,11 +436,7 @@ public class BattleTests : GameTest
 	[Fact]
 	public void AutoHeroSlotWaitsWhileItsHeroFightsAndCoolsDownAfterItFalls()
 	{
-		StartGame();
-		P.SelectedSummonArmy[0] = "B02";
-		P.CurrentDungeon = 1;
-		P.CurrentStage = 1;
-		Load(Scene.GamePlay, 2);
+		Enter(before: () => P.SelectedSummonArmy[0] = "B02");
 		AutoHeroSummonButton button = Find<AutoHeroSummonButton>("AutoSummon01");
 		MPGenerator.PlayerMP = 45;
 		Click("AutoSummon01");
@@ -497,7 +473,7 @@ public class BattleTests : GameTest
 		Assert.Equal(coins + 30 + 500, P.Coins);  // level101: award 500, awardGems 0
 
 		Click("OKButton");
-		StepUntil(() => Application.loadedLevelName == Scene.MapSelection.ToString(), 300);
+		StepUntilScene(Scene.MapSelection);
 		Step(15);                                // the map reads the hero's own profile again
 		Assert.Equal(coins + 530, P.Coins);
 		Relaunch();

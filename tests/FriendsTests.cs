@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -21,12 +20,6 @@ public class FriendsTests : GameTest
 		}
 	}
 
-	void StepUntilScene(Scene scene)
-	{
-		for (int i = 0; i < 200 && Application.loadedLevelName != scene.ToString(); i++) Step();
-		Assert.Equal(scene.ToString(), Application.loadedLevelName);
-	}
-
 	// The page reached from the title's friend-book button.
 	void OpenPage()
 	{
@@ -45,11 +38,6 @@ public class FriendsTests : GameTest
 	Transform[] Rows()
 	{
 		return Find("FriendList").transform.Cast<Transform>().ToArray();
-	}
-
-	static string[] Popups()
-	{
-		return Manager.PopupManager.GetComponentsInChildren<PopupController>().Select(p => p.name.Replace("(Clone)", "")).ToArray();
 	}
 
 	[Fact]

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
+using Xunit;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -71,6 +73,31 @@ public abstract class GameTest : IDisposable
 	}
 
 	/// <summary>
+	/// Frames until done holds, at most that many; fails if it never does.
+	/// </summary>
+	protected void StepUntil(Func<bool> done, int frames = 200)
+	{
+		for (int i = 0; i < frames && !done(); i++) Step();
+		Assert.True(done());
+	}
+
+	/// <summary>
+	/// Steps until the level after the hero profile screen and the loading screen is in (at most
+	/// 30 frames) and returns its name.
+	/// </summary>
+	protected string Arrive()
+	{
+		for (int i = 0; i < 30 && (Application.loadedLevelName == "Loading" || Application.loadedLevelName == "UserProfile"); i++) Step();
+		return Application.loadedLevelName;
+	}
+
+	protected void StepUntilScene(Scene scene, int frames = 200)
+	{
+		for (int i = 0; i < frames && Application.loadedLevelName != scene.ToString(); i++) Step();
+		Assert.Equal(scene.ToString(), Application.loadedLevelName);
+	}
+
+	/// <summary>
 	/// A tap on the active object of that name (false: none there, inactive, or collider off), then
 	/// a frame.
 	/// </summary>
@@ -101,6 +128,22 @@ public abstract class GameTest : IDisposable
 	/// The selected profile.
 	/// </summary>
 	protected static UserProfile P { get { return Manager.UserProfileManager.GetSelectedProfile(); } }
+
+	/// <summary>
+	/// The popups shown now, bottom first, by the PopupType name they were shown for.
+	/// </summary>
+	protected static string[] Popups()
+	{
+		return Manager.PopupManager.GetComponentsInChildren<PopupController>().Select(p => p.name.Replace("(Clone)", "")).ToArray();
+	}
+
+	/// <summary>
+	/// The battle scene's "GameCore" and what it carries.
+	/// </summary>
+	protected static GameObject Core { get { return GameObject.Find("GameCore"); } }
+	protected static UnitManager Units { get { return Core.GetComponent<UnitManager>(); } }
+	protected static LevelManager Level { get { return Core.GetComponent<LevelManager>(); } }
+	protected static MPGenerator MP { get { return Core.GetComponent<MPGenerator>(); } }
 
 	/// <summary>
 	/// What Debug.Log (and anything else on the console) writes while the action runs.

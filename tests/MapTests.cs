@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -7,15 +6,13 @@ using Xunit;
 // Issue 5: the world map, energy, daily reward and the notices on entry.
 public class MapTests : GameTest
 {
-	static UserProfile P { get { return Manager.UserProfileManager.GetSelectedProfile(); } }
 	static EPProfile EP { get { return Manager.EnergyControl.GetEPProfile(P.HeroKey); } }
 
 	// The game started with the furthest stages reached given as dungeon, stage, dungeon, stage...;
 	// installed long ago (no limited-time offer) unless fresh.
 	void Begin(bool freshInstall, params int[] progress)
 	{
-		Runtime.Reset();
-		StartGame();
+		Relaunch();
 		if (!freshInstall)
 			PlayerPrefs.SetString("InstallTime", DateTime.UtcNow.AddHours(-1000).Ticks.ToString());
 		P.LevelProgress.Clear();
@@ -30,17 +27,6 @@ public class MapTests : GameTest
 		Load(Scene.MapSelection, 15);
 	}
 
-	void StepUntil(Func<bool> done)
-	{
-		for (int i = 0; i < 200 && !done(); i++) Step();
-		Assert.True(done());
-	}
-
-	void StepUntilScene(Scene scene)
-	{
-		StepUntil(() => Application.loadedLevelName == scene.ToString());
-	}
-
 	static GameObject MapObject(string path)
 	{
 		return GameObject.Find("MapSelection").transform.Find(path).gameObject;
@@ -49,12 +35,6 @@ public class MapTests : GameTest
 	static GameObject Bonus(int index)
 	{
 		return MapObject("BonusStages/" + index.ToString("000"));
-	}
-
-	// The popups shown now, bottom first, by the PopupType name they were shown for.
-	static string[] Popups()
-	{
-		return Manager.PopupManager.GetComponentsInChildren<PopupController>().Select(p => p.name.Replace("(Clone)", "")).ToArray();
 	}
 
 	static string TopText(string label)
@@ -105,7 +85,7 @@ public class MapTests : GameTest
 		EnterMap();
 
 		Assert.False(Click("006"));
-		HostApp.Find("006").SendMessage("OnClick");
+		Find("006").SendMessage("OnClick");
 		Step(5);
 		Assert.Equal(Scene.MapSelection.ToString(), Application.loadedLevelName);
 		Assert.Equal(2, P.CurrentDungeon);
@@ -294,17 +274,12 @@ public class MapTests : GameTest
 
 		Manager.UserProfileManager.RatingPopupPercentage = 1f;
 		EnterMap();
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try { Assert.True(Click("OKButton")); }
-		finally { Console.SetOut(console); }
-		Assert.Contains("OpenURL: market://details?id=", log.ToString());
+		Assert.Contains("OpenURL: market://details?id=", Log(() => Assert.True(Click("OKButton"))));
 		Step(2);
 		Relaunch();
 		Assert.Equal(0f, Manager.UserProfileManager.RatingPopupPercentage);
 		EnterMap();
-		Assert.Equal(new string[0], Popups());
+		Assert.Empty(Popups());
 
 		// each refusal halves the chance, below a quarter it is gone
 		MapPanel map = GameObject.Find("MapPanel").GetComponent<MapPanel>();

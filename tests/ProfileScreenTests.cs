@@ -16,15 +16,6 @@ public class ProfileScreenTests : GameTest
 		Assert.Equal("UserProfile", Application.loadedLevelName);
 	}
 
-	/// <summary>
-	/// Steps until the level after the loading screen is in and returns its name.
-	/// </summary>
-	string Arrive()
-	{
-		for (int i = 0; i < 30 && (Application.loadedLevelName == "Loading" || Application.loadedLevelName == "UserProfile"); i++) Step();
-		return Application.loadedLevelName;
-	}
-
 	static int[] LitStatusIcons()
 	{
 		return new[] { "HpStatus", "AttackStatus", "RangeStatus" }

@@ -16,10 +16,6 @@ public class PvpTests : GameTest
 	readonly List<Hashtable> received = new List<Hashtable>();
 	bool gameStarted;
 
-	static GameObject Core { get { return GameObject.Find("GameCore"); } }
-	static UnitManager Units { get { return Core.GetComponent<UnitManager>(); } }
-	static LevelManager Level { get { return Core.GetComponent<LevelManager>(); } }
-	static MPGenerator Generator { get { return Core.GetComponent<MPGenerator>(); } }
 	static PlayMakerFSM Fsm { get { return Core.GetComponent<PlayMakerFSM>(); } }
 
 	public PvpTests()
@@ -79,7 +75,7 @@ public class PvpTests : GameTest
 	}
 
 	/// <summary>That label of every popup up, joined.</summary>
-	static string Popups(string label = "Message")
+	static string PopupTexts(string label = "Message")
 	{
 		return string.Join("|", UnityEngine.Object.FindObjectsOfType(typeof(MessagePopup))
 			.Select(p => ((MessagePopup)p).transform.Find(label).GetComponent<UILabel>().text));
@@ -134,23 +130,14 @@ public class PvpTests : GameTest
 	}
 
 	[Fact]
-	public void ResponseToTheGamesAskAlsoEndsPending()
-	{
-		EnterBattle(host: false);
-		Assert.Equal(-1f, Find("StageBGPVP").transform.localScale.x);   // the client sees the map mirrored
-		StartMatch();
-		AssertNoScriptErrors();
-	}
-
-	[Fact]
 	public void MPUpgradeByHostAndByClientIsAppliedOnBothSides()
 	{
 		EnterBattle(host: true);
 		StartMatch();
-		Assert.True(MPGenerator.PlayerMP >= Generator.RequireMP);
+		Assert.True(MPGenerator.PlayerMP >= MP.RequireMP);
 		Click("PopCorn");
-		Assert.Equal(1, Generator.CurrentMPLevel);
-		Assert.Equal(45.0, Generator.Capacity);
+		Assert.Equal(1, MP.CurrentMPLevel);
+		Assert.Equal(45.0, MP.Capacity);
 		Hashtable told = Got(CustomRequest.UpgradeMP);
 		Assert.True((bool)told[ParamKeyUpgradeMP.IsHostUpgrade]);
 
@@ -174,11 +161,11 @@ public class PvpTests : GameTest
 		StartMatch();
 		Click("PopCorn");
 		Assert.False((bool)Got(CustomRequest.UpgradeMP)[ParamKeyUpgradeMP.IsHostUpgrade]);
-		Assert.Equal(0, Generator.CurrentMPLevel);               // only the host upgrades
+		Assert.Equal(0, MP.CurrentMPLevel);               // only the host upgrades
 		peer.SendCustomEvent(0, answer);
 		Step(2);
-		Assert.Equal(1, Generator.CurrentMPLevel);
-		Assert.Equal(45.0, Generator.Capacity);
+		Assert.Equal(1, MP.CurrentMPLevel);
+		Assert.Equal(45.0, MP.Capacity);
 		Assert.Equal("2", Find("PopCorn").transform.Find("PopCornLv").GetComponent<UILabel>().text);
 		peer.SendCustomEvent(0, told);
 		Step(2);
@@ -197,7 +184,7 @@ public class PvpTests : GameTest
 		Step(2);
 		Assert.Equal(PlayerWinLose.Win, Level.PlayerWinLose);
 		Assert.Equal(20, Level.PvpAwardPoint);                   // the enemy portal
-		Assert.Contains("PVP points: 20", Popups());
+		Assert.Contains("PVP points: 20", PopupTexts());
 		Assert.Equal("1", Manager.UserProfileManager.GetKeyPairConfig(UserProfileManager.KEY_PVP_WIN));
 		Hashtable end = Got(CustomRequest.GameEnd);
 		Assert.Equal(PlayerWinLose.Lose, end[ParamKeyGameEnd.PlayerWinLose]);
@@ -211,7 +198,7 @@ public class PvpTests : GameTest
 		Step(2);
 		Assert.Equal(PlayerWinLose.Lose, Level.PlayerWinLose);
 		Assert.Equal(1, Level.PvpAwardPoint);
-		Assert.Contains("PVP points: 1", Popups());
+		Assert.Contains("PVP points: 1", PopupTexts());
 		Assert.Equal("1", Manager.UserProfileManager.GetKeyPairConfig(UserProfileManager.KEY_PVP_LOSE));
 		Assert.Null(Got(CustomRequest.GameEnd));                 // only the host sends the end
 		AssertNoScriptErrors();
@@ -221,7 +208,8 @@ public class PvpTests : GameTest
 	public void OpponentLeavingEndsInDrawWithDisconnectPopup()
 	{
 		EnterBattle(host: false);
-		StartMatch();
+		Assert.Equal(-1f, Find("StageBGPVP").transform.localScale.x);   // the client sees the map mirrored
+		StartMatch();                                            // the host's answer to the game's ask ends pending
 		peer.Disconnect();
 		Step(2);
 		Assert.Equal(PlayerWinLose.Draw, Level.PlayerWinLose);
@@ -229,7 +217,7 @@ public class PvpTests : GameTest
 		Assert.Equal((int)DisconnectState.Opponent, who);
 		Level.ShowDisconnectPopup(who);                           // the FSM's disconnect state
 		Step();
-		Assert.Contains("Your opponent left", Popups());
+		Assert.Contains("Your opponent left", PopupTexts());
 		AssertNoScriptErrors();
 	}
 
@@ -292,7 +280,7 @@ public class PvpTests : GameTest
 		timer.EllapsedTime = timer.TimeLimit - 0.5f;
 		Seconds(1f);
 		Assert.Equal(PlayerWinLose.Win, Level.PlayerWinLose);   // the home portal kept more life
-		Assert.Contains("Victory", Popups("Title"));
+		Assert.Contains("Victory", PopupTexts("Title"));
 		AssertNoScriptErrors();
 	}
 }

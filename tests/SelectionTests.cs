@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -43,12 +42,6 @@ public class SelectionTests : GameTest
 		return Click(Slots[i].transform.Find("SlotButton").gameObject);
 	}
 
-	void StepUntil(Func<bool> done)
-	{
-		for (int i = 0; i < 300 && !done(); i++) Step();
-		Assert.True(done());
-	}
-
 	[Fact]
 	public void IntroShowsStageAndHero()
 	{
@@ -56,7 +49,7 @@ public class SelectionTests : GameTest
 		Assert.Equal("Stage 1", Find<UILabel>("StageLabel").text);
 		Assert.Equal("1", Find<UILabel>("EPLabel").text);
 		Assert.Equal("Select Allies", Title);
-		Assert.Empty(Runtime.Exceptions);
+		AssertNoScriptErrors();
 	}
 
 	[Fact]
@@ -153,13 +146,13 @@ public class SelectionTests : GameTest
 		Click("NextButton");
 		Click("NextButton");
 		Assert.Equal("SelectionMenu", Application.loadedLevelName);
-		Assert.Equal(new[] { "WarnEP(Clone)" }, Manager.PopupManager.GetComponentsInChildren<PopupController>().Select(p => p.name));
+		Assert.Equal(new[] { "WarnEP" }, Popups());
 
 		Manager.PopupManager.HideLastPopup();
 		ep.Energy = 3;
 		Click("NextButton");
 		Assert.Equal(2, ep.Energy);       // costEP 1
-		StepUntil(() => Application.loadedLevelName == Scene.GamePlay.ToString());
+		StepUntilScene(Scene.GamePlay);
 	}
 
 	[Fact]
@@ -172,7 +165,7 @@ public class SelectionTests : GameTest
 		Assert.Equal("Select Allies", Title);
 		Assert.Equal(new[] { "S01_Soldier", "S02_Archer" }, SlotKeys);
 		Click("BackButton");
-		StepUntil(() => Application.loadedLevelName == Scene.UpgradeMenu.ToString());
+		StepUntilScene(Scene.UpgradeMenu);
 	}
 
 	[Fact]
@@ -259,6 +252,6 @@ public class SelectionTests : GameTest
 		Assert.Equal(new List<string> { "S01_Soldier", "S02_Archer" }, group.GetSelectedSlotKeyList());
 		Assert.True(soldier.inSlot && soldier.IsLocked);
 		Assert.NotNull(Find("GroupInfo"));
-		Assert.Empty(Runtime.Exceptions);
+		AssertNoScriptErrors();
 	}
 }

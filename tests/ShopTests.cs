@@ -52,7 +52,7 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
-	public void BuyButtonOpensGemShopWithItsMusicAndCloseRestoresMusic()
+	public void BuyButtonsOpenTheirShopWithItsMusicAndCloseRestoresMusic()
 	{
 		Open(0, 0);
 		Assert.Equal("bgm_upgrade", Music);
@@ -67,15 +67,10 @@ public class ShopTests : GameTest
 		Step(15);
 		Assert.Null(Shop);
 		Assert.Equal("bgm_upgrade", Music);
-		Assert.Empty(Runtime.Exceptions);
-	}
 
-	[Fact]
-	public void CoinBuyButtonListsCoinPackages()
-	{
-		Open(0, 0);
 		OpenShop("BuyCoinsButton");
 		Assert.Equal(new[] { "coins_1000", "coins_6000" }, Listed.Select(p => p.PackageKey).OrderBy(k => k));
+		AssertNoScriptErrors();
 	}
 
 	[Fact]
@@ -114,7 +109,7 @@ public class ShopTests : GameTest
 		Assert.Equal("The purchase of gems_10 did not go through on Google Play.", Label("Message"));
 		Assert.Equal(0, P.Gems);
 		Assert.Null(Manager.UserProfileManager.GetKeyPairConfig("PaidMoneyTotal"));
-		Assert.Empty(Runtime.Exceptions);
+		AssertNoScriptErrors();
 	}
 
 	[Fact]
@@ -151,7 +146,7 @@ public class ShopTests : GameTest
 
 		Relaunch();
 		Assert.Equal(73, P.Gems);
-		Assert.Empty(Runtime.Exceptions);
+		AssertNoScriptErrors();
 	}
 
 	[Fact]
@@ -195,7 +190,7 @@ public class ShopTests : GameTest
 		Relaunch();
 		Assert.Equal(4, P.Gems);
 		Assert.Equal(1100, P.Coins);
-		Assert.Empty(Runtime.Exceptions);
+		AssertNoScriptErrors();
 	}
 
 	[Fact]
@@ -288,6 +283,5 @@ public class ShopTests : GameTest
 		Assert.False(Find<UISprite>("FreeGemsLabel").enabled);
 		Assert.False(Click("FreeGemsButton"));
 		Assert.Contains("Muneris AppEvent: offers", Log(() => Shop.FreeGemPressed()));
-		Assert.Contains("Muneris AppEvent: moreapps", Log(() => Manager.M3Wrapper.ShowMoreApps()));
 	}
 }

@@ -31,7 +31,7 @@ public class StartTests : GameTest
 	public void SavedProfileReadsBackOnNextLaunchAndMalformedProgressFallsBack()
 	{
 		StartGame();
-		UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
+		UserProfile profile = P;
 		profile.Coins = 500;
 		profile.Gems = 30;
 		profile.LevelProgress[1] = 8;
@@ -42,7 +42,7 @@ public class StartTests : GameTest
 		profile.SaveUserProfile();
 
 		Relaunch();
-		profile = Manager.UserProfileManager.GetSelectedProfile();
+		profile = P;
 		Assert.Equal(500, profile.Coins);
 		Assert.Equal(30, profile.Gems);
 		Assert.Equal(8, profile.LevelProgress[1]);

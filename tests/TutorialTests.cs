@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using HutongGames.PlayMaker.Actions;
 using UnityEngine;
@@ -7,10 +6,6 @@ using Xunit;
 // Issue 12: the tutorial, the hero's opening battle.
 public class TutorialTests : GameTest
 {
-	static UserProfile P { get { return Manager.UserProfileManager.GetSelectedProfile(); } }
-	static GameObject Core { get { return GameObject.Find("GameCore"); } }
-	static UnitManager Units { get { return Core.GetComponent<UnitManager>(); } }
-	static MPGenerator MP { get { return Core.GetComponent<MPGenerator>(); } }
 	static Hero Hero { get { return Units.SummonedHero; } }
 	static GameObject CameraTarget { get { return Camera.mainCamera.GetComponent<CameraMove>().target; } }
 	static Vector3 Pointer { get { return GameObject.Find("UI/Pointer").transform.position; } }
@@ -30,13 +25,7 @@ public class TutorialTests : GameTest
 		Step(2);
 		Assert.True(Click("Hero" + hero + "Button"));
 		Assert.True(Click("ContinueButton"));
-		for (int i = 0; i < 30 && (Application.loadedLevelName == "Loading" || Application.loadedLevelName == "UserProfile"); i++) Step();
-	}
-
-	void StepUntil(Func<bool> done, int frames = 3000)
-	{
-		for (int i = 0; i < frames && !done(); i++) Step();
-		Assert.True(done());
+		Arrive();
 	}
 
 	static DialogPopup Popup()
@@ -52,7 +41,7 @@ public class TutorialTests : GameTest
 	/// <summary>Waits for the next tutorial popup and checks its first page.</summary>
 	void NextPopup(int tutorialID)
 	{
-		StepUntil(() => Popup() != null);
+		StepUntil(() => Popup() != null, 3000);
 		Assert.Equal(tutorialID, Popup().tutorialID);
 		Assert.Equal(Text("txt_Tutorial" + tutorialID.ToString("00")), Popup().transform.Find("Message").GetComponent<UILabel>().text);
 	}
@@ -189,14 +178,14 @@ public class TutorialTests : GameTest
 		ReadPopup();
 		Units.EnemyPortal.Defense = 0;
 		Units.EnemyPortal.TakeDamage(100000);
-		StepUntil(() => Find("OKButton") != null);
+		StepUntil(() => Find("OKButton") != null, 3000);
 		Assert.True(P.isPassedTutorial);
 		Assert.True(Click("OKButton"));
-		StepUntil(() => Application.loadedLevelName == "MapSelection");
+		StepUntilScene(Scene.MapSelection);
 		Assert.Equal(1, P.CurrentDungeon);             // the tutorial is no stage: progress stays
 		Assert.Equal(1, P.CurrentStage);
 		Assert.True(Click("BackButton"));               // back from the map skips the passed battle
-		StepUntil(() => Application.loadedLevelName == "UserProfile");
+		StepUntilScene(Scene.UserProfile);
 
 		Relaunch();
 		Continue(1);

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -21,12 +20,6 @@ public class UpgradeTests : GameTest
 		return GameObject.Find(table).GetComponentsInChildren<T>(true).First(b => b.Def.Key == key);
 	}
 
-	void StepUntil(Func<bool> done)
-	{
-		for (int i = 0; i < 300 && !done(); i++) Step();
-		Assert.True(done());
-	}
-
 	[Fact]
 	public void HeaderShowsStageNumberAndEnergyCost()
 	{
@@ -34,7 +27,7 @@ public class UpgradeTests : GameTest
 		Assert.Equal("Stage 1", Find<UILabel>("StageLabel").text);
 		Assert.Equal("1", Find<UILabel>("EPLabel").text);
 		Assert.True(Find<UISprite>("EPIcon").enabled);
-		Assert.Empty(Runtime.Exceptions);
+		AssertNoScriptErrors();
 	}
 
 	[Fact]
@@ -116,7 +109,7 @@ public class UpgradeTests : GameTest
 		int mp = P.MPLevel;
 		Click(Row<UpgradeSupportButton>("SupportTable", "mpGeneratorLevel").gameObject);
 		Assert.Equal(mp + 1, P.MPLevel);
-		Assert.Empty(Runtime.Exceptions);
+		AssertNoScriptErrors();
 
 		coins = P.Coins;
 		Relaunch();                             // all of it was saved
@@ -204,15 +197,15 @@ public class UpgradeTests : GameTest
 		Click("ContinueButton");
 		Step(5);
 		Assert.Equal("UpgradeMenu", Application.loadedLevelName);
-		Assert.Equal(new[] { "WarnEP(Clone)" }, Manager.PopupManager.GetComponentsInChildren<PopupController>().Select(p => p.name));
+		Assert.Equal(new[] { "WarnEP" }, Popups());
 
 		Manager.PopupManager.HideLastPopup();
 		Manager.EnergyControl.GetEPProfile(P.HeroKey).Energy = 5;
 		Click("ContinueButton");
-		StepUntil(() => Application.loadedLevelName == "SelectionMenu");
+		StepUntilScene(Scene.SelectionMenu);
 
 		Load(Scene.UpgradeMenu, 2);
 		Click("BackButton");
-		StepUntil(() => Application.loadedLevelName == "MapSelection");
+		StepUntilScene(Scene.MapSelection);
 	}
 }

@@ -1,8 +1,8 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 using HutongGames.PlayMaker.Actions;
 using UnityEngine;
+using static SceneKit;
 
 namespace Host.Scenes
 {
@@ -47,11 +47,6 @@ namespace Host.Scenes
 			BuildBattle().AddComponent<BattleFsm>();
 		}
 
-		static GameObject Child(GameObject parent, string name)
-		{
-			return InitSceneScene.Child(parent, name);
-		}
-
 		static T Add<T>(GameObject parent, string name) where T : Component
 		{
 			return Child(parent, name).AddComponent<T>();
@@ -73,7 +68,7 @@ namespace Host.Scenes
 			camera.AddComponent<TweenPosition>().enabled = false;
 
 			GameObject ui = new GameObject("UI");
-			SoundControl sound = TitleScene.BuildSoundControl(ui, "bgm_battle", System.Enum.GetNames(typeof(SoundControl.InGameSFX)));
+			SoundControl sound = BuildSoundControl(ui, "bgm_battle", System.Enum.GetNames(typeof(SoundControl.InGameSFX)));
 			HostApp.Set(sound, "automaticalPlayBGM", false);
 
 			GameObject core = new GameObject("GameCore");
@@ -118,13 +113,6 @@ namespace Host.Scenes
 			box.center = new Vector3(MapWidth / 2f, 0f, 0f);
 		}
 
-		static GameObject Button(GameObject parent, string name)
-		{
-			GameObject go = Child(parent, name);
-			go.AddComponent<BoxCollider>();
-			return go;
-		}
-
 		/// <summary>The cooldown button: target icon, fill over it and a label.</summary>
 		static UIFilledButton FilledButton(GameObject go)
 		{
@@ -150,11 +138,7 @@ namespace Host.Scenes
 			HostApp.Set(mp, "readyGlow", glow);
 			HostApp.Set(mp, "popcornText", Add<UILabel>(go, "PopCornText"));
 			HostApp.Set(mp, "popcornLvText", Add<UILabel>(go, "PopCornLv"));
-			ButtonTransponder press = go.AddComponent<ButtonTransponder>();
-			press.mode = ButtonTransponder.ButtonMode.byMessage;
-			press.trigger = ButtonTransponder.ButtonAction.onClick;
-			press.msgReceiver = go;
-			press.msgCall = "OnReleaseMPButton";
+			Transponder(go, go, "OnReleaseMPButton");
 		}
 
 		static void BuildSummonButton<T>(GameObject parent, string name, int index) where T : SummonButton
@@ -204,11 +188,7 @@ namespace Host.Scenes
 			tween.eventReceiver = go;
 			tween.callWhenFinished = "FinishTweenItemPanel";
 			HostApp.Set(panel, "panelTweenPosition", tween);
-			ButtonTransponder press = go.AddComponent<ButtonTransponder>();
-			press.mode = ButtonTransponder.ButtonMode.byMessage;
-			press.trigger = ButtonTransponder.ButtonAction.onClick;
-			press.msgReceiver = go;
-			press.msgCall = "OnReleaseItemButton";
+			Transponder(go, go, "OnReleaseItemButton");
 			for (int i = 0; i < ItemButtons; i++)
 			{
 				GameObject button = Button(slots, "ItemButton0" + (i + 1));

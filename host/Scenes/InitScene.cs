@@ -141,21 +141,5 @@ namespace Host.Scenes
 			HostApp.Set(popup, "closeButton", DelegateButton(root, "CloseButton"));
 			return root;
 		}
-
-		static ButtonTransponder DelegateButton(GameObject parent, string name)
-		{
-			ButtonTransponder transponder = Button(parent, name).AddComponent<ButtonTransponder>();
-			transponder.mode = ButtonTransponder.ButtonMode.byDelegate;
-			transponder.trigger = ButtonTransponder.ButtonAction.onClick;
-			return transponder;
-		}
-
-		/// <summary>
-		/// SceneKit.Child, by the name the battle and map builders call it.
-		/// </summary>
-		public static GameObject Child(GameObject parent, string name)
-		{
-			return SceneKit.Child(parent, name);
-		}
 	}
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using static SceneKit;
 
 namespace Host.Scenes
 {
@@ -25,18 +26,6 @@ namespace Host.Scenes
 			Runtime.RegisterPrefab(BonusStageButtonPrefab, BuildBonusStageButton);
 		}
 
-		static GameObject Child(GameObject parent, string name)
-		{
-			return InitSceneScene.Child(parent, name);
-		}
-
-		static GameObject Button(GameObject parent, string name)
-		{
-			GameObject go = Child(parent, name);
-			go.AddComponent<BoxCollider>();
-			return go;
-		}
-
 		static void Build()
 		{
 			GameObject root = new GameObject("MapSelection");
@@ -58,11 +47,8 @@ namespace Host.Scenes
 				maps[i].AddComponent<UIButtonEventDispatcher>();
 			}
 
-			GameObject popup = Child(root, "StagePopup");
-			popup.AddComponent<UIPanel>();
-			popup.AddComponent<UIDraggablePanel>();
-			UITable stages = Child(popup, "Stages").AddComponent<UITable>();
-			stages.columns = 5;
+			UITable stages = DragTable(root, "StagePopup", "Stages", 5);
+			GameObject popup = stages.transform.parent.gameObject;
 			UILabel stageName = Child(popup, "StageName").AddComponent<UILabel>();
 			UITable bonusStages = Child(root, "BonusStages").AddComponent<UITable>();
 

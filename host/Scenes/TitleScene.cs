@@ -103,26 +103,5 @@ namespace Host.Scenes
 			image.disabledSprite = sprite + "_disabled";
 			return button;
 		}
-
-		/// <summary>
-		/// A scene's "SoundControl": its background music (played on its own), the six common effects
-		/// in SoundControl.CommonSFX order, and the scene's effects; blank clips named after their use.
-		/// </summary>
-		public static SoundControl BuildSoundControl(GameObject parent, string bgm, params string[] sfx)
-		{
-			SoundControl sound = Child(parent, "SoundControl").AddComponent<SoundControl>();
-			sound.BgmSound = new AudioClip(bgm);
-			string[] common = System.Enum.GetNames(typeof(SoundControl.CommonSFX));
-			AudioClip[] commonClips = new AudioClip[common.Length];
-			for (int i = 0; i < common.Length; i++)
-				commonClips[i] = new AudioClip("sfx_" + common[i]);
-			AudioClip[] clips = new AudioClip[sfx.Length];
-			for (int i = 0; i < sfx.Length; i++)
-				clips[i] = new AudioClip(sfx[i]);
-			HostApp.Set(sound, "CommonSFXList", commonClips);
-			HostApp.Set(sound, "SFXList", clips);
-			HostApp.Set(sound, "automaticalPlayBGM", true);
-			return sound;
-		}
 	}
 }

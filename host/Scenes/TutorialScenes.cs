@@ -125,11 +125,9 @@ namespace Host.Scenes
 		/// <summary>A lock overlay: a tap on it goes to the tutorial (its delegate), not the button under it.</summary>
 		static ButtonTransponder Lock(GameObject ui, string name, Vector3 position)
 		{
-			GameObject go = Button(ui, name);
-			go.transform.localPosition = position;
-			go.AddComponent<UISprite>();
-			ButtonTransponder transponder = go.AddComponent<ButtonTransponder>();
-			transponder.trigger = ButtonTransponder.ButtonAction.onClick;
+			ButtonTransponder transponder = DelegateButton(ui, name);
+			transponder.transform.localPosition = position;
+			transponder.gameObject.AddComponent<UISprite>();
 			return transponder;
 		}
 	}

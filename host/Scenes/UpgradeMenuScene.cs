@@ -28,7 +28,7 @@ namespace Host.Scenes
 		static void Build()
 		{
 			GameObject root = new GameObject("UpgradeMenu");
-			TitleScene.BuildSoundControl(root, "bgm_upgrade");
+			BuildSoundControl(root, "bgm_upgrade");
 
 			GameObject header = Child(root, "UpgradePanel");
 			UpgradePanel upgradePanel = header.AddComponent<UpgradePanel>();
