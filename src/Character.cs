@@ -22,6 +22,8 @@ public class Character : MonoBehaviour
 	public UnitOwner owner;
 	public Definition unitDef;
 	public bool isPortal;
+	// PVP: the key of a summoned unit in the match state (UnitManager).
+	public string syncKey;
 
 	protected float hp;
 	protected float maxHp;
@@ -82,7 +84,7 @@ public class Character : MonoBehaviour
 
 	public virtual void Update()
 	{
-		if (dead || frozen || unitManager == null)
+		if (dead || frozen || unitManager == null || unitManager.FollowsHost)
 			return;
 		if (!Fight())
 		{
@@ -139,7 +141,7 @@ public class Character : MonoBehaviour
 	/// </summary>
 	public void TakeDamage(float attack)
 	{
-		if (dead)
+		if (dead || (unitManager != null && unitManager.FollowsHost))
 			return;
 		hp -= Mathf.Max(0f, attack - defense);
 		if (hp <= 0f)
@@ -147,6 +149,18 @@ public class Character : MonoBehaviour
 			hp = 0f;
 			Die();
 		}
+	}
+
+	/// <summary>
+	/// PVP client: the unit where the host has it, with the host's life; with none left it falls
+	/// here too.
+	/// </summary>
+	public void Sync(Vector3 position, float life)
+	{
+		transform.position = position;
+		hp = life;
+		if (hp <= 0f && !dead)
+			Die();
 	}
 
 	public void Heal(float amount)

@@ -24,7 +24,7 @@ public class Hero : Character
 
 	public override void Update()
 	{
-		if (dead || frozen || unitManager == null)
+		if (dead || frozen || unitManager == null || unitManager.FollowsHost)
 			return;
 		Fight();
 		Walk();

@@ -147,6 +147,12 @@ public class LevelManager : MonoBehaviour {
 		
 		switch(currentGameMode) {
 			case GamePlayMode.PVP:
+				// The opponent left before the battle (in the selection menu), or the connection did:
+				// no one would answer.
+				if (Manager.PhotonNetworkManager.GetOpponentName() == null) {
+					HandleNetworkEvent(PhotonNetworkEvent.PlayerDisconnected, 0);
+					break;
+				}
 				Manager.RequestManager.SendStartGameReady(new Hashtable());
 				break;
 			case GamePlayMode.FakePVP:

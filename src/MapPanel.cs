@@ -60,6 +60,9 @@ public class MapPanel : MonoBehaviour
     [SerializeField]
     private UISprite pvpArrow;
 
+    [SerializeField]
+    private GameObject lobbyButton;
+
     private Dictionary<GameObject, string> stageButtons; 
     private List<Transform> bonusStageButtons;
 
@@ -625,6 +628,9 @@ public class MapPanel : MonoBehaviour
     private IEnumerator DisplayPopup()
     {
 		yield return new WaitForSeconds(0.3f);
+
+        // The PVP button, hidden by its own Start, shows while the online battle is open.
+        lobbyButton.SetActive(Manager.NetworkEventManager.PassAcceptanceTest());
 
         // Only one notice chain runs per visit. An EP upgrade notice comes first, then the bonus
         // stage notice, and only when neither shows does the rating or offer path run.

@@ -24,6 +24,16 @@ public class RequestManager : NetworkManager
 		Send(CustomRequest.GameEnd, parameters);
 	}
 
+	public void SendDataSync(Hashtable parameters)
+	{
+		Send(CustomRequest.DataSync, parameters);
+	}
+
+	public void SendHeroMove(Hashtable parameters)
+	{
+		Send(CustomRequest.HeroMove, parameters);
+	}
+
 	private void Send(CustomRequest code, Hashtable parameters)
 	{
 		parameters[KEY_CODE] = ((int)code).ToString();

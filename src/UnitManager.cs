@@ -6,6 +6,8 @@ using System.Collections.Generic;
 /// On "GameCore": puts both sides on the field (portals, the player's hero and, in PVP, the enemy
 /// hero), spawns units, keeps the live units of each side, reports enemy deaths to the wave
 /// resolver, the progress bar and the drops, decides the result and runs the end of the battle.
+/// In PVP the host keeps the match: it takes the client's summons and hero moves and sends it the
+/// match state each frame, which the client shows mirrored; in a fake match it plays the enemy.
 /// </summary>
 public class UnitManager : MonoBehaviour
 {
@@ -35,12 +37,24 @@ public class UnitManager : MonoBehaviour
 	private bool timeUp;
 	private PlayerWinLose timeUpResult = PlayerWinLose.Normal;
 	private int spawnCount;
+	private int syncCount;
+	private LevelManager levelManager;
+	private MPGenerator mpGenerator;
+	private EnvManager envManager;
+	private GameTimer gameTimer;
+	private bool followsHost;
+	// The PVP client's own summons the host has not put in its match state yet.
+	private HashSet<string> awaitedSummons = new HashSet<string>();
+	private float enemySummonCoolDown;
 
 	public Hero SummonedHero { get { return summonedHero; } }
 	public Hero SummonedEnemyHero { get { return summonedEnemyHero; } }
 	public Character HomePortal { get { return homePortal; } }
 	public Character EnemyPortal { get { return enemyPortal; } }
 	public UnitCounter UnitCounter { get { return unitCounter; } }
+
+	/// <summary>The PVP client: its units show the host's match state and do not act here.</summary>
+	public bool FollowsHost { get { return followsHost; } }
 
 	public List<Character> GetUnits(UnitOwner owner)
 	{
@@ -57,6 +71,13 @@ public class UnitManager : MonoBehaviour
 		waveResolver = GetComponent<WaveResolver>();
 		dropItemsManager = GetComponent<DropItemsManager>();
 		itemManager = GetComponent<ItemManager>();
+		levelManager = GetComponent<LevelManager>();
+		mpGenerator = GetComponent<MPGenerator>();
+		envManager = GetComponent<EnvManager>();
+		gameTimer = GameObject.Find("Timer").GetComponent<GameTimer>();
+		followsHost = profile.GameMode == GamePlayMode.PVP && !Manager.PhotonNetworkManager.IsHost();
+		if (profile.GameMode == GamePlayMode.PVP)
+			Manager.PhotonNetworkManager.CustomEventHandler += HandleMatchData;
 
 		Definition baseDef = Manager.EnvUnitConfig.BaseDef;
 		ObjectLevelDefinition baseLevel;
@@ -141,9 +162,30 @@ public class UnitManager : MonoBehaviour
 			levelDef = config.GetSpecificLevel(def.Key, int.Parse(unitDef.GetAttributeValue("level")));
 		}
 		Character unit = CreateUnit<Character>(name, def, levelDef, position, owner);
+		unit.syncKey = def.Key + "#" + (++syncCount);
 		if (owner == UnitOwner.Enemy)
+		{
 			unitCounter.EnemySpawnList.Add(unit.gameObject);
+		}
+		else if (followsHost)
+		{
+			// The PVP client's summon: the host puts it on its field (paid there) under the same key.
+			awaitedSummons.Add(unit.syncKey);
+			Hashtable parameters = new Hashtable();
+			parameters[ParamKeyDataSync.Summon] = unit.syncKey;
+			Manager.RequestManager.SendDataSync(parameters);
+		}
 		return unit.gameObject;
+	}
+
+	public void Update()
+	{
+		if (levelManager.PendingStartGame || levelManager.PlayerWinLose != PlayerWinLose.Normal)
+			return;
+		if (profile.GameMode == GamePlayMode.FakePVP)
+			PlayFakeEnemy();
+		else if (profile.GameMode == GamePlayMode.PVP && !followsHost)
+			SendMatchState();
 	}
 
 	/// <summary>
@@ -360,14 +402,172 @@ public class UnitManager : MonoBehaviour
 		attributeMap.Add("CancelButtonVisible", "False");
 		Definition def = new Definition(((int)PopupType.SinglePopup).ToString());
 		def.AttributeMap = attributeMap;
-		Manager.PopupManager.ShowPopup(new PopupController.PopupHandler(ResultAnswered), def);
+		// In PVP the disconnect popup takes this one's place by its ticket.
+		levelManager.RetryPopupTicket = Manager.PopupManager.ShowPopup(new PopupController.PopupHandler(ResultAnswered), def).showTicket;
 	}
 
 	private void ResultAnswered(PopupResponse response)
 	{
+		if (response == PopupResponse.FinishHide)
+			return;
 		if (profile.GameMode == GamePlayMode.PVE && profile.IsGameEnded)
 			Manager.SceneManager.LoadSceneWithLoadingScreen(Scene.Ending);
 		else
 			Manager.SceneManager.LoadSceneWithLoadingScreen(Scene.MapSelection);
+	}
+
+	/// <summary>
+	/// The enemy side summons a unit of the army in front of its portal (the PVP client's summon
+	/// on the host, or the fake match's enemy), paid from the enemy MP this side keeps.
+	/// </summary>
+	private void EnemySummon(Definition unitDef, string syncKey)
+	{
+		MPData mp = Manager.UserProfileManager.EnemyProfile.MpData;
+		mp.CurrentMP = Mathf.Max(0f, mp.CurrentMP - float.Parse(unitDef.GetAttributeValue("requireMP")));
+		Manager.UserProfileManager.EnemyProfile.MpData = mpGenerator.EnemyData = mp;
+		GameObject unit = UnitSpawn("Summon_" + unitDef.Key, unitDef, GetNextSpawnPosition(unitDef, UnitOwner.Enemy), UnitOwner.Enemy);
+		if (syncKey != null)
+			unit.GetComponent<Character>().syncKey = syncKey;
+	}
+
+	/// <summary>
+	/// The fake match's enemy plays as a PVP opponent would: it upgrades its MP when it can, else
+	/// summons a unit of the player's summon list (its hero is the player's too) when it can afford
+	/// it and the cooldown of its last summon is out.
+	/// </summary>
+	private void PlayFakeEnemy()
+	{
+		enemySummonCoolDown -= Time.deltaTime;
+		mpGenerator.EnemyData = Manager.UserProfileManager.EnemyProfile.MpData;
+		if (mpGenerator.UpgradeEnemyMp() || enemySummonCoolDown > 0f || profile.SelectedSummonArmy.Count == 0)
+			return;
+		Definition unitDef = Manager.ArmyUnitConfig.GetDefinitionByInternalKey(profile.SelectedSummonArmy[Random.Range(0, profile.SelectedSummonArmy.Count)]);
+		if (unitDef != null && mpGenerator.EnemyData.CurrentMP >= float.Parse(unitDef.GetAttributeValue("requireMP")))
+		{
+			EnemySummon(unitDef, null);
+			enemySummonCoolDown = float.Parse(unitDef.GetAttributeValue("coolDownTime"));
+		}
+	}
+
+	/// <summary>A unit's key in the PVP match state, alike on both sides: its side's portal, hero, or the key of its summon.</summary>
+	private static string SyncKey(Character unit)
+	{
+		return unit.isPortal ? "Portal" : unit is Hero ? "Hero" : unit.syncKey;
+	}
+
+	private static Character.Direction Mirror(Character.Direction direction)
+	{
+		if (direction == Character.Direction.None)
+			return direction;
+		return direction == Character.Direction.Left ? Character.Direction.Right : Character.Direction.Left;
+	}
+
+	/// <summary>The PVP client's hero move goes to the host, which moves the hero there.</summary>
+	public void SendHeroMove(Character.Direction direction)
+	{
+		if (!followsHost)
+			return;
+		Hashtable parameters = new Hashtable();
+		parameters[ParamKeyDataSync.MoveDirection] = (int)direction;
+		Manager.RequestManager.SendHeroMove(parameters);
+	}
+
+	/// <summary>
+	/// The PVP host's match state for the client: both sides' units, the time passed and the
+	/// client's MP (the enemy MP kept here).
+	/// </summary>
+	private void SendMatchState()
+	{
+		GameDataDTO data = new GameDataDTO();
+		data.PlayerUnitInfo = UnitInfos(UnitOwner.Player);
+		data.EnemyUnitInfo = UnitInfos(UnitOwner.Enemy);
+		data.TimePassed = gameTimer.EllapsedTime;
+		data.MPData = Manager.UserProfileManager.EnemyProfile.MpData;
+		Hashtable parameters = new Hashtable();
+		parameters[ParamKeyDataSync.GameData] = data;
+		Manager.RequestManager.SendDataSync(parameters);
+	}
+
+	private Hashtable UnitInfos(UnitOwner owner)
+	{
+		Hashtable infos = new Hashtable();
+		foreach (Character unit in GetUnits(owner))
+		{
+			UnitInfo info = new UnitInfo();
+			info.Life = unit.Hp;
+			info.MoveDirection = unit is Hero ? ((Hero)unit).MoveDirection : Character.Direction.None;
+			info.PositionX = unit.transform.position.x;
+			info.PositionY = unit.transform.position.y;
+			info.PositionZ = unit.transform.position.z;
+			infos[SyncKey(unit)] = info;
+		}
+		return infos;
+	}
+
+	/// <summary>
+	/// PVP: the host takes the client's hero moves and summons; the client follows the host's match
+	/// state (the host's enemy side is its own).
+	/// </summary>
+	private void HandleMatchData(byte eventCode, Hashtable evData)
+	{
+		if (levelManager.PlayerWinLose != PlayerWinLose.Normal)
+			return;
+		if (Manager.RequestManager.CheckCustomRequestCode(CustomRequest.HeroMove, evData))
+		{
+			if (summonedEnemyHero != null)
+				summonedEnemyHero.MoveDirection = Mirror((Character.Direction)(int)evData[ParamKeyDataSync.MoveDirection]);
+		}
+		else if (Manager.RequestManager.CheckCustomRequestCode(CustomRequest.DataSync, evData))
+		{
+			if (evData.ContainsKey(ParamKeyDataSync.GameData))
+			{
+				GameDataDTO data = (GameDataDTO)evData[ParamKeyDataSync.GameData];
+				Follow(UnitOwner.Player, data.EnemyUnitInfo);
+				Follow(UnitOwner.Enemy, data.PlayerUnitInfo);
+				gameTimer.EllapsedTime = data.TimePassed;
+				mpGenerator.SyncMPInfo(data.MPData);
+			}
+			else
+			{
+				string key = (string)evData[ParamKeyDataSync.Summon];
+				EnemySummon(Manager.ArmyUnitConfig.GetDefinitionByInternalKey(key.Substring(0, key.LastIndexOf('#'))), key);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The client's side as the host has it: each unit at the mirrored place with the host's life;
+	/// one the host no longer has fell there (a summon of this side once the host has had it); an
+	/// enemy unit not seen before comes out.
+	/// </summary>
+	private void Follow(UnitOwner owner, Hashtable infos)
+	{
+		if (infos == null)
+			return;
+		List<Character> units = GetUnits(owner);
+		foreach (Character unit in units.ToArray())
+		{
+			if (infos.ContainsKey(SyncKey(unit)))
+				awaitedSummons.Remove(SyncKey(unit));
+			else if (!awaitedSummons.Contains(SyncKey(unit)))
+				unit.Sync(unit.transform.position, 0f);
+		}
+		foreach (DictionaryEntry entry in infos)
+		{
+			string key = (string)entry.Key;
+			UnitInfo info = (UnitInfo)entry.Value;
+			Character unit = units.Find(u => SyncKey(u) == key);
+			if (unit == null && owner == UnitOwner.Enemy)
+			{
+				string unitKey = key.Substring(0, key.LastIndexOf('#'));
+				unit = UnitSpawn("Summon_" + unitKey, Manager.ArmyUnitConfig.GetDefinitionByInternalKey(unitKey), Vector3.zero, owner).GetComponent<Character>();
+				unit.syncKey = key;
+			}
+			if (unit == null)
+				continue;
+			if (unit is Hero)
+				((Hero)unit).MoveDirection = Mirror(info.MoveDirection);
+			unit.Sync(envManager.ConvertPositionToOtherSide(owner, new Vector3(info.PositionX, info.PositionY, info.PositionZ)), info.Life);
+		}
 	}
 }

@@ -323,11 +323,20 @@ public class UserProfileManager : MonoBehaviour
 	/// <summary>Whether the selected hero has the energy points a PVP battle takes.</summary>
 	public bool EnoughPvpPoint()
 	{
+		return Manager.EnergyControl.GetEPProfile(GetSelectedHero()).Energy >= PvpPointCost();
+	}
+
+	/// <summary>Takes the energy points a PVP battle costs from the selected hero (saved).</summary>
+	public void DeductPvpPoint()
+	{
+		Manager.EnergyControl.GetEPProfile(GetSelectedHero()).Energy -= PvpPointCost();
+	}
+
+	private int PvpPointCost()
+	{
 		Definition pvpSetting = Manager.GameConfig.GetDefinitionByInternalKey(KEY_PVP_SETTING);
 		string costEP = pvpSetting == null ? null : pvpSetting.GetAttributeValue("costEP");
-		if (costEP == null)
-			return true;
-		return Manager.EnergyControl.GetEPProfile(GetSelectedHero()).Energy >= Mathf.Abs(int.Parse(costEP));
+		return costEP == null ? 0 : Mathf.Abs(int.Parse(costEP));
 	}
 	#endregion
 }

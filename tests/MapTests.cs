@@ -337,13 +337,16 @@ public class MapTests : GameTest
 	}
 
 	[Fact]
-	public void LobbyButtonStartsPvpLobbyOnlyOnlineAndOnConfirm()
+	public void LobbyButtonShowsWhilePvpIsOpenStartsPvpLobbyOnlyOnlineAndOnConfirm()
 	{
 		Begin(false, 1, 1);
+		HostApp.Set(Manager.NetworkEventManager, "passedAcceptanceTest", false);
+		EnterMap();
+		Assert.False(MapObject("LobbyButton").activeSelf);
+		HostApp.Set(Manager.NetworkEventManager, "passedAcceptanceTest", true);
 		EnterMap();
 		GameObject lobby = MapObject("LobbyButton");
-		Assert.False(lobby.activeSelf);          // hidden until something shows it
-		lobby.SetActive(true);
+		Assert.True(lobby.activeSelf);
 
 		Application.internetReachability = NetworkReachability.NotReachable;
 		Assert.True(Click(lobby));

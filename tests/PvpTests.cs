@@ -107,9 +107,26 @@ public class PvpTests : GameTest
 	}
 
 	[Fact]
-	public void StartHandshakeBothSidesAskAnswerAndLeavePending()
+	public void AloneInTheLobbyForTheWaitLeavesTheRoomForTheFakeMatch()
+	{
+		StartGame();
+		P.GameMode = GamePlayMode.PVP;
+		Manager.SceneManager.LoadSceneWithLoadingScreen(Scene.Lobby);
+		Seconds(19f);                                           // pvpSetting's waitOpponent: 20 s
+		Assert.Equal(Scene.Lobby, Manager.SceneManager.CurrentScene);
+		Assert.NotNull(Manager.PhotonNetworkManager.CurrentRoom);
+		Seconds(2f);
+		Assert.Null(Manager.PhotonNetworkManager.CurrentRoom);
+		Assert.Equal(GamePlayMode.FakePVP, P.GameMode);
+		Assert.Equal(Scene.SelectionMenu, Manager.SceneManager.CurrentScene);
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
+	public void StartHandshakeBothSidesAskAnswerAndLeavePendingTheBattleTakesItsEnergyOnce()
 	{
 		EnterBattle(host: true);
+		float energy = Manager.EnergyControl.GetEPProfile(P.HeroKey).Energy;
 		Assert.Equal("peer", Find("EnemyLife").transform.Find("Name").GetComponent<UILabel>().text);
 		Assert.Equal(Manager.NetworkEventManager.PlayerName, Find("PlayerLife").transform.Find("Name").GetComponent<UILabel>().text);
 		Assert.True(Level.PendingStartGame);
@@ -126,6 +143,8 @@ public class PvpTests : GameTest
 		Assert.False(Level.PendingStartGame);
 		Assert.Equal("InGame", Fsm.ActiveStateName);
 		Assert.True(GameObject.Find("Timer").GetComponent<GameTimer>().IsRunning);
+		Step(5);
+		Assert.Equal(energy - 1, PlayerPrefs.GetInt(P.HeroKey + "_Energy"));   // pvpSetting's costEP
 		AssertNoScriptErrors();
 	}
 
@@ -174,6 +193,63 @@ public class PvpTests : GameTest
 	}
 
 	[Fact]
+	public void MatchStateHostTakesTheClientsSummonAndMoveAndSendsItClientShowsItMirrored()
+	{
+		EnterBattle(host: true);
+		StartMatch();
+		Assert.True(Click("Summon01"));                          // the host's own unit
+		Character ours = Units.GetUnits(UnitOwner.Player).Single(u => u.name.StartsWith("Summon_"));
+		string key = ours.unitDef.Key;
+		float enemyMP = Manager.UserProfileManager.EnemyProfile.MpData.CurrentMP;
+		Hashtable summon = Message(CustomRequest.DataSync);     // the client's summon of the same unit
+		summon[ParamKeyDataSync.Summon] = key + "#1";
+		peer.SendCustomEvent(0, summon);
+		Hashtable move = Message(CustomRequest.HeroMove);
+		move[ParamKeyDataSync.MoveDirection] = (int)Character.Direction.Right;
+		peer.SendCustomEvent(0, move);
+		Step(2);
+		Character theirs = Units.GetUnits(UnitOwner.Enemy).Single(u => u.name.StartsWith("Summon_"));
+		Assert.Equal(UnitManager.ENEMY_PORTAL_X - UnitManager.SPAWN_OFFSET, theirs.transform.position.x, 1);
+		float requireMP = float.Parse(theirs.unitDef.GetAttributeValue("requireMP"));
+		Assert.InRange(Manager.UserProfileManager.EnemyProfile.MpData.CurrentMP, enemyMP - requireMP, enemyMP - requireMP + 0.5f);
+		Assert.Equal(Character.Direction.Left, Units.SummonedEnemyHero.MoveDirection);   // their right is our left
+
+		GameDataDTO state = (GameDataDTO)Got(CustomRequest.DataSync)[ParamKeyDataSync.GameData];
+		Assert.InRange(((UnitInfo)state.EnemyUnitInfo[key + "#1"]).PositionX, theirs.transform.position.x, theirs.transform.position.x + 0.1f);
+		Assert.Equal(Units.SummonedHero.Hp, ((UnitInfo)state.PlayerUnitInfo["Hero"]).Life);
+		Assert.Equal(3, state.PlayerUnitInfo.Count);             // portal, hero and the summon
+		float clientMP = Manager.UserProfileManager.EnemyProfile.MpData.CurrentMP;
+		Assert.InRange(state.MPData.CurrentMP, clientMP - 0.1f, clientMP);
+
+		// The game as the client of a new match: its summon goes to the host, and the host's state
+		// above (where that summon stands) shows here mirrored, the host's units as the enemy's.
+		EnterBattle(host: false);
+		StartMatch();
+		received.Clear();
+		Assert.True(Click("Summon01"));
+		Assert.Equal(key + "#1", Got(CustomRequest.DataSync)[ParamKeyDataSync.Summon]);
+		Find("Right").SendMessage("OnPress", true);             // held
+		Assert.Equal((int)Character.Direction.Right, Got(CustomRequest.HeroMove)[ParamKeyDataSync.MoveDirection]);
+		Hashtable sync = Message(CustomRequest.DataSync);
+		sync[ParamKeyDataSync.GameData] = state;
+		peer.SendCustomEvent(0, sync);
+		Step(2);
+		Character mine = Units.GetUnits(UnitOwner.Player).Single(u => u.name.StartsWith("Summon_"));
+		Assert.Equal(28f - ((UnitInfo)state.EnemyUnitInfo[key + "#1"]).PositionX, mine.transform.position.x, 3);
+		Character enemy = Units.GetUnits(UnitOwner.Enemy).Single(u => u.name.StartsWith("Summon_"));
+		Assert.Equal(28f - ((UnitInfo)state.PlayerUnitInfo[key + "#1"]).PositionX, enemy.transform.position.x, 3);
+		Assert.Equal(28f - ((UnitInfo)state.EnemyUnitInfo["Hero"]).PositionX, Units.SummonedHero.transform.position.x, 3);
+		Assert.InRange(MPGenerator.PlayerMP, state.MPData.CurrentMP, state.MPData.CurrentMP + 0.2f);
+
+		state.EnemyUnitInfo.Remove(key + "#1");                  // the host's next state: it fell there
+		peer.SendCustomEvent(0, sync);
+		Step(2);
+		Assert.Empty(Units.GetUnits(UnitOwner.Player).Where(u => u.name.StartsWith("Summon_")));
+		Assert.Single(Units.GetUnits(UnitOwner.Enemy).Where(u => u.name.StartsWith("Summon_")));
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
 	public void EndHostDecidesSavesAndSendsTheOppositeWithPointsClientSavesAndShowsThem()
 	{
 		EnterBattle(host: true);
@@ -205,31 +281,47 @@ public class PvpTests : GameTest
 	}
 
 	[Fact]
-	public void OpponentLeavingEndsInDrawWithDisconnectPopup()
+	public void OpponentLeavingEndsInDrawWithDisconnectPopupWhoseOKLeavesForTheMap()
 	{
 		EnterBattle(host: false);
 		Assert.Equal(-1f, Find("StageBGPVP").transform.localScale.x);   // the client sees the map mirrored
 		StartMatch();                                            // the host's answer to the game's ask ends pending
 		peer.Disconnect();
-		Step(2);
+		Step(10);
 		Assert.Equal(PlayerWinLose.Draw, Level.PlayerWinLose);
-		int who = Fsm.FsmVariables.GetFsmInt("playerDisconnect").Value;
-		Assert.Equal((int)DisconnectState.Opponent, who);
-		Level.ShowDisconnectPopup(who);                           // the FSM's disconnect state
-		Step();
-		Assert.Contains("Your opponent left", PopupTexts());
+		Assert.Equal((int)DisconnectState.Opponent, Fsm.FsmVariables.GetFsmInt("playerDisconnect").Value);
+		Assert.Equal("Your opponent left. The battle ends in a draw.", PopupTexts());   // in the result's place
+		Assert.True(Click("OKButton"));
+		StepUntilScene(Scene.MapSelection);
 		AssertNoScriptErrors();
 	}
 
 	[Fact]
-	public void OwnDisconnectEndsInDraw()
+	public void OwnDisconnectEndsInDrawWithItsPopup()
 	{
 		EnterBattle(host: true);
 		StartMatch();
 		Manager.PhotonNetworkManager.Disconnect();
-		Step(2);
+		Step(10);
 		Assert.Equal(PlayerWinLose.Draw, Level.PlayerWinLose);
-		Assert.Equal((int)DisconnectState.Player, Fsm.FsmVariables.GetFsmInt("playerDisconnect").Value);
+		Assert.Equal("You lost the connection. The battle ends in a draw.", PopupTexts());
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
+	public void OpponentGoneBeforeTheBattleEndsItInsteadOfWaiting()
+	{
+		StartGame();
+		P.GameMode = GamePlayMode.PVP;
+		Assert.True(Manager.NetworkEventManager.JoinPVPRoom());
+		Assert.True(peer.JoinRoom("peer"));
+		peer.Disconnect();                                       // left while this side chose its units
+		Step();
+		Load(Scene.GamePlay, 2);
+		Seconds(3.1f);
+		Assert.Null(Got(CustomRequest.StartGameReady));
+		Assert.Equal("Your opponent left. The battle ends in a draw.", PopupTexts());
+		Assert.Equal(PlayerWinLose.Draw, Level.PlayerWinLose);
 		AssertNoScriptErrors();
 	}
 
@@ -248,7 +340,7 @@ public class PvpTests : GameTest
 	}
 
 	[Fact]
-	public void FakePvpWithoutNetworkStartsAfterThreeSecondsEnemyMPGrowsAndTimeUpDecides()
+	public void FakePvpWithoutNetworkStartsAfterThreeSecondsEnemySpendsItsMPAndTimeUpDecides()
 	{
 		StartGame();
 		P.GameMode = GamePlayMode.PVP;
@@ -269,10 +361,11 @@ public class PvpTests : GameTest
 		Assert.True(Level.PendingStartGame);
 		Seconds(1f);
 		Assert.False(Level.PendingStartGame);
-		Step();
-		float enemyMP = Manager.UserProfileManager.EnemyProfile.MpData.CurrentMP;
-		Seconds(2f);
-		Assert.Equal(enemyMP + 4f, Manager.UserProfileManager.EnemyProfile.MpData.CurrentMP, 0);
+		// The enemy, played here, spends its MP: an upgrade as soon as it has the 20, then summons.
+		Assert.Equal(1, Manager.UserProfileManager.EnemyProfile.MpData.CurrentMPLevel);
+		Assert.Empty(Units.GetUnits(UnitOwner.Enemy).Where(u => u.name.StartsWith("Summon_")));
+		Seconds(6f);
+		Assert.NotEmpty(Units.GetUnits(UnitOwner.Enemy).Where(u => u.name.StartsWith("Summon_")));
 
 		Units.EnemyPortal.TakeDamage(Units.EnemyPortal.Defense + 10f);
 		GameTimer timer = GameObject.Find("Timer").GetComponent<GameTimer>();

@@ -239,12 +239,16 @@ namespace Host.Scenes
 	/// <summary>
 	/// Plays the game-core FSM's part, which is editor data: once the match may start (LevelManager
 	/// no longer pending) it enters the "InGame" state and the HeroControl, SummonControl and
-	/// ItemControl actions on GameCore; on the GAME_END event it leaves them.
+	/// ItemControl actions on GameCore; on the GAME_END event it leaves them. When LevelManager sets
+	/// the variable playerDisconnect before that, it enters "Disconnected", which shows
+	/// LevelManager's disconnect popup and, on that popup's FINISHED event, goes back to the map.
 	/// </summary>
 	public class BattleFsm : MonoBehaviour
 	{
 		public const string InGame = "InGame";
 		public const string GameEnd = "GameEnd";
+		public const string Disconnected = "Disconnected";
+		public const string Leave = "Leave";
 
 		public HeroControl heroControl = new HeroControl();
 		public SummonControl summonControl = new SummonControl();
@@ -261,7 +265,19 @@ namespace Host.Scenes
 
 		void Update()
 		{
-			if (fsm.ActiveStateName == null && !levelManager.PendingStartGame)
+			int disconnected = fsm.FsmVariables.GetFsmInt("playerDisconnect").Value;
+			if (disconnected != 0 && (fsm.ActiveStateName == null || fsm.ActiveStateName == InGame))
+			{
+				fsm.ActiveStateName = Disconnected;
+				fsm.ExitActions();
+				levelManager.ShowDisconnectPopup(disconnected);
+			}
+			else if (fsm.ActiveStateName == Disconnected && fsm.SentEvents.Contains("FINISHED"))
+			{
+				fsm.ActiveStateName = Leave;
+				Manager.SceneManager.LoadSceneWithLoadingScreen(Scene.MapSelection);
+			}
+			else if (fsm.ActiveStateName == null && !levelManager.PendingStartGame)
 			{
 				fsm.ActiveStateName = InGame;
 				heroControl.Enter(gameObject);

@@ -81,6 +81,7 @@ namespace Host.Scenes
 			HostApp.Set(map, "newLabel", newLabel.transform);
 			HostApp.Set(map, "pvpAlert", Child(root, "PVPAlert").AddComponent<PVPAlert>());
 			HostApp.Set(map, "pvpArrow", Child(root, "PVPArrow").AddComponent<UISprite>());
+			HostApp.Set(map, "lobbyButton", lobby.gameObject);
 		}
 
 		/// <summary>

@@ -4,12 +4,15 @@
 // once through OnStateChanged. What other clients cause (their events, leaves) is queued for
 // this client and delivered when it calls Service(), as Photon dispatches incoming messages.
 //   client.Connect(); client.OpJoinOrCreateRoom("room", 2);
-//   client.OpRaiseEvent(code, hashtable, true);  // reaches the others' OnEvent(code, copy, senderId)
+//   client.OpRaiseEvent(code, hashtable, true);  // reaches the others' OnEvent(code, copy, senderId);
+//                                                // values: numbers, strings, structs, tables, arrays
+//                                                // and [Serializable] classes (GameDataDTO)
 //   client.Service();                            // each frame: delivers what came in
 //   client.Disconnect();                         // others get OnPlayerLeft; own state Disconnected
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace ExitGames.Client.Photon.LoadBalancing
 {
@@ -137,14 +140,29 @@ namespace ExitGames.Client.Photon.LoadBalancing
 				OnStateChanged(state);
 		}
 
-		// What goes over the wire arrives as a copy (nested tables and arrays too).
+		// What goes over the wire arrives as a copy (nested tables and arrays too, and the game's
+		// [Serializable] classes field by field, as the serializers registered for them would).
 		private static Hashtable Copy(Hashtable data)
 		{
 			if (data == null)
 				return null;
 			Hashtable copy = new Hashtable();
 			foreach (DictionaryEntry e in data)
-				copy[e.Key] = e.Value is Hashtable ? Copy((Hashtable)e.Value) : e.Value is Array ? ((Array)e.Value).Clone() : e.Value;
+				copy[e.Key] = Copy(e.Value);
+			return copy;
+		}
+
+		private static object Copy(object value)
+		{
+			if (value is Hashtable)
+				return Copy((Hashtable)value);
+			if (value is Array)
+				return ((Array)value).Clone();
+			if (value == null || value is string || value.GetType().IsValueType || !value.GetType().IsDefined(typeof(SerializableAttribute), false))
+				return value;
+			object copy = Activator.CreateInstance(value.GetType());
+			foreach (FieldInfo field in value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+				field.SetValue(copy, Copy(field.GetValue(value)));
 			return copy;
 		}
 	}

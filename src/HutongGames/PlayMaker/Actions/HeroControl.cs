@@ -76,11 +76,14 @@ namespace HutongGames.PlayMaker.Actions
 			}
 		}
 
-		/// <summary>The hero walks the held direction (None stops it).</summary>
+		/// <summary>The hero walks the held direction (None stops it); the PVP client's walks on the host.</summary>
 		public void Move()
 		{
 			if (hero != null)
+			{
 				hero.MoveDirection = heroMoveDirection;
+				unitManager.SendHeroMove(heroMoveDirection);
+			}
 		}
 
 		/// <summary>

@@ -26,6 +26,9 @@ namespace HutongGames.PlayMaker.Actions
 
 			GameObject.Find("Timer").GetComponent<GameTimer>().StartTimer();
 			gameCore.GetComponent<MPGenerator>().TriggerTimer = true;
+			// A PVP battle (a fake one too) takes its energy as it starts.
+			if (profile.GameMode != GamePlayMode.PVE)
+				Manager.UserProfileManager.DeductPvpPoint();
 
 			GameObject popCorn = GameObject.Find("PopCorn");
 			if (popCorn != null)
