@@ -455,6 +455,8 @@ public class MapPanel : MonoBehaviour
 
     private void ShowMapPopup(int mapId)
     {
+        // The list shown before (every dungeon's stages at Start) is closed first.
+        HideMapPopup();
         currentDungeon = mapId;
         int totalStages = Manager.DungeonConfig.GetTotalStages(mapId);
         Definition dungeonDef = Manager.DungeonConfig.getDungeonSetting(mapId);

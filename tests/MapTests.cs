@@ -101,6 +101,24 @@ public class MapTests : GameTest
 	}
 
 	[Fact]
+	public void DungeonButtonShowsThatDungeonsStagesOnlyAndStartsThem()
+	{
+		Begin(false, 1, 4, 2, 2);
+		EnterMap();
+		Transform stages = MapObject("StagePopup/Stages").transform;
+		Assert.Equal(11, stages.Cast<Transform>().Count());
+
+		Assert.True(Click("Map2"));
+		Assert.Equal(new[] { "000", "001", "002", "003" }, stages.Cast<Transform>().Select(t => t.name).OrderBy(n => n));
+		Assert.False(stages.Find("002").GetComponent<Collider>().enabled);
+		Assert.True(Click(stages.Find("001").gameObject));
+		Assert.Equal(2, P.CurrentDungeon);
+		Assert.Equal(2, P.CurrentStage);
+		StepUntilScene(Scene.UpgradeMenu);
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
 	public void BonusStageStartsWithItsPresetProfileOnceItsParentIsReached()
 	{
 		Begin(false, 1, 4);
