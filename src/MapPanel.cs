@@ -133,6 +133,7 @@ public class MapPanel : MonoBehaviour
         {
             userProfileMgr.ReloadUserProfile();
         }
+        AutoUnlockByStage();
 
         // MAX Level Prevent
         if(lastStage > 20)
@@ -184,6 +185,32 @@ public class MapPanel : MonoBehaviour
         StartCoroutine ("DisplayPopup");
     }
     
+    /// <summary>
+    /// What opens for free at the furthest stage reached is unlocked and saved through
+    /// UpgradeManager.AutoUnlock: auto heroes, army and environment units, skills and supports.
+    /// </summary>
+    private void AutoUnlockByStage()
+    {
+        UpgradeManager upgradeMgr = Manager.UpgradeManager;
+        foreach(string key in new List<string>(userProfile.AllAutoHeroLevel.Keys))
+        {
+            upgradeMgr.AutoUnlock(PurchaseType.AutoHero, Manager.ArmyUnitConfig, Manager.ArmyUnitConfig.GetDefinitionByInternalKey(key));
+        }
+        foreach(string key in new List<string>(userProfile.AllArmyLevel.Keys))
+        {
+            Configuration unitConfig = Manager.ArmyUnitConfig.IsUnitKey(key) ? (Configuration)Manager.ArmyUnitConfig : Manager.EnvUnitConfig;
+            upgradeMgr.AutoUnlock(PurchaseType.Unit, unitConfig, unitConfig.GetDefinitionByInternalKey(key));
+        }
+        foreach(string key in new List<string>(userProfile.SPLevel.Keys))
+        {
+            upgradeMgr.AutoUnlock(PurchaseType.SpecialSkill, Manager.SpConfig, Manager.SpConfig.GetDefinitionByInternalKey(key));
+        }
+        foreach(string key in new List<string>(userProfile.AllSupportLevel.Keys))
+        {
+            upgradeMgr.AutoUnlock(PurchaseType.Support, Manager.GameConfig, Manager.GameConfig.GetDefinitionByInternalKey(key));
+        }
+    }
+
     /// <summary>
     /// Re-checks the daily reward when the app is paused or resumed, because it depends on time
     /// passing.

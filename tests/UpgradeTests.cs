@@ -124,6 +124,26 @@ public class UpgradeTests : GameTest
 	}
 
 	[Fact]
+	public void AllyFreeAtAStageIsUnlockedOnReachingItSavedAndOffered()
+	{
+		StartGame();
+		P.LevelProgress[1] = 2;
+		P.CurrentDungeon = 1;
+		P.CurrentStage = 2;
+		Load(Scene.GamePlay, 2);
+		Units.EnemyPortal.TakeDamage(100000);       // won: level 3 reached
+		Seconds(Level.endGameWaitTime + 0.5f);
+		Click("OKButton");
+		StepUntilScene(Scene.MapSelection);
+
+		Relaunch();
+		Assert.Equal("1", P.AllArmyLevel["S03_Healer"].LevelNum);   // unlockLevel 3, unlockPrice 0, no row
+		Load(Scene.SelectionMenu, 2);
+		Assert.Contains(GameObject.Find("ScrollTable").GetComponent<SelectTableController>().Cells, c => c.Def.Key == "S03_Healer");
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
 	public void BuyingAnItemAddsOneAndIsSaved()
 	{
 		Open(1000, 0);
