@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// One cell of a selection table: the icon of a definition and, for items, the owned quantity.
-/// A locked cell ignores clicks.
+/// A locked cell ignores clicks; an item owned none of stays locked.
 /// </summary>
 public class SelectTableCell : MonoBehaviour {
 
@@ -23,6 +23,7 @@ public class SelectTableCell : MonoBehaviour {
 
 	private Definition def;
 	private bool isLocked;
+	private bool noneOwned;
 
 	public Definition Def {
 		get { return def; }
@@ -44,13 +45,14 @@ public class SelectTableCell : MonoBehaviour {
 			}
 		}
 		selectInSlot = false;
+		noneOwned = (tab == SelectionTab.Item || tab == SelectionTab.PVPItem) && def.AttributeMap["qty"].ToString() == "0";
 		LockCell(false);
 	}
 
 	public void LockCell(bool isLock) {
-		isLocked = isLock;
-		icon.color = isLock ? new Color(0.5f, 0.5f, 0.5f, 1f) : Color.white;
-		if (lockIcon != null) lockIcon.enabled = isLock;
+		isLocked = isLock || noneOwned;
+		icon.color = isLocked ? new Color(0.5f, 0.5f, 0.5f, 1f) : Color.white;
+		if (lockIcon != null) lockIcon.enabled = isLocked;
 	}
 
 	void OnClick() {

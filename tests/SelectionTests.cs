@@ -100,6 +100,7 @@ public class SelectionTests : GameTest
 	{
 		StartGame();
 		P.SPLevel["HEROSP02"] = Manager.SpConfig.GetSpecificLevel("HEROSP02", 1);   // a second skill owned
+		P.BeforeGameItemQty["CI09_LuckyPotion"] = 1;
 		Load(Scene.SelectionMenu, 2);
 		Click("NextButton");
 		Assert.Equal(P.SpSlotLimit, Slots.Count);
@@ -112,10 +113,16 @@ public class SelectionTests : GameTest
 		Click("NextButton");
 		Assert.Equal("Select Item", Title);
 		Assert.Single(Slots);                                   // one item in a stage
+		Assert.Equal("x 0", Cell("CI10_PowerPotion").transform.Find("Value").GetComponent<UILabel>().text);
+		Click(Cell("CI10_PowerPotion").gameObject);             // none owned: locked
+		Assert.Equal(new string[] { null }, SlotKeys);
 		Click(Cell("CI09_LuckyPotion").gameObject);
 		Assert.Equal(new[] { "CI09_LuckyPotion" }, SlotKeys);
 		Assert.All(Cells(), c => Assert.True(c.IsLocked));      // full: nothing more to pick
-		Assert.Equal("x 0", Cell("CI10_PowerPotion").transform.Find("Value").GetComponent<UILabel>().text);
+		ClickSlot(0);
+		Assert.False(Cell("CI09_LuckyPotion").IsLocked);
+		Assert.True(Cell("CI10_PowerPotion").IsLocked);         // still, once a slot is cleared
+		Click(Cell("CI09_LuckyPotion").gameObject);
 
 		Click("NextButton");                                    // on to the battle; a new launch first
 		Relaunch();
