@@ -32,11 +32,11 @@ public class ShopTests : GameTest
 		Step(15);
 	}
 
-	// The transfer popup, over the upgrade menu with this money.
+	// The transfer popup, opened from the upgrade menu with this money.
 	void OpenTransfer(int coins, int gems)
 	{
 		Open(coins, gems);
-		Manager.PopupManager.ShowPopup(PopupType.Transfer, null, null, null);
+		Assert.True(Click("GemsToCoinsButton"));
 		Step(15);
 	}
 
@@ -174,6 +174,8 @@ public class ShopTests : GameTest
 		Assert.Equal("100", Label("CurrentCoins"));
 		Assert.Equal("- 1", Label("GemEffect"));
 		Assert.Equal("+ 100", Label("CoinEffect"));
+		Assert.Equal("14", Label("GemText"));          // the menu's counters
+		Assert.Equal("100", Label("CoinText"));
 
 		Assert.True(Click("TransferX10Button"));
 		Assert.Equal(4, P.Gems);

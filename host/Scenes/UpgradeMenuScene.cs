@@ -5,7 +5,7 @@ namespace Host.Scenes
 {
 	/// <summary>
 	/// UpgradeMenu: the header (UpgradePanel: stage label, energy cost, ContinueButton, BackButton),
-	/// coins and gems (CoinInfo, BuyCoinsButton, BuyGemsButton) and the tab host "UpgradeTabHost"
+	/// coins and gems (CoinInfo, BuyCoinsButton, BuyGemsButton, GemsToCoinsButton) and the tab host "UpgradeTabHost"
 	/// with the tabs HeroTab, SupportTab, ItemTab (UITab + UIButton + the tab's UITabController),
 	/// each showing the rows of its panel's table. The row prefabs "Prefabs/Upgrade/&lt;Name&gt;Row"
 	/// hold the Upgrade*Button on their child "UpgradeButton". UITabHost is added after the tab
@@ -63,15 +63,16 @@ namespace Host.Scenes
 
 			ShopButton(root, "BuyCoinsButton", BuyUnit.Coins, tabHost);
 			ShopButton(root, "BuyGemsButton", BuyUnit.Gems, tabHost);
+			ShopButton(root, "GemsToCoinsButton", BuyUnit.Gems, tabHost, PopupType.Transfer);
 		}
 
 		/// <summary>
-		/// A BuyButton opening the shop on the packages of that unit.
+		/// A BuyButton opening the shop on the packages of that unit (or the popup of that type).
 		/// </summary>
-		static void ShopButton(GameObject root, string name, BuyUnit unit, UITabHost tabHost)
+		static void ShopButton(GameObject root, string name, BuyUnit unit, UITabHost tabHost, PopupType type = PopupType.Shop)
 		{
 			BuyButton buy = Button(root, name).AddComponent<BuyButton>();
-			HostApp.Set(buy, "popupType", PopupType.Shop);
+			HostApp.Set(buy, "popupType", type);
 			HostApp.Set(buy, "buyUnit", unit);
 			HostApp.Set(buy, "tabHost", tabHost);
 		}
