@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// The plain message popup: title, message, icon and the OK, Cancel and Close buttons, set from the
-/// Definition's attributes (Title, Message or the energy warning's TimeRemain, PopupIcon, OKButtonLabel, CancelButtonLabel,
+/// The plain message popup: title, message, image text, icon and the OK, Cancel and Close buttons, set from the
+/// Definition's attributes (Title, Message or the energy warning's TimeRemain, ImageText, PopupIcon, OKButtonLabel, CancelButtonLabel,
 /// OKButtonVisible, CancelButtonVisible, CloseButtonVisible). A button shows when it has a label
 /// or its Visible attribute says true; Close shows unless CloseButtonVisible says false.
 /// The pause popup's RestartButtonLabel and ExitButtonLabel get no button: PopupResponse has no
@@ -14,6 +14,8 @@ public class MessagePopup : PopupController {
 	UILabel title;
 	[SerializeField]
 	UILabel message;
+	[SerializeField]
+	UILabel imageText;
 	[SerializeField]
 	UISprite icon;
 	[SerializeField]
@@ -39,6 +41,7 @@ public class MessagePopup : PopupController {
 
 		title.text = Text(attr, "Title") ?? " ";
 		message.text = Text(attr, "Message") ?? Text(attr, AttributeKey.TEXT) ?? Text(attr, "TimeRemain") ?? " ";
+		if (imageText != null) imageText.text = Text(attr, "ImageText") ?? " ";
 
 		if (icon != null) {
 			string iconName = Text(attr, "PopupIcon");

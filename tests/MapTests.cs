@@ -321,12 +321,14 @@ public class MapTests : GameTest
 		PlayerPrefs.SetString("InstallTime", DateTime.UtcNow.AddHours(-47).Ticks.ToString());
 		for (int i = 0; i < 40 && Popups().Length == 0; i++) EnterMap();
 		Assert.Equal(new[] { "PurchaseOffer" }, Popups());
+		Assert.Equal("2000 coins and 20 gems for US$1.99", TopText("ImageText"));   // what, and for how much
 
 		Application.internetReachability = NetworkReachability.NotReachable;
 		Assert.True(Click("OKButton"));
 		Step(2);
 		Assert.Equal(new[] { "DisplayMessage" }, Popups());
 		Assert.Equal("Connection Error", TopText("Title"));
+		Assert.Equal(" ", TopText("ImageText"));
 		AssertNoScriptErrors();
 	}
 

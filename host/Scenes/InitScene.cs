@@ -104,7 +104,7 @@ namespace Host.Scenes
 		}
 
 		/// <summary>
-		/// The message popup: Title, Message, Icon, and the buttons OKButton, CancelButton (each with
+		/// The message popup: Title, Message, ImageText, Icon, and the buttons OKButton, CancelButton (each with
 		/// a Label) and CloseButton, which a click answers through ButtonTransponder. The loading
 		/// popup has no buttons.
 		/// </summary>
@@ -114,6 +114,7 @@ namespace Host.Scenes
 			MessagePopup popup = root.AddComponent<MessagePopup>();
 			HostApp.Set(popup, "title", Child(root, "Title").AddComponent<UILabel>());
 			HostApp.Set(popup, "message", Child(root, "Message").AddComponent<UILabel>());
+			HostApp.Set(popup, "imageText", Child(root, "ImageText").AddComponent<UILabel>());
 			HostApp.Set(popup, "icon", Child(root, "Icon").AddComponent<UISprite>());
 			if (buttons)
 			{
