@@ -79,15 +79,10 @@ public class DailyRewardManager : MonoBehaviour
 
 		if (gift.AttributeMap.ContainsKey("EP"))
 		{
-			EPProfile epProfile = Manager.EnergyControl.GetEPProfile(profile.HeroKey);
 			int ep = Mathf.Abs(int.Parse(gift.GetAttributeValue("EP")));
-			int overflow = (int)epProfile.Energy + ep - epProfile.EnergyCapacity;
-			if (overflow > 0)
-			{
-				extraCoins = overflow * COINS_PER_EXTRA_EP;
-				ep -= overflow;
-			}
-			epProfile.Energy += ep;
+			int overflow = EnergyOverflow(ep);
+			extraCoins = overflow * COINS_PER_EXTRA_EP;
+			Manager.EnergyControl.GetEPProfile(profile.HeroKey).Energy += ep - overflow;
 		}
 		if (gift.AttributeMap.ContainsKey("Cookies"))
 		{
@@ -131,14 +126,29 @@ public class DailyRewardManager : MonoBehaviour
 		return next;
 	}
 
-	/// <summary>The popup's reward list, "icon,amount;" per entry, as the friend page writes it.</summary>
+	/// <summary>The part of a gift of ep energy that does not fit under the selected hero's capacity.</summary>
+	private int EnergyOverflow(int ep)
+	{
+		EPProfile epProfile = Manager.EnergyControl.GetEPProfile(Manager.UserProfileManager.GetSelectedProfile().HeroKey);
+		return Mathf.Max((int)epProfile.Energy + ep - epProfile.EnergyCapacity, 0);
+	}
+
+	/// <summary>
+	/// The popup's reward list, "icon,amount;" per entry, as the friend page writes it: what
+	/// DeliveryAward gives now (the energy that fits, the coins with the overflow's).
+	/// </summary>
 	private string RewardList(Definition gift)
 	{
 		string reward = string.Empty;
+		int extraCoins = 0;
 		if (gift.AttributeMap.ContainsKey("EP"))
-			reward += "icon_ep_82," + Mathf.Abs(int.Parse(gift.GetAttributeValue("EP"))) + ";";
+		{
+			int ep = Mathf.Abs(int.Parse(gift.GetAttributeValue("EP")));
+			extraCoins = EnergyOverflow(ep) * COINS_PER_EXTRA_EP;
+			reward += "icon_ep_82," + (ep - EnergyOverflow(ep)) + ";";
+		}
 		if (gift.AttributeMap.ContainsKey("Cookies"))
-			reward += "cookie_big," + gift.GetAttributeValue("Cookies") + ";";
+			reward += "cookie_big," + (int.Parse(gift.GetAttributeValue("Cookies")) + extraCoins) + ";";
 		if (gift.AttributeMap.ContainsKey("Gems"))
 			reward += "icon_gems," + gift.GetAttributeValue("Gems") + ";";
 		Definition itemGift = (Definition)gift.ChildObjectMap["ItemGift"];

@@ -274,6 +274,17 @@ public class MapTests : GameTest
 		Assert.True(Click("OKButton"));
 		Step(2);
 		Assert.Equal(coins + 300, P.Coins);
+
+		// the third day's 5 energy near full energy: the popup shows the 2 that fit, as given
+		Manager.UserProfileManager.AddKeyPairConfig(DailyRewardManager.KEY_LAST_REWARD_DATE, DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd"));
+		EP.Energy = 8;
+		EnterMap();
+		Assert.True(Click("RewardButton"));
+		qty = Manager.PopupManager.GetComponentInChildren<RewardPopup>().transform.Find("Items/ItemTable").GetComponentInChildren<UILabel>();
+		Assert.Equal("x 2", qty.text);
+		Assert.True(Click("OKButton"));
+		Step(2);
+		Assert.Equal(10, (int)EP.Energy);
 		AssertNoScriptErrors();
 	}
 
