@@ -148,6 +148,12 @@ public class UserProfilePanel : MonoBehaviour {
 	public bool SetupUserProfile(int summonIndex){
         string key = ConvertIndexToHeroName(summonIndex);
         userProfileMgr.SetSelectedHero(key);
+        // A hero's own button selects it directly: its picture is shown and the arrows go on
+        // from it.
+        if(summonIndex != selectHeroIndex) {
+            selectHeroIndex = summonIndex;
+            AnimateHeroSprite();
+        }
         UserProfile profile = userProfileMgr.GetSelectedProfile();
         
         if(!statusValue.ContainsKey(key)) {

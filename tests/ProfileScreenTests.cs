@@ -51,6 +51,10 @@ public class ProfileScreenTests : GameTest
 
 		Assert.True(Click("Hero2Button"));
 		AssertShows(2, "Lv. 3", 3, 3, 1);
+		Assert.NotNull(Find("HeroImage2"));
+		Assert.Null(Find("HeroImage3"));
+		Click("RightArrow");                    // on from the tapped hero
+		AssertShows(3, "Lv. 1", 2, 3, 3);
 		AssertNoScriptErrors();
 	}
 
