@@ -101,6 +101,24 @@ public class MapTests : GameTest
 	}
 
 	[Fact]
+	public void DungeonButtonShowsThatDungeonsStagesOnlyAndStartsThem()
+	{
+		Begin(false, 1, 4, 2, 2);
+		EnterMap();
+		Transform stages = MapObject("StagePopup/Stages").transform;
+		Assert.Equal(11, stages.Cast<Transform>().Count());
+
+		Assert.True(Click("Map2"));
+		Assert.Equal(new[] { "000", "001", "002", "003" }, stages.Cast<Transform>().Select(t => t.name).OrderBy(n => n));
+		Assert.False(stages.Find("002").GetComponent<Collider>().enabled);
+		Assert.True(Click(stages.Find("001").gameObject));
+		Assert.Equal(2, P.CurrentDungeon);
+		Assert.Equal(2, P.CurrentStage);
+		StepUntilScene(Scene.UpgradeMenu);
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
 	public void BonusStageStartsWithItsPresetProfileOnceItsParentIsReached()
 	{
 		Begin(false, 1, 4);
@@ -256,6 +274,17 @@ public class MapTests : GameTest
 		Assert.True(Click("OKButton"));
 		Step(2);
 		Assert.Equal(coins + 300, P.Coins);
+
+		// the third day's 5 energy near full energy: the popup shows the 2 that fit, as given
+		Manager.UserProfileManager.AddKeyPairConfig(DailyRewardManager.KEY_LAST_REWARD_DATE, DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd"));
+		EP.Energy = 8;
+		EnterMap();
+		Assert.True(Click("RewardButton"));
+		qty = Manager.PopupManager.GetComponentInChildren<RewardPopup>().transform.Find("Items/ItemTable").GetComponentInChildren<UILabel>();
+		Assert.Equal("x 2", qty.text);
+		Assert.True(Click("OKButton"));
+		Step(2);
+		Assert.Equal(10, (int)EP.Energy);
 		AssertNoScriptErrors();
 	}
 
@@ -303,12 +332,14 @@ public class MapTests : GameTest
 		PlayerPrefs.SetString("InstallTime", DateTime.UtcNow.AddHours(-47).Ticks.ToString());
 		for (int i = 0; i < 40 && Popups().Length == 0; i++) EnterMap();
 		Assert.Equal(new[] { "PurchaseOffer" }, Popups());
+		Assert.Equal("2000 coins and 20 gems for US$1.99", TopText("ImageText"));   // what, and for how much
 
 		Application.internetReachability = NetworkReachability.NotReachable;
 		Assert.True(Click("OKButton"));
 		Step(2);
 		Assert.Equal(new[] { "DisplayMessage" }, Popups());
 		Assert.Equal("Connection Error", TopText("Title"));
+		Assert.Equal(" ", TopText("ImageText"));
 		AssertNoScriptErrors();
 	}
 
