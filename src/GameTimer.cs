@@ -22,11 +22,6 @@ public class GameTimer : MonoBehaviour
 		set { ellapsedTime = value; }
 	}
 
-	public bool IsRunning
-	{
-		get { return running; }
-	}
-
 	/// <summary>Time left (with a limit) or time passed (without), as m:ss.</summary>
 	public string FormatTime
 	{

@@ -40,8 +40,7 @@ public class SceneManager : MonoBehaviour {
 
 	/// <summary>
 	/// Once a new level is in (or, first, the one this manager started in), a Scene level becomes
-	/// the current scene (one that was visited before also leaves the history from there on, as
-	/// for a level loaded without this manager) and goes to M3Wrapper for its ads and messages.
+	/// the current scene and goes to M3Wrapper for its ads and messages.
 	/// </summary>
 	void Update() {
 		if (loadedLevel == Application.loadedLevelName) return;
@@ -51,8 +50,6 @@ public class SceneManager : MonoBehaviour {
 		Scene scene;
 		if (IsScene(loadedLevel, out scene)) {
 			currentScene = scene;
-			int index = history.IndexOf(scene);
-			if (index >= 0) history.RemoveRange(index, history.Count - index);
 			Manager.M3Wrapper.LoadAdsWithScene(scene);
 		}
 	}
@@ -76,36 +73,12 @@ public class SceneManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Goes back to the scene visited before this one; when none was (the scene was the first one
-	/// loaded), to the scene before it in the game's flow.
+	/// Goes back to the scene visited before this one (none before the first one).
 	/// </summary>
 	public void OnClickBack() {
-		Scene previous;
-		if (history.Count > 0) {
-			previous = history[history.Count - 1];
-			history.RemoveAt(history.Count - 1);
-		} else {
-			switch (CurrentScene) {
-			case Scene.Option:
-			case Scene.FriendsPage:
-			case Scene.UserProfile:
-				previous = Scene.Title;
-				break;
-			case Scene.MapSelection:
-				previous = Scene.UserProfile;
-				break;
-			case Scene.UpgradeMenu:
-			case Scene.Lobby:
-				previous = Scene.MapSelection;
-				break;
-			case Scene.SelectionMenu:
-				previous = Scene.UpgradeMenu;
-				break;
-			default:
-				return;
-			}
-		}
-		targetScene = previous;
+		if (history.Count == 0) return;
+		targetScene = history[history.Count - 1];
+		history.RemoveAt(history.Count - 1);
 		Application.LoadLevel(LOADING_SCENE);
 	}
 

@@ -13,10 +13,6 @@ public class SelectTableController : MonoBehaviour {
 	private List<SelectTableCell> cellList = new List<SelectTableCell>();
 	private SelectTableCell.ClickCellHandler clickHandler;
 
-	public List<SelectTableCell> Cells {
-		get { return cellList; }
-	}
-
 	/// <summary>
 	/// Replaces every cell with one per definition, in list order.
 	/// </summary>

@@ -17,10 +17,6 @@ public class ShopPackage : MonoBehaviour {
 
 	private string packageKey;
 
-	public string PackageKey {
-		get { return packageKey; }
-	}
-
 	public void SetupPackage(string packageId) {
 		packageKey = packageId;
 		Definition def = Manager.PackageConfig.GetDefinitionByInternalKey(packageId);

@@ -46,8 +46,6 @@ public class UpgradeButton : MonoBehaviour {
 	public Definition Def { get { return def; } }
 	public int CurrentLevel { get { return currentLevel; } }
 	public bool IsLocked { get { return isLocked; } }
-	public bool IsMaxLevel { get { return isMaxLevel; } }
-	public bool NotEnoughCash { get { return notEnoughCash; } }
 
 	public virtual void SetupButton(UIPanel buttonOwner, PurchaseType type, Configuration config, Definition def, int currentLevel) {
 		this.buttonOwner = buttonOwner;

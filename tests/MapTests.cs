@@ -347,16 +347,26 @@ public class MapTests : GameTest
 	public void BackLeadsToHeroProfileContinueToUpgradeMenuEscapeClosesPopupFirst()
 	{
 		Begin(false, 1, 1);
-		EnterMap();
+		P.isPassedTutorial = true;
+		Load(Scene.UserProfile, 2);
+		Assert.True(Click("ContinueButton"));                // the map as the hero profile's continue opens it
+		StepUntilScene(Scene.MapSelection);
+		Step(15);
 		Assert.True(Click("ContinueButton"));
 		Assert.Equal(GamePlayMode.PVE, P.GameMode);
 		StepUntilScene(Scene.UpgradeMenu);
+		Step();
 
-		EnterMap();
+		Assert.True(Click("BackButton"));
+		StepUntilScene(Scene.MapSelection);
+		Step(15);
 		Assert.True(Click("BackButton"));
 		StepUntilScene(Scene.UserProfile);
+		Step();
 
-		EnterMap();
+		Assert.True(Click("ContinueButton"));
+		StepUntilScene(Scene.MapSelection);
+		Step(15);
 		Manager.DailyRewardManager.ShowDailyRewardPopup();
 		Step();
 		Key(KeyCode.Escape);

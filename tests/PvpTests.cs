@@ -142,8 +142,9 @@ public class PvpTests : GameTest
 		Assert.NotNull(Got(CustomResponse.StartGameReady));
 		Assert.False(Level.PendingStartGame);
 		Assert.Equal("InGame", Fsm.ActiveStateName);
-		Assert.True(GameObject.Find("Timer").GetComponent<GameTimer>().IsRunning);
+		float time = GameObject.Find("Timer").GetComponent<GameTimer>().EllapsedTime;
 		Step(5);
+		Assert.True(GameObject.Find("Timer").GetComponent<GameTimer>().EllapsedTime > time);   // the clock runs
 		Assert.Equal(energy - 1, PlayerPrefs.GetInt(P.HeroKey + "_Energy"));   // pvpSetting's costEP
 		AssertNoScriptErrors();
 	}

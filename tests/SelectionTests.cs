@@ -19,7 +19,7 @@ public class SelectionTests : GameTest
 
 	static List<SelectTableCell> Cells(string table = "ScrollTable")
 	{
-		return GameObject.Find(table).GetComponent<SelectTableController>().Cells;
+		return GameObject.Find(table).GetComponentsInChildren<SelectTableCell>().ToList();
 	}
 
 	static SelectTableCell Cell(string key, string table = "ScrollTable")
@@ -166,6 +166,10 @@ public class SelectionTests : GameTest
 	public void BackGoesOneTabBackThenToTheUpgradeMenu()
 	{
 		Open();
+		Load(Scene.UpgradeMenu, 2);                  // the menu as the upgrade menu's continue opens it
+		Click("ContinueButton");
+		StepUntilScene(Scene.SelectionMenu);
+		Step();
 		Click("NextButton");
 		Assert.Equal("Select Skills", Title);
 		Click("BackButton");

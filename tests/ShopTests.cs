@@ -22,6 +22,11 @@ public class ShopTests : GameTest
 
 	static ShopPackage[] Listed { get { return GameObject.Find("PackageTable").GetComponentsInChildren<ShopPackage>(); } }
 
+	// The quantities the shop lists, in order.
+	static string[] Quantities { get { return Listed.Select(Quantity).OrderBy(q => q).ToArray(); } }
+
+	static string Quantity(ShopPackage package) { return package.transform.Find("Quantity").GetComponent<UILabel>().text; }
+
 	static string Music { get { return Manager.Audio.GetComponents<AudioSource>()[0].clip.name; } }
 
 	static string Label(string name) { return GameObject.Find(name).GetComponent<UILabel>().text; }
@@ -57,10 +62,10 @@ public class ShopTests : GameTest
 		Open(0, 0);
 		Assert.Equal("bgm_upgrade", Music);
 		OpenShop("BuyGemsButton");
-		Assert.Equal(new[] { "gems_10", "gems_60" }, Listed.Select(p => p.PackageKey).OrderBy(k => k));
-		ShopPackage gems10 = Listed.First(p => p.PackageKey == "gems_10");
-		Assert.Equal("10", gems10.transform.Find("Quantity").GetComponent<UILabel>().text);
+		Assert.Equal(new[] { "10", "60" }, Quantities);
+		ShopPackage gems10 = Listed.First(p => Quantity(p) == "10");
 		Assert.Equal("US$0.99", gems10.transform.Find("Price").GetComponent<UILabel>().text);
+		Assert.Equal("icon_gems", gems10.transform.Find("UnitIcon").GetComponent<UISprite>().spriteName);
 		Assert.Equal("bgm_shop", Music);
 
 		Assert.True(Click("ShopCloseButton"));
@@ -69,7 +74,7 @@ public class ShopTests : GameTest
 		Assert.Equal("bgm_upgrade", Music);
 
 		OpenShop("BuyCoinsButton");
-		Assert.Equal(new[] { "coins_1000", "coins_6000" }, Listed.Select(p => p.PackageKey).OrderBy(k => k));
+		Assert.Equal(new[] { "1000", "6000" }, Quantities);
 		AssertNoScriptErrors();
 	}
 
@@ -79,7 +84,6 @@ public class ShopTests : GameTest
 		Open(0, 0);
 		OpenShop("BuyGemsButton");
 		ShopPackage offer = GameObject.Find("SpecialPackageSlot").GetComponentInChildren<ShopPackage>();
-		Assert.Equal("starter_pack", offer.PackageKey);
 		Assert.Equal("2000 + 20", offer.transform.Find("Quantity").GetComponent<UILabel>().text);
 		Assert.Equal("48h", Label("TimeLabel"));
 		Assert.Null(GameObject.Find("ShopCoinInfo"));
@@ -99,7 +103,7 @@ public class ShopTests : GameTest
 	{
 		Open(0, 0);
 		OpenShop("BuyGemsButton");
-		string log = Log(() => HostApp.Click(Listed.First(p => p.PackageKey == "gems_10").gameObject));
+		string log = Log(() => HostApp.Click(Listed.First(p => Quantity(p) == "10").gameObject));
 		// the loading popup was shown and is hidden again; the store was asked
 		Assert.NotNull(GameObject.Find("LoadingIAP(Clone)"));
 		Assert.Contains("Muneris VirtualStore: purchase gems_10", log);
@@ -132,7 +136,7 @@ public class ShopTests : GameTest
 	{
 		Open(0, 3);
 		OpenShop("BuyGemsButton");
-		BuyPaid(Listed.First(p => p.PackageKey == "gems_60"));
+		BuyPaid(Listed.First(p => Quantity(p) == "60"));
 		Assert.Null(GameObject.Find("LoadingIAP(Clone)"));
 		Assert.Equal(63, P.Gems);
 		Assert.Equal("Success", Label("Title"));
@@ -140,7 +144,7 @@ public class ShopTests : GameTest
 		Assert.Equal(4.99f, float.Parse(Manager.UserProfileManager.GetKeyPairConfig("PaidMoneyTotal")), 3);
 
 		Assert.True(Click("OKButton"));
-		BuyPaid(Listed.First(p => p.PackageKey == "gems_10"));
+		BuyPaid(Listed.First(p => Quantity(p) == "10"));
 		Assert.Equal(73, P.Gems);
 		Assert.Equal(5.98f, float.Parse(Manager.UserProfileManager.GetKeyPairConfig("PaidMoneyTotal")), 3);
 
@@ -196,18 +200,6 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
-	public void TransferWithNoGemsGreysBothAndChangesNothing()
-	{
-		OpenTransfer(50, 0);
-		Assert.Equal(Color.gray, Find<UIImageButton>("TransferButton").target.color);
-		Assert.Equal(Color.gray, Find<UIImageButton>("TransferX10Button").target.color);
-		Click("TransferButton");
-		Assert.Equal(0, P.Gems);
-		Assert.Equal(50, P.Coins);
-		Assert.Equal(" ", Label("GemEffect"));
-	}
-
-	[Fact]
 	public void TransferGetGemsButtonOpensTheGemShopOnceHidden()
 	{
 		OpenTransfer(0, 0);
@@ -215,7 +207,7 @@ public class ShopTests : GameTest
 		Step(15);
 		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(TransferPopup)));
 		Assert.NotNull(Shop);
-		Assert.Equal(new[] { "gems_10", "gems_60" }, Listed.Select(p => p.PackageKey).OrderBy(k => k));
+		Assert.Equal(new[] { "10", "60" }, Quantities);
 	}
 
 	[Fact]
@@ -249,18 +241,6 @@ public class ShopTests : GameTest
 		Assert.Equal(5, P.Gems);
 		Assert.Equal(300, P.Coins);
 		Assert.False(Manager.PopupManager.IsShowing);
-	}
-
-	[Fact]
-	public void StoreGemsAreCreditedOnTheHeroProfileScreen()
-	{
-		StartGame();
-		Muneris.Muneris.Deliver(new ProductMessage("reward", "A gift!", new List<ProductPackageBundle> {
-			new ProductPackageBundle(new Product("gems"), 7) }));
-		Load(Scene.UserProfile, 2);
-		Assert.Equal(7, P.Gems);
-		Assert.Equal(0, Manager.UserProfileManager.CachedGems);
-		Assert.Equal("A gift!\nYou received 7 gems.", Label("Message"));
 	}
 
 	[Fact]

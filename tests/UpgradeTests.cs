@@ -61,7 +61,6 @@ public class UpgradeTests : GameTest
 		Manager.UserProfileManager.AddKeyPairConfig(P.HeroKey + "_" + P.HeroKey, "3");
 		Load(Scene.UpgradeMenu, 2);
 		hero = Row<UpgradeHeroButton>("HeroTable", P.HeroKey);
-		Assert.True(hero.IsMaxLevel);
 		Assert.Equal("Max", hero.transform.Find("Label").GetComponent<UILabel>().text);
 		Click(hero.gameObject);
 		Assert.Equal(3, P.HeroLevel);
@@ -139,7 +138,7 @@ public class UpgradeTests : GameTest
 		Relaunch();
 		Assert.Equal("1", P.AllArmyLevel["S03_Healer"].LevelNum);   // unlockLevel 3, unlockPrice 0, no row
 		Load(Scene.SelectionMenu, 2);
-		Assert.Contains(GameObject.Find("ScrollTable").GetComponent<SelectTableController>().Cells, c => c.Def.Key == "S03_Healer");
+		Assert.Contains(GameObject.Find("ScrollTable").GetComponentsInChildren<SelectTableCell>(), c => c.Def.Key == "S03_Healer");
 		AssertNoScriptErrors();
 	}
 
@@ -167,7 +166,6 @@ public class UpgradeTests : GameTest
 	{
 		Open(50, 0, 1, 2);
 		UpgradeHeroButton hero = Row<UpgradeHeroButton>("HeroTable", P.HeroKey);
-		Assert.True(hero.NotEnoughCash);
 		Assert.Equal(Color.red, hero.transform.Find("Price").GetComponent<UILabel>().color);
 		Click(hero.gameObject);
 		Assert.Equal(1, P.HeroLevel);
@@ -176,7 +174,7 @@ public class UpgradeTests : GameTest
 		Step(30);
 		ShopPopup shop = (ShopPopup)UnityEngine.Object.FindObjectOfType(typeof(ShopPopup));
 		Assert.NotNull(shop);
-		Assert.All(GameObject.Find("PackageTable").GetComponentsInChildren<ShopPackage>(), p => Assert.StartsWith("coins_", p.PackageKey));
+		Assert.All(GameObject.Find("PackageTable").GetComponentsInChildren<ShopPackage>(), p => Assert.Equal("cookie_big", p.transform.Find("UnitIcon").GetComponent<UISprite>().spriteName));
 	}
 
 	[Fact]
@@ -213,6 +211,10 @@ public class UpgradeTests : GameTest
 	public void ContinueNeedsEnergyAndBackGoesToTheMap()
 	{
 		Open(0, 0);
+		Load(Scene.MapSelection, 2);                 // the menu as the map's continue opens it
+		Click("ContinueButton");
+		StepUntilScene(Scene.UpgradeMenu);
+		Step();
 		Manager.EnergyControl.GetEPProfile(P.HeroKey).Energy = 0;
 		Click("ContinueButton");
 		Step(5);
@@ -223,8 +225,11 @@ public class UpgradeTests : GameTest
 		Manager.EnergyControl.GetEPProfile(P.HeroKey).Energy = 5;
 		Click("ContinueButton");
 		StepUntilScene(Scene.SelectionMenu);
+		Step();
 
-		Load(Scene.UpgradeMenu, 2);
+		Click("BackButton");                         // the selection menu's first tab: back here
+		StepUntilScene(Scene.UpgradeMenu);
+		Step();
 		Click("BackButton");
 		StepUntilScene(Scene.MapSelection);
 	}
