@@ -18,9 +18,11 @@ public class CameraMove : MonoBehaviour
 			unitManager = core.GetComponent<UnitManager>();
 	}
 
+	/// <summary>A unit's holder stands for the unit it holds.</summary>
 	public void ChangeTarget(GameObject newTarget)
 	{
-		target = newTarget;
+		Character unit = newTarget.GetComponentInChildren<Character>();
+		target = unit != null ? unit.gameObject : newTarget;
 	}
 
 	public void Update()

@@ -162,6 +162,6 @@ public class Character : MonoBehaviour
 			deadHandler(this);
 		if (unitManager != null)
 			unitManager.UnitDead(this);
-		Destroy(gameObject);
+		Destroy(transform.parent.gameObject);
 	}
 }

@@ -107,9 +107,14 @@ public class UnitManager : MonoBehaviour
 		return hero;
 	}
 
+	/// <summary>
+	/// The unit's parts sit under one holder, its root object at the origin, so that the unit's local
+	/// position is its place on the field; a fallen unit goes with its holder.
+	/// </summary>
 	private T CreateUnit<T>(string name, Definition def, ObjectLevelDefinition levelDef, Vector3 position, UnitOwner owner) where T : Character
 	{
 		GameObject go = new GameObject(name);
+		go.transform.parent = new GameObject(name).transform;
 		go.transform.position = position;
 		T unit = go.AddComponent<T>();
 		unit.Setup(this, def, levelDef, owner);

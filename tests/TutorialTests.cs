@@ -172,6 +172,26 @@ public class TutorialTests : GameTest
 	}
 
 	[Fact]
+	public void PopupControlSectionZeroPointsTheCameraAtThePortalsAndTheHero()
+	{
+		EnterTutorial(1);
+		ReadPopup();
+		new TutorialPopupControl().Enter(Find("Tutorial"));
+		NextPopup(1);
+		for (int i = 0; i < 3; i++) Next();
+		Assert.Same(Units.HomePortal.gameObject, CameraTarget);
+		Next();
+		Assert.Same(Units.EnemyPortal.gameObject, CameraTarget);
+		Seconds(3f);
+		Assert.Equal(UnitManager.ENEMY_PORTAL_X, Camera.mainCamera.transform.position.x, 3);
+		Next();
+		Assert.Same(Hero.gameObject, CameraTarget);
+		Next();
+		Assert.Null(Popup());
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
 	public void WinningPassesTheTutorialAndTheNextContinueGoesToTheMap()
 	{
 		EnterTutorial(1);
