@@ -162,6 +162,8 @@ public class Character : MonoBehaviour
 			deadHandler(this);
 		if (unitManager != null)
 			unitManager.UnitDead(this);
-		Destroy(transform.parent.gameObject);
+		// A hero stays where it fell, so that it can be revived.
+		if (!(this is Hero))
+			Destroy(transform.parent.gameObject);
 	}
 }

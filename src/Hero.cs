@@ -22,6 +22,14 @@ public class Hero : Character
 			envManager = unitManager.GetComponent<EnvManager>();
 	}
 
+	/// <summary>The fallen hero stands again at full life, back on its side.</summary>
+	public void Revive()
+	{
+		dead = false;
+		hp = maxHp;
+		unitManager.GetUnits(owner).Add(this);
+	}
+
 	public override void Update()
 	{
 		if (dead || frozen || unitManager == null)

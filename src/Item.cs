@@ -82,5 +82,7 @@ public class Item : MonoBehaviour
 		profile.InGameItemQty.TryGetValue(itemDef.Key, out qty);
 		profile.InGameItemQty[itemDef.Key] = qty + 1;
 		profile.SaveInGameQty();
+		if (itemManager != null)
+			itemManager.PickedItems.Add(itemDef.Key);
 	}
 }

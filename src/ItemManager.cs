@@ -14,6 +14,7 @@ public class ItemManager : MonoBehaviour {
     private int collectedCoin;
     private UserProfile userProfile;
     private List<string> activitedBuffKeys;
+    private List<string> pickedItems = new List<string>();
     public bool tutorialMode = false;
     
     public int CollectedCoin {
@@ -28,6 +29,13 @@ public class ItemManager : MonoBehaviour {
     public List<string> ActivitedBuffKeys {
         get {
             return activitedBuffKeys;
+        }
+    }
+
+    /// <summary>The keys of the items picked up in this battle.</summary>
+    public List<string> PickedItems {
+        get {
+            return pickedItems;
         }
     }
   

@@ -243,6 +243,16 @@ public class LevelManager : MonoBehaviour {
 			yield return new WaitForSeconds(endGameWaitTime);
 		}
 		
+		// A fallen hero is offered a revive first: the battle ends only if it is turned down.
+		if(unitManager.OfferRevive()) {
+			while(Manager.PopupManager.IsShowing) {
+				yield return null;
+			}
+			if(playerWinLose == PlayerWinLose.Normal) {
+				yield break;
+			}
+		}
+		
 		unitManager.GameFinish();
 		
 		mpGenerator.TriggerTimer = trigger;

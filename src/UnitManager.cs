@@ -18,6 +18,8 @@ public class UnitManager : MonoBehaviour
 	public const float HERO_START_OFFSET = 1.5f;
 	public const float SPAWN_OFFSET = 1f;
 	public const float UNIT_Y = 0.08f;
+	/// <summary>The game setting (Game.xml) whose costGems is the price of a revive.</summary>
+	private const string KEY_REVIVE_SETTING = "reviveSetting";
 
 	public ProgressBar progressBar;
 
@@ -366,6 +368,66 @@ public class UnitManager : MonoBehaviour
 		Definition def = new Definition(((int)PopupType.SinglePopup).ToString());
 		def.AttributeMap = attributeMap;
 		Manager.PopupManager.ShowPopup(new PopupController.PopupHandler(ResultAnswered), def);
+	}
+
+	/// <summary>
+	/// A PVE stage (not the tutorial) lost by the hero's fall, its home portal standing, offers the
+	/// revive popup: the coins and the items picked up in this battle, and the gems a revive costs.
+	/// Returns whether it is shown.
+	/// </summary>
+	public bool OfferRevive()
+	{
+		LevelManager levelManager = GetComponent<LevelManager>();
+		if (profile.GameMode != GamePlayMode.PVE || levelManager.tutorialMode || levelManager.PlayerWinLose != PlayerWinLose.Lose
+			|| !summonedHero.IsDead || Fallen(homePortal))
+			return false;
+		Localization loc = Localization.instance;
+		Hashtable attributeMap = new Hashtable();
+		attributeMap.Add("Title", loc.Get("txt_ReviveTitle"));
+		attributeMap.Add("Message", loc.Get("txt_ReviveMsg"));
+		attributeMap.Add(PopupController.KEY_OK_BTN_LABEL, loc.Get("txt_OK"));
+		attributeMap.Add("CancelButtonLabel", loc.Get("txt_Cancel"));
+		attributeMap.Add("PickedCoinNum", itemManager.CollectedCoin.ToString());
+		attributeMap.Add("revivePotionQty", RevivePrice.ToString());
+		List<string> icons = new List<string>();
+		foreach (string key in itemManager.PickedItems)
+			icons.Add(Manager.ItemConfig.GetDefinitionByInternalKey(key).GetAttributeValue("icon"));
+		if (icons.Count > 0)
+			attributeMap.Add("PickedItemIcons", string.Join(",", icons.ToArray()));
+		Definition def = new Definition(((int)PopupType.Revive).ToString());
+		def.AttributeMap = attributeMap;
+		Manager.PopupManager.ShowPopup(new PopupController.PopupHandler(ReviveAnswered), def);
+		return true;
+	}
+
+	private int RevivePrice
+	{
+		get { return int.Parse(Manager.GameConfig.GetDefinitionByInternalKey(KEY_REVIVE_SETTING).GetAttributeValue("costGems")); }
+	}
+
+	/// <summary>
+	/// OK with the gems: they are taken, the hero stands again at full life and the battle goes on
+	/// (every unit moves again, the waves come on). OK without them: the game's not-enough-gems
+	/// warning, then the offer again. Cancel leaves the battle lost.
+	/// </summary>
+	private void ReviveAnswered(PopupResponse response)
+	{
+		if (response != PopupResponse.Confirm)
+			return;
+		if (profile.Gems < RevivePrice)
+		{
+			Manager.UpgradeManager.ShowWarningPopup(BuyUnit.Gems, delegate(PopupResponse answer) { if (answer == PopupResponse.FinishHide) OfferRevive(); });
+			return;
+		}
+		Manager.UpgradeManager.Purchase(BuyUnit.Gems, RevivePrice);
+		summonedHero.Revive();
+		GetComponent<LevelManager>().PlayerWinLose = PlayerWinLose.Normal;
+		foreach (Character unit in playerUnits)
+			unit.TriggerFreezeUnit(false);
+		foreach (Character unit in enemyUnits)
+			unit.TriggerFreezeUnit(false);
+		waveResolver.IsFinishWave = false;
+		waveResolver.enabled = true;
 	}
 
 	private void ResultAnswered(PopupResponse response)

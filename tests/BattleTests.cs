@@ -350,6 +350,12 @@ public class BattleTests : GameTest
 			Step();
 			Assert.Equal(PlayerWinLose.Lose, Level.PlayerWinLose);
 			Seconds(2f);
+			if (heroFalls)
+			{
+				Assert.Equal(new[] { "Revive" }, Popups());    // the hero's fall offers a revive
+				Assert.True(Click("CancelButton"));
+				Step();
+			}
 			Assert.Equal("Defeat", Popup("Title"));
 			Assert.Equal(1, P.CurrentStage);
 			Assert.Equal(coins, P.Coins);
@@ -359,6 +365,47 @@ public class BattleTests : GameTest
 		}
 		Relaunch();
 		Assert.Equal(1, P.LevelProgress[1]);
+	}
+
+	[Fact]
+	public void FallenHeroRevivesForTheGemsShownOrHearsItIsShortAndTheBattleGoesOn()
+	{
+		Enter();
+		Spawn("E04_Ogre", 20).TakeDamage(10000);
+		Step();
+		Click("Drop_DropCoins");
+		Click("Drop_CI01_HealPotion");
+		P.Gems = 9;                                            // reviveSetting costGems 10
+		Hero hero = Units.SummonedHero;
+		hero.TakeDamage(100000);
+		Seconds(2f);
+		Transform popup = ((RevivePopup)UnityEngine.Object.FindObjectOfType(typeof(RevivePopup))).transform;
+		Assert.Equal(" x 25", popup.Find("CoinNum").GetComponent<UILabel>().text);
+		Assert.Equal(" x 10", popup.Find("GemNum").GetComponent<UILabel>().text);
+		Assert.Equal(new[] { "icon_item_heal" }, popup.Find("ItemPanel").GetComponentsInChildren<UISprite>().Select(s => s.spriteName).ToArray());
+
+		Assert.True(Click("OKButton"));
+		Assert.Equal("Not enough gems", Popup("Title"));
+		Click("OKButton");
+		Assert.Equal(new[] { "Revive" }, Popups());            // offered again
+		Assert.True(hero.IsDead);
+		Assert.Equal(9, P.Gems);
+
+		P.Gems = 15;
+		Click("OKButton");
+		Assert.Equal(hero.MaxHp, hero.Hp);
+		Assert.Equal(5, P.Gems);
+		Assert.Equal("5", Manager.UserProfileManager.GetKeyPairConfig("GemTotal"));
+		Assert.Equal(PlayerWinLose.Normal, Level.PlayerWinLose);
+		float mp = MPGenerator.PlayerMP, x = hero.transform.position.x;
+		Hold("Right", true);
+		Seconds(3f);
+		Assert.True(hero.transform.position.x > x);            // moving again
+		Assert.True(MPGenerator.PlayerMP > mp);
+		Assert.NotEmpty(Units.UnitCounter.EnemySpawnList);     // the waves come on
+		Assert.Empty(Popups());
+		Assert.DoesNotContain("GameCore/GAME_END", Core.GetComponent<PlayMakerFSM>().SentEvents);
+		AssertNoScriptErrors();
 	}
 
 	[Fact]
@@ -375,29 +422,6 @@ public class BattleTests : GameTest
 		Seconds(2f);
 		Assert.Equal("Defeat", Popup("Title"));
 		Assert.Equal(2, P.CurrentStage);
-	}
-
-	[Fact]
-	public void RevivePopupShowsWhatItIsGiven()
-	{
-		StartGame();
-		Definition def = new Definition(((int)PopupType.Revive).ToString());
-		def.AttributeMap.Add("Title", "Revive?");
-		def.AttributeMap.Add("Message", "Use a potion");
-		def.AttributeMap.Add("PickedCoinNum", "12");
-		def.AttributeMap.Add("revivePotionQty", "2");
-		def.AttributeMap.Add("PickedItemIcons", "icon_a,icon_b");
-		PopupResponse answer = PopupResponse.FinishHide;
-		Manager.PopupManager.ShowPopup(r => { if (r != PopupResponse.FinishHide) answer = r; }, def);
-		Step(2);
-		Transform popup = ((RevivePopup)UnityEngine.Object.FindObjectsOfType(typeof(RevivePopup))[0]).transform;
-		Assert.Equal("Revive?", popup.Find("Title").GetComponent<UILabel>().text);
-		Assert.Equal("Use a potion", popup.Find("Message").GetComponent<UILabel>().text);
-		Assert.Equal(" x 12", popup.Find("CoinNum").GetComponent<UILabel>().text);
-		Assert.Equal(" x 2", popup.Find("GemNum").GetComponent<UILabel>().text);
-		Assert.Equal(new[] { "icon_a", "icon_b" }, popup.Find("ItemPanel").GetComponentsInChildren<UISprite>().Select(s => s.spriteName).ToArray());
-		Click(popup.Find("OKButton").gameObject);
-		Assert.Equal(PopupResponse.Confirm, answer);
 	}
 
 	[Fact]
