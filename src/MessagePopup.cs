@@ -6,8 +6,8 @@ using System.Collections;
 /// Definition's attributes (Title, Message or the energy warning's TimeRemain, PopupIcon, OKButtonLabel, CancelButtonLabel,
 /// OKButtonVisible, CancelButtonVisible, CloseButtonVisible). A button shows when it has a label
 /// or its Visible attribute says true; Close shows unless CloseButtonVisible says false.
-/// The pause popup's RestartButtonLabel and ExitButtonLabel get no button: PopupResponse has no
-/// answer for them and PauseButton.PauseResponse resumes on every answer.
+/// The pause popup's ContinueButtonLabel, RestartButtonLabel and ExitButtonLabel name the OK,
+/// Cancel and Close buttons.
 /// </summary>
 public class MessagePopup : PopupController {
 	[SerializeField]
@@ -26,6 +26,8 @@ public class MessagePopup : PopupController {
 	UILabel cancelButtonLabel;
 	[SerializeField]
 	ButtonTransponder closeButton;
+	[SerializeField]
+	UILabel closeButtonLabel;
 
 	void Awake() {
 		if (okButton != null) okButton.onClickButton = ConfirmPressed;
@@ -49,10 +51,10 @@ public class MessagePopup : PopupController {
 		string okLabel = Text(attr, KEY_OK_BTN_LABEL) ?? Text(attr, AttributeKey.CONFIRM_BUTTON_LABEL) ?? Text(attr, "ContinueButtonLabel");
 		SetButton(okButton, okButtonLabel, okLabel, Flag(attr, "OKButtonVisible", okLabel != null));
 
-		string cancelLabel = Text(attr, "CancelButtonLabel");
+		string cancelLabel = Text(attr, "CancelButtonLabel") ?? Text(attr, "RestartButtonLabel");
 		SetButton(cancelButton, cancelButtonLabel, cancelLabel, Flag(attr, "CancelButtonVisible", cancelLabel != null));
 
-		SetButton(closeButton, null, null, Flag(attr, "CloseButtonVisible", true));
+		SetButton(closeButton, closeButtonLabel, Text(attr, "ExitButtonLabel"), Flag(attr, "CloseButtonVisible", true));
 
 		isReady = true;
 	}

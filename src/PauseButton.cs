@@ -79,8 +79,10 @@ public class PauseButton : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Each of Confirm, Cancel and Close resumes via the same toggle; only Cancel reports false to
-	/// the handler, the others report true.
+	/// Each of Confirm (Continue), Cancel (Restart) and Close (Exit) resumes via the same toggle;
+	/// only Cancel reports false to the handler, the others report true. Restart then plays the
+	/// battle again from its start, a stage as the map starts it (its energy checked and taken);
+	/// Exit leaves for the world map, as a lost stage does.
 	/// </summary>
 	private void PauseResponse(PopupResponse response)
 	{
@@ -97,6 +99,17 @@ public class PauseButton : MonoBehaviour {
 						pauseButtonHandler(false);
 					else if (pauseButtonHandler != null)
 						pauseButtonHandler(true);
+				}
+				if (response == PopupResponse.Cancel)
+				{
+					if (levelManager.tutorialMode || Manager.EnergyControl.DeductStageEPCost())
+						Manager.SceneManager.LoadSceneWithLoadingScreen(Manager.SceneManager.CurrentScene);
+					else
+						Manager.EnergyControl.ShowEPWarning();
+				}
+				else if (response == PopupResponse.Close)
+				{
+					Manager.SceneManager.LoadSceneWithLoadingScreen(Scene.MapSelection);
 				}
                 
                 break;

@@ -250,11 +250,13 @@ public class BattleTests : GameTest
 	}
 
 	[Fact]
-	public void PauseStopsTimeAndThePopupAnswerResumes()
+	public void PauseStopsTimeAndContinueResumes()
 	{
 		Enter();
 		GameTimer timer = Find<GameTimer>("Timer");
 		Click("Pause");
+		Assert.Equal(new[] { "Continue", "Restart", "Exit" },
+			new[] { "OKButton", "CancelButton", "CloseButton" }.Select(b => Find(b).transform.Find("Label").GetComponent<UILabel>().text));
 		Assert.True(Level.isGamePaused());
 		Assert.Equal(0f, Time.timeScale);
 		float t = timer.GetTimeBaseOnSecond();
@@ -271,6 +273,40 @@ public class BattleTests : GameTest
 
 		Key(KeyCode.Escape);                                   // Escape pauses too
 		Assert.True(Level.isGamePaused());
+		AssertNoScriptErrors();
+	}
+
+	[Fact]
+	public void PauseRestartPlaysTheStageAgainForItsEnergyAndExitLeavesForTheMapAsALoss()
+	{
+		Enter(1, 2);
+		int coins = P.Coins;
+		EPProfile ep = Manager.EnergyControl.GetEPProfile(P.HeroKey);
+		ep.Energy = 3;
+		Seconds(2f);
+		Click("Pause");
+		Assert.True(Click("CancelButton"));
+		Assert.Equal("GamePlay", Arrive());
+		Step(2);
+		Assert.Equal(2, ep.Energy);                            // costEP 1
+		Assert.InRange(Find<GameTimer>("Timer").GetTimeBaseOnSecond(), 0f, 0.5f);
+		Assert.Equal(1f, Time.timeScale);
+
+		ep.Energy = 0;
+		Click("Pause");
+		Click("CancelButton");
+		Assert.Equal(new[] { "WarnEP" }, Popups());
+		Assert.Equal("GamePlay", Application.loadedLevelName);
+		Manager.PopupManager.HideLastPopup();
+
+		Core.GetComponent<ItemManager>().CollectedCoin = 30;
+		Click("Pause");
+		Assert.True(Click("CloseButton"));
+		StepUntilScene(Scene.MapSelection);
+		Assert.Equal(1f, Time.timeScale);
+		Relaunch();
+		Assert.Equal(1, P.LevelProgress[1]);
+		Assert.Equal(coins, P.Coins);
 		AssertNoScriptErrors();
 	}
 

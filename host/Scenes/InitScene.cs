@@ -104,8 +104,8 @@ namespace Host.Scenes
 		}
 
 		/// <summary>
-		/// The message popup: Title, Message, Icon, and the buttons OKButton, CancelButton (each with
-		/// a Label) and CloseButton, which a click answers through ButtonTransponder. The loading
+		/// The message popup: Title, Message, Icon, and the buttons OKButton, CancelButton and
+		/// CloseButton (each with a Label), which a click answers through ButtonTransponder. The loading
 		/// popup has no buttons.
 		/// </summary>
 		public static GameObject BuildMessagePopup(string name, bool buttons)
@@ -123,7 +123,9 @@ namespace Host.Scenes
 				ButtonTransponder cancel = DelegateButton(root, "CancelButton");
 				HostApp.Set(popup, "cancelButton", cancel);
 				HostApp.Set(popup, "cancelButtonLabel", Child(cancel.gameObject, "Label").AddComponent<UILabel>());
-				HostApp.Set(popup, "closeButton", DelegateButton(root, "CloseButton"));
+				ButtonTransponder close = DelegateButton(root, "CloseButton");
+				HostApp.Set(popup, "closeButton", close);
+				HostApp.Set(popup, "closeButtonLabel", Child(close.gameObject, "Label").AddComponent<UILabel>());
 			}
 			return root;
 		}
