@@ -34,11 +34,6 @@ public class UIFilledButton : MonoBehaviour
 		set { fillDuration = value; }
 	}
 
-	public bool IsFilling
-	{
-		get { return isFilling; }
-	}
-
 	public UILabel Label
 	{
 		get { return label; }

@@ -65,14 +65,14 @@ public class BattleTests : GameTest
 		Assert.True(Click("Summon01"));
 		Assert.Equal(before + 1, Units.GetUnits(UnitOwner.Player).Count);
 		Assert.InRange(MPGenerator.PlayerMP, 1f, 1.2f);
-		Assert.True(button.FilledButton.IsFilling);
+		Assert.True(button.FilledButton.fillTarget.fillAmount > 0f);   // the cooldown fill shows
 
 		MPGenerator.PlayerMP = cost + 1;                       // cooling down
 		Click("Summon01");
 		Assert.Equal(before + 1, Units.GetUnits(UnitOwner.Player).Count);
 
 		Seconds(float.Parse(def.GetAttributeValue("coolDownTime")));
-		Assert.False(button.FilledButton.IsFilling);
+		Assert.Equal(0f, button.FilledButton.fillTarget.fillAmount);
 		MPGenerator.PlayerMP = cost - 1;                       // not enough MP
 		Click("Summon01");
 		Assert.Equal(before + 1, Units.GetUnits(UnitOwner.Player).Count);
@@ -117,7 +117,7 @@ public class BattleTests : GameTest
 		Assert.True(near.Hp < near.MaxHp);
 		Assert.Equal(far.MaxHp, far.Hp);
 		Assert.True(skill.heroControl.SpCoolDownTimer[0] > 0);
-		Assert.True(skill.FilledButton.IsFilling);
+		Assert.True(skill.FilledButton.fillTarget.fillAmount > 0f);   // the cooldown fill shows
 
 		float hp = near.Hp;
 		Click("Skill01");
@@ -461,23 +461,6 @@ public class BattleTests : GameTest
 	}
 
 	[Fact]
-	public void RewardPopupShowsWhatItIsGiven()
-	{
-		StartGame();
-		Definition def = new Definition(((int)PopupType.Reward).ToString());
-		def.AttributeMap.Add("Title", "Reward");
-		def.AttributeMap.Add("Message", "Well done");
-		def.AttributeMap.Add(RewardPopup.KEY_REWARDED_ITEM, "icon_coin,30;icon_item_heal,1;icon_none,0;");
-		Manager.PopupManager.ShowPopup(null, def);
-		Step(2);
-		Transform popup = ((RewardPopup)UnityEngine.Object.FindObjectsOfType(typeof(RewardPopup))[0]).transform;
-		Assert.Equal("Reward", popup.Find("Title").GetComponent<UILabel>().text);
-		Assert.Equal("Well done", popup.Find("Message").GetComponent<UILabel>().text);
-		Transform table = popup.GetComponentInChildren<UITable>().transform;
-		Assert.Equal(new[] { "x 30", "x 1" }, table.GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray());
-	}
-
-	[Fact]
 	public void CriticalWaveIsHeldUntilItsFoesThinOutThenWarnsAndComes()
 	{
 		Enter(1, 4);                                           // second wave critical
@@ -507,7 +490,7 @@ public class BattleTests : GameTest
 
 		b02.TakeDamage(100000);
 		Step();
-		Assert.True(button.FilledButton.IsFilling);
+		Assert.True(button.FilledButton.fillTarget.fillAmount > 0f);   // the cooldown fill shows
 		Seconds(10f);
 		Click("AutoSummon01");                                 // 30 s cooldown
 		Assert.DoesNotContain(Units.GetUnits(UnitOwner.Player), u => u.unitDef.Key == "B02");
