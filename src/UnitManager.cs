@@ -112,6 +112,9 @@ public class UnitManager : MonoBehaviour
 	{
 		if (waveResolver != null)
 			waveResolver.criticalWaveHandler += CriticalWaveArrived;
+		// A PVP battle has no waves (the resolver sets up only PVE stages).
+		if (HasEnemyHero)
+			StopWaveResolver();
 	}
 
 	private Hero CreateHero(string name, UnitOwner owner, float x)
