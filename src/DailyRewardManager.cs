@@ -144,8 +144,9 @@ public class DailyRewardManager : MonoBehaviour
 		if (gift.AttributeMap.ContainsKey("EP"))
 		{
 			int ep = Mathf.Abs(int.Parse(gift.GetAttributeValue("EP")));
-			extraCoins = EnergyOverflow(ep) * COINS_PER_EXTRA_EP;
-			reward += "icon_ep_82," + (ep - EnergyOverflow(ep)) + ";";
+			int overflow = EnergyOverflow(ep);
+			extraCoins = overflow * COINS_PER_EXTRA_EP;
+			reward += "icon_ep_82," + (ep - overflow) + ";";
 		}
 		if (gift.AttributeMap.ContainsKey("Cookies"))
 			reward += "cookie_big," + (int.Parse(gift.GetAttributeValue("Cookies")) + extraCoins) + ";";

@@ -523,6 +523,12 @@ public class UnitManager : MonoBehaviour
 		return unit.isPortal ? "Portal" : unit is Hero ? "Hero" : unit.syncKey;
 	}
 
+	/// <summary>The army key of a summon's sync key ("&lt;unit&gt;#&lt;n&gt;", as UnitSpawn gives it).</summary>
+	private static string UnitKey(string syncKey)
+	{
+		return syncKey.Substring(0, syncKey.LastIndexOf('#'));
+	}
+
 	private static Character.Direction Mirror(Character.Direction direction)
 	{
 		if (direction == Character.Direction.None)
@@ -598,7 +604,7 @@ public class UnitManager : MonoBehaviour
 			else
 			{
 				string key = (string)evData[ParamKeyDataSync.Summon];
-				EnemySummon(Manager.ArmyUnitConfig.GetDefinitionByInternalKey(key.Substring(0, key.LastIndexOf('#'))), key);
+				EnemySummon(Manager.ArmyUnitConfig.GetDefinitionByInternalKey(UnitKey(key)), key);
 			}
 		}
 	}
@@ -615,9 +621,10 @@ public class UnitManager : MonoBehaviour
 		List<Character> units = GetUnits(owner);
 		foreach (Character unit in units.ToArray())
 		{
-			if (infos.ContainsKey(SyncKey(unit)))
-				awaitedSummons.Remove(SyncKey(unit));
-			else if (!awaitedSummons.Contains(SyncKey(unit)))
+			string key = SyncKey(unit);
+			if (infos.ContainsKey(key))
+				awaitedSummons.Remove(key);
+			else if (!awaitedSummons.Contains(key))
 				unit.Sync(unit.transform.position, 0f);
 		}
 		foreach (DictionaryEntry entry in infos)
@@ -627,7 +634,7 @@ public class UnitManager : MonoBehaviour
 			Character unit = units.Find(u => SyncKey(u) == key);
 			if (unit == null && owner == UnitOwner.Enemy)
 			{
-				string unitKey = key.Substring(0, key.LastIndexOf('#'));
+				string unitKey = UnitKey(key);
 				unit = UnitSpawn("Summon_" + unitKey, Manager.ArmyUnitConfig.GetDefinitionByInternalKey(unitKey), Vector3.zero, owner).GetComponent<Character>();
 				unit.syncKey = key;
 			}
