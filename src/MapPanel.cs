@@ -186,6 +186,8 @@ public class MapPanel : MonoBehaviour
         // Stopped first so that repeated Init calls leave only one DisplayPopup running.
         StopCoroutine ("DisplayPopup");
         StartCoroutine ("DisplayPopup");
+        if(lastDungeon != userProfile.UnlockNotificationDungeon)
+            StartCoroutine(ShowNewDungeonMessage());
     }
     
     /// <summary>

@@ -231,13 +231,24 @@ public class MapTests : GameTest
 	}
 
 	[Fact]
-	public void FurthestStageRaisesEnergyLevelOnceWithNotice()
+	public void FurthestStageRaisesEnergyLevelAndAnnouncesANewDungeonOnceWithNotice()
 	{
-		Begin(false, 1, 4, 2, 1);                // level 5 asks for energy level 2
+		Begin(false, 1, 4);                      // a new profile: no dungeon announced yet
+		EnterMap();
+		Assert.Empty(Popups());
+		Assert.Equal("1", Manager.UserProfileManager.GetKeyPairConfig(P.HeroKey + "_UnlockNotificationDungeon"));
+
+		P.LevelProgress[2] = 1;                  // level 5 asks for energy level 2
+		P.SaveLevelProgress();
 		EP.Energy = 2;
 		EnterMap();
 		Assert.Equal(2, EP.EpLevel);
 		Assert.Equal(15, (int)EP.Energy);
+		Assert.Equal(new[] { "DisplayMessage", "ConfirmBuy" }, Popups());
+		Assert.Equal("Unlock", TopText("Title"));
+		Assert.Contains("Dungeon 2", TopText("ImageText"));
+		Assert.Equal("About Dungeon 2", TopText("Message"));
+		Click(Manager.PopupManager.GetComponentsInChildren<PopupController>().Last().transform.Find("OKButton").gameObject);
 		Assert.Equal(new[] { "DisplayMessage" }, Popups());
 		Assert.Contains("15", TopText("Message"));
 

@@ -135,10 +135,17 @@ public class UpgradeTests : GameTest
 		Click("OKButton");
 		StepUntilScene(Scene.MapSelection);
 
+		P.LevelProgress[2] = 1;                    // 2-1: level 5
+		P.SaveLevelProgress();
+		Load(Scene.MapSelection);
+
 		Relaunch();
 		Assert.Equal("1", P.AllArmyLevel["S03_Healer"].LevelNum);   // unlockLevel 3, unlockPrice 0, no row
+		Assert.Equal("1", P.AllArmyLevel["S04_Knight"].LevelNum);   // unlockLevel 5
 		Load(Scene.SelectionMenu, 2);
-		Assert.Contains(GameObject.Find("ScrollTable").GetComponentsInChildren<SelectTableCell>(), c => c.Def.Key == "S03_Healer");
+		SelectTableCell[] cells = GameObject.Find("ScrollTable").GetComponentsInChildren<SelectTableCell>();
+		Assert.Contains(cells, c => c.Def.Key == "S03_Healer");
+		Assert.Contains(cells, c => c.Def.Key == "S04_Knight");
 		AssertNoScriptErrors();
 	}
 
