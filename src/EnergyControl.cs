@@ -71,7 +71,7 @@ public class EnergyControl : MonoBehaviour {
                 TimeSpan ts = currentDateTime - entry.Value.LastGetEPTime;
                 float preEnergy = ep;
                 // Whole elapsed intervals only, e.g. 250 s at 120 s per point gives 2 points; the
-                // leftover 10 s is carried by not moving LastGetEPTime unless a point was gained.
+                // leftover 10 s is carried over to the next point.
                 ep += (float)Math.Truncate(ts.TotalSeconds/ONE_EP_INTERVAL);
                 
                 // Update next 
@@ -81,9 +81,9 @@ public class EnergyControl : MonoBehaviour {
                 // accumulating across frames instead of being reset.
                 if (ep > preEnergy)
                 {
-                    // Resetting to now drops the remainder of the current interval, so the next
-                    // point counts from this moment.
-                    entry.Value.LastGetEPTime = currentDateTime;
+                    // Set back from now by the remainder of the current interval, so the time
+                    // already waited counts towards the next point.
+                    entry.Value.LastGetEPTime = currentDateTime.AddSeconds(-(ts.TotalSeconds % ONE_EP_INTERVAL));
                 }
                 else
                 {
@@ -147,9 +147,9 @@ public class EnergyControl : MonoBehaviour {
     public int TimeToFullCharge(string heroKey)
     {
         EPProfile epProfile = GetEPProfile(heroKey);
-        // Full points missing times the interval plus the wait for the next point, e.g. 3 missing
-        // and 110 s pending gives 3 * 120 + 110 = 470 s.
-        return (int)((epProfile.EnergyCapacity - epProfile.Energy) * ONE_EP_INTERVAL + epProfile.NextEPPointTime);
+        // The wait for the next point plus the interval for each point missing after it, e.g. 3
+        // missing and 110 s pending gives 2 * 120 + 110 = 350 s.
+        return (int)((epProfile.EnergyCapacity - epProfile.Energy - 1) * ONE_EP_INTERVAL + epProfile.NextEPPointTime);
     }
     
     public void ShowEPWarning()
@@ -158,7 +158,7 @@ public class EnergyControl : MonoBehaviour {
         Hashtable attributeMap = new Hashtable();
         attributeMap.Add("Title", localization.Get("txt_WarnEPTitle"));
         int second = Manager.EnergyControl.TimeToFullCharge(Manager.UserProfileManager.GetSelectedHero());
-        // Shown in whole minutes rounded up, e.g. 470 s shows as 8.
+        // Shown in whole minutes rounded up, e.g. 350 s shows as 6.
         attributeMap.Add("TimeRemain", string.Format(localization.Get("txt_WarnEPFullChargeTime"), ((int)Math.Ceiling(second/60f))));
         // In the upgrade menu Yes/No is offered even without enough gems, so the follow-up gem
         // warning can be chained from there.

@@ -67,8 +67,7 @@ public class FriendPagePanel : MonoBehaviour {
     }
 
     /// <summary>
-    /// The handler is added on every enable and never removed, so repeated enables attach it more
-    /// than once.
+    /// The handler is added on every enable and removed again on disable.
     /// </summary>
     void OnEnable()
     {
@@ -76,6 +75,15 @@ public class FriendPagePanel : MonoBehaviour {
         if (btnDispatcher != null)
         {
             btnDispatcher.ClickHandler += HandleBackButtonClick;
+        }
+    }
+
+    void OnDisable()
+    {
+        UIButtonEventDispatcher btnDispatcher = backButton.GetComponent<UIButtonEventDispatcher>();
+        if (btnDispatcher != null)
+        {
+            btnDispatcher.ClickHandler -= HandleBackButtonClick;
         }
     }
 

@@ -126,16 +126,16 @@ public class MapPanel : MonoBehaviour
     {
         userProfileMgr.GetSelectedProfile().GameMode = GamePlayMode.PVE;
 
-        currentDungeon = userProfile.CurrentStage;
-        lastDungeon = userProfile.GetLastDungeon();
-        lastStage = userProfile.GetLastStage(lastDungeon);
-
         // A CurrentDungeon of -10 is the value set when a bonus stage is started, so the profile
         // is reloaded before the map reads it.
         if(userProfile.CurrentDungeon == -10)
         {
             userProfileMgr.ReloadUserProfile();
         }
+
+        currentDungeon = userProfile.CurrentStage;
+        lastDungeon = userProfile.GetLastDungeon();
+        lastStage = userProfile.GetLastStage(lastDungeon);
         AutoUnlockByStage();
 
         // MAX Level Prevent

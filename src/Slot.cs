@@ -96,11 +96,6 @@ public class Slot : MonoBehaviour {
     }
 
     public void LockSlot(bool isLock) {
-        // Calls with false return right away, so a locked slot is never unlocked or given back its
-        // cancel icon here.
-        if (!isLock) {
-            return;
-        }
         this.clickable = !isLock;
         if (isLock) {
             this.cancel.spriteName = LOCK_ICON_NAME;

@@ -266,7 +266,7 @@ public class UpgradeManager : MonoBehaviour{
         
         // For the dictionary cases, def.Key must be present or the lookup throws.
         if(dics[def.Key].LevelNum.Equals("-1")){
-            unlockLevel = def.GetAttributeValue(KEY_UNLOCK_LEVEL);
+            unlockLevel = def.GetAttributeValue(KEY_UNLOCK_LEVEL) ?? "0";
         } else {
             unlockLevel = dics[def.Key].GetAttributeValue(KEY_UNLOCK_LEVEL) == null ? "0" : dics[def.Key].GetAttributeValue(KEY_UNLOCK_LEVEL);
         }

@@ -24,8 +24,7 @@ public class UpgradePanel : MonoBehaviour
         }
         else
         {	//PVP
-            // PVP has no stage number, so the label is hidden; the energy offset below then
-            // measures text that is not shown.
+            // PVP has no stage number, so the label is hidden and the energy icon is not moved.
             stageLabel.enabled = false;
         }
 
@@ -35,9 +34,9 @@ public class UpgradePanel : MonoBehaviour
         string epCostString;
         if (level.LevelSetting.TryGetValue("costEP", out epCostString) == true)
         {
-            // The energy icon and label are moved right by the printed width of the stage text
-            // plus a 20-unit gap, so they follow the label.
-            Vector3 moveAmount = new Vector3(stageLabel.font.CalculatePrintedSize(stageLabel.text, false, UIFont.SymbolStyle.None).x * stageLabel.transform.localScale.x + 20f, 0f, 0f);
+            // The energy icon and label are moved right by the printed width of the shown stage
+            // text plus a 20-unit gap, so they follow the label.
+            Vector3 moveAmount = !stageLabel.enabled ? Vector3.zero : new Vector3(stageLabel.font.CalculatePrintedSize(stageLabel.text, false, UIFont.SymbolStyle.None).x * stageLabel.transform.localScale.x + 20f, 0f, 0f);
             epIcon.transform.localPosition += moveAmount;
             epLabel.transform.localPosition += moveAmount;
             epIcon.enabled = true;

@@ -291,7 +291,7 @@ public class UserProfile
 
             stagenum = Manager.DungeonConfig.GetTotalStages(currentLevel[MAP_INDEX]);
             //Unlock
-            if (levelProgress[currentLevel[MAP_INDEX]] > stagenum)
+            if (currentLevel[STAGE_INDEX] > stagenum)
             {
                 currentLevel[MAP_INDEX]++;
                 int total = Manager.DungeonConfig.GetTotalDungeons();
@@ -825,7 +825,7 @@ public class UserProfile
                 // The summon list holds auto heroes first, padded to at least two with "Lock", and
                 // then four unit slots. Example: one auto hero and three units give [A, Lock, u1,
                 // u2, u3, Lock].
-                if (selectedSummonArmy.Count < 2)
+                while (selectedSummonArmy.Count < 2)
                 {
                     SelectedSummonArmy.Add("Lock");
                 }

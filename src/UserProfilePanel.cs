@@ -101,8 +101,7 @@ public class UserProfilePanel : MonoBehaviour {
     }
     
 	/// <summary>
-	/// Handlers are added every time the panel is enabled and never removed here, so each re-enable
-	/// adds another subscription.
+	/// Handlers are added every time the panel is enabled and removed again in OnDisable.
 	/// </summary>
 	public void OnEnable(){
 		UIButtonEventDispatcher backButton = 
@@ -138,6 +137,38 @@ public class UserProfilePanel : MonoBehaviour {
 		if (resetButton != null) {
 			resetButton.ClickHandler +=
                 new UIButtonEventDispatcher.EventHandler(HandleResetButtonClick);
+		}
+	}
+
+	public void OnDisable(){
+		UIButtonEventDispatcher backButton = 
+			this.backButton.GetComponent<UIButtonEventDispatcher>();
+		if (backButton != null) {
+			backButton.ClickHandler -= HandleBackButtonClick;
+		}
+		
+		UIButtonEventDispatcher continueButton = 
+			this.continueButton.GetComponent<UIButtonEventDispatcher>();
+		if (continueButton != null) {
+			continueButton.ClickHandler -= HandleContinueButtonClick;
+		}
+		
+		UIButtonEventDispatcher leftButton = 
+			this.leftButton.GetComponent<UIButtonEventDispatcher>();
+		if (leftButton != null) {
+			leftButton.ClickHandler -= OnClickArrowLeft;
+		}
+		
+		UIButtonEventDispatcher rightButton = 
+			this.rightButton.GetComponent<UIButtonEventDispatcher>();
+		if (rightButton != null) {
+			rightButton.ClickHandler -= OnClickArrowRight;
+		}
+		
+		UIButtonEventDispatcher resetButton = 
+			this.resetButton.GetComponent<UIButtonEventDispatcher>();
+		if (resetButton != null) {
+			resetButton.ClickHandler -= HandleResetButtonClick;
 		}
 	}
 	

@@ -349,6 +349,15 @@ public class BattleTests : GameTest
 		Relaunch();
 		Assert.True(P.IsDungeonUnlocked(2));
 		Assert.Equal(2, P.CurrentDungeon);
+
+		// a replayed earlier stage of the completed dungeon goes on to its next stage
+		P.CurrentDungeon = 1;
+		P.CurrentStage = 2;
+		Load(Scene.GamePlay, 2);
+		Units.EnemyPortal.TakeDamage(100000);
+		Seconds(Level.endGameWaitTime + 0.5f);
+		Assert.Equal(1, P.CurrentDungeon);
+		Assert.Equal(3, P.CurrentStage);
 	}
 
 	[Fact]

@@ -204,7 +204,7 @@ public class MapTests : GameTest
 		Step(2);
 		Assert.Equal(new[] { "WarnEP" }, Popups());
 		Assert.Equal("Not enough energy", TopText("Title"));
-		Assert.Matches("^Full in 2[0-2] min. Recharge now for 10 gems", TopText("Message"));
+		Assert.Matches("^Full in 20 min. Recharge now for 10 gems", TopText("Message"));
 	}
 
 	[Fact]

@@ -55,6 +55,12 @@ public class ProfileScreenTests : GameTest
 		Assert.Null(Find("HeroImage3"));
 		Click("RightArrow");                    // on from the tapped hero
 		AssertShows(3, "Lv. 1", 2, 3, 3);
+
+		GameObject panel = ((UserProfilePanel)Object.FindObjectOfType(typeof(UserProfilePanel))).gameObject;
+		panel.SetActive(false);
+		panel.SetActive(true);
+		Click("RightArrow");                    // one hero on, after the panel came back
+		AssertShows(1, "Lv. 1", 3, 3, 3);
 		AssertNoScriptErrors();
 	}
 

@@ -73,6 +73,7 @@ public class SelectionTests : GameTest
 		Assert.Equal(new[] { "S01_Soldier", "S02_Archer" }, SlotKeys);   // SummonLimit 2, both chosen
 		Assert.Equal(new[] { "S01_Soldier", "S02_Archer" }, Cells().Select(c => c.Def.Key).OrderBy(k => k));
 		Assert.All(Cells(), c => Assert.True(c.IsLocked));
+		Assert.All(Slots, s => Assert.Equal("cross", s.transform.Find("Cancel").GetComponent<UISprite>().spriteName));
 
 		ClickSlot(0);
 		ClickSlot(1);
@@ -133,7 +134,8 @@ public class SelectionTests : GameTest
 	[Fact]
 	public void TabLockedByStagePresetKeepsThePresetChoice()
 	{
-		Open(-10, 2);        // army="Config"
+		Open(-10, 2);        // army="Config", no auto hero: both auto hero buttons locked
+		Assert.Equal(new List<string> { "Lock", "Lock", "S01_Soldier", "S03_Healer", "S04_Knight", "Lock" }, P.SelectedSummonArmy);
 		List<string> preset = new List<string>(P.SelectedArmy);
 		Assert.Equal(preset.ToArray(), SlotKeys);
 		Assert.All(Cells("SlideTable"), c => Assert.True(c.IsLocked));
