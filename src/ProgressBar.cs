@@ -40,6 +40,7 @@ public class ProgressBar : MonoBehaviour {
                 {
                     killRemain.enabled = true;
                     killRemain.text = killCount;
+                    killRemainSet = true;
                 }
 
                 stageEnemies = int.Parse(killCount);
@@ -59,13 +60,13 @@ public class ProgressBar : MonoBehaviour {
 	}	
 	
 	/// <summary>
-	/// Spreads the bar length that is still unused over the new total, so the marker does not jump
-	/// back.
+	/// Spreads the bar length that is still unused over the enemies still to kill, so the marker does
+	/// not jump back and reaches the bar end with the last kill.
 	/// </summary>
 	public void AddStageEnemies(int count)
 	{
 		stageEnemies += count;
-        stepSize = 1f / stageEnemies * (waveBar.transform.localScale.x - killedCounter * stepSize);
+        stepSize = 1f / (stageEnemies - killedCounter) * (waveBar.transform.localScale.x - killedCounter * stepSize);
 	}
 
 	public void UnitDead(object sender)

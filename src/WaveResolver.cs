@@ -78,7 +78,7 @@ public class WaveResolver : MonoBehaviour {
 			// Stopping by name first keeps only one delay running, so repeated deaths restart the
 			// 2-second wait.
 			StopCoroutine("PendingSpwan");
-			StartCoroutine(PendingSpwan());
+			StartCoroutine("PendingSpwan");
 		}
 	}
 	

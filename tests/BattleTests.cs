@@ -48,6 +48,12 @@ public class BattleTests : GameTest
 		Units.UnitCounter.EnemySpawnList[0].GetComponent<Character>().TakeDamage(1000);
 		Assert.Equal(4f / 5f, bar.fillAmount, 3);              // 5 enemies in the stage's waves
 		StepUntil(() => Units.UnitCounter.EnemySpawnList.Count == 4, 3000);  // second wave after 5 s more
+
+		P.CurrentDungeon = 2;                                  // level007: a preset killCount of 8
+		P.CurrentStage = 3;
+		Load(Scene.GamePlay, 2);
+		Spawn("E02_Orc", 20).TakeDamage(10000);
+		Assert.Equal("7", Find<UILabel>("KillRemain").text);  // the kills still to make
 		AssertNoScriptErrors();
 	}
 
