@@ -266,6 +266,7 @@ public class PvpTests : GameTest
 		Hashtable end = Got(CustomRequest.GameEnd);
 		Assert.Equal(PlayerWinLose.Lose, end[ParamKeyGameEnd.PlayerWinLose]);
 		Assert.Equal(1, end[ParamKeyGameEnd.PVPAwardPoint]);    // the peer's one kill
+		PlayMakerFSM ended = Fsm;
 
 		// The same message reaching the game as the client of a new match.
 		EnterBattle(host: false);
@@ -278,6 +279,10 @@ public class PvpTests : GameTest
 		Assert.Contains("PVP points: 1", PopupTexts());
 		Assert.Equal("1", Manager.UserProfileManager.GetKeyPairConfig(UserProfileManager.KEY_PVP_LOSE));
 		Assert.Null(Got(CustomRequest.GameEnd));                 // only the host sends the end
+		peer.Disconnect();
+		Step(2);
+		Assert.Equal((int)DisconnectState.Opponent, Fsm.FsmVariables.GetFsmInt("playerDisconnect").Value);
+		Assert.Equal(0, ended.FsmVariables.GetFsmInt("playerDisconnect").Value);   // the gone level hears nothing
 		AssertNoScriptErrors();
 	}
 
