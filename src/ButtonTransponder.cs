@@ -36,10 +36,8 @@ public class ButtonTransponder : MonoBehaviour {
 		}
 	}
 	//OnPress
-	public void onPress(bool isPressed){
-		// When isPressed is true this fires the release handlers, and when it is false the press
-		// handlers, the reverse of the labels.
-		if(isPressed){
+	public void OnPress(bool isPressed){
+		if(!isPressed){
 			//release
 			if(mode == ButtonMode.byDelegate){
 				if(onRelessButton != null){

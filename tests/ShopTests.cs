@@ -75,6 +75,16 @@ public class ShopTests : GameTest
 
 		OpenShop("BuyCoinsButton");
 		Assert.Equal(new[] { "1000", "6000" }, Quantities);
+
+		// Set to react on release, the close button waits for the finger to lift.
+		GameObject close = GameObject.Find("ShopCloseButton");
+		close.GetComponent<ButtonTransponder>().trigger = ButtonTransponder.ButtonAction.onRelease;
+		close.SendMessage("OnPress", true);
+		Step(15);
+		Assert.NotNull(Shop);
+		close.SendMessage("OnPress", false);
+		Step(15);
+		Assert.Null(Shop);
 		AssertNoScriptErrors();
 	}
 
