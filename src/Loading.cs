@@ -12,9 +12,7 @@ public class Loading : MonoBehaviour {
 	public void Start(){
 		if (randomIcon != null) {
             progressText.text = " ";
-            // The upper bound of Random.Range for ints is exclusive, so the last sprite in the
-            // collection is never picked.
-            randomIcon.spriteId = Random.Range(0,randomIcon.Collection.Count-1);
+            randomIcon.spriteId = Random.Range(0,randomIcon.Collection.Count);
             Manager.SceneManager.LoadNextScene();
 		}
 	}

@@ -98,9 +98,7 @@ public class UISpriteAnimationAdvanced : MonoBehaviour
 					break;
 					
 				case AnimationMode.Reverse:
-					// Checking with <= 0 means frame 0 is shown as the wrap point, not played as
-					// its own step before it.
-					if (--mIndex <= 0)
+					if (--mIndex < 0)
 					{
 						if (!loop) {
 							mIndex = 0;
@@ -116,7 +114,7 @@ public class UISpriteAnimationAdvanced : MonoBehaviour
 						// The last frame is shown once and then direction flips, so the end frame
 						// is not repeated.
 						if (++mIndex >= mSpriteNames.Count) {
-							mIndex = mSpriteNames.Count-1;
+							mIndex = mSpriteNames.Count-2;
 							reverse = !reverse;
 						}
 					}
@@ -190,6 +188,7 @@ public class UISpriteAnimationAdvanced : MonoBehaviour
 		if (mSpriteNames.Count > 1 && Application.isPlaying) {
 			reverse = false;
 			enabled = false;
+			mIndex = 0;
 			mSprite.spriteName = mSpriteNames[0];
 			mSprite.MakePixelPerfect(); 
 		}
