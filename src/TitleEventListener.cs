@@ -51,35 +51,42 @@ public class TitleEventListener : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Handlers are added on every enable; with nothing removing them, each re-enable adds another
-	/// copy of every handler.
+	/// Handlers are removed before they are added and the pulse is cancelled before it is started, so
+	/// a re-enable does not add a second copy of either.
 	/// </summary>
 	private void OnEnable() {
 		UIButtonEventDispatcher startBtn = startBt.GetComponent<UIButtonEventDispatcher>();
 		if (startBtn != null) {
+			startBtn.ClickHandler -= OnClickStartGame;
 			startBtn.ClickHandler += OnClickStartGame;
 		}
 		UIButtonEventDispatcher optBtn = optionBt.GetComponent<UIButtonEventDispatcher>();
 		if (optBtn != null) {
+			optBtn.ClickHandler -= OnClickOption;
 			optBtn.ClickHandler += OnClickOption;
 		}
 		UIButtonEventDispatcher moreBtn = moregameBt.GetComponent<UIButtonEventDispatcher>();
 		if (moreBtn != null) {
+			moreBtn.ClickHandler -= OnClickMoreGame;
 			moreBtn.ClickHandler += OnClickMoreGame;
 		}
 		UIButtonEventDispatcher likeBtn = likeBt.GetComponent<UIButtonEventDispatcher>();
 		if (likeBtn != null) {
+			likeBtn.ClickHandler -= OnClickLike;
 			likeBtn.ClickHandler += OnClickLike;
 		}
 		UIButtonEventDispatcher privacyBtn = privacyBt.GetComponent<UIButtonEventDispatcher>();
 		if (privacyBtn != null) {
+			privacyBtn.ClickHandler -= OnClickPrivacy;
 			privacyBtn.ClickHandler += OnClickPrivacy;
 		}
 		UIButtonEventDispatcher frdBookBtn = frdBookBt.GetComponent<UIButtonEventDispatcher>();
 		if (frdBookBtn != null) {
+			frdBookBtn.ClickHandler -= OnClickFriendBook;
 			frdBookBtn.ClickHandler += OnClickFriendBook;
 		}
 		// Pulses the friend-book button every 3 seconds, starting 3 seconds after enable.
+		CancelInvoke("PlayFriendBookAnim");
 		InvokeRepeating("PlayFriendBookAnim", 3,3);
 		
 		Debug.Log("--->>> sFinish Assign Button");

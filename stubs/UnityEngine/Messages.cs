@@ -198,6 +198,11 @@ namespace UnityEngine
             foreach (Entry e in list) if (e.owner == (object)owner) e.cancelled = true;
         }
 
+        internal static void Cancel(MonoBehaviour owner, string method)
+        {
+            foreach (Entry e in list) if (e.owner == (object)owner && e.method == method) e.cancelled = true;
+        }
+
         /// <summary>Calls each invoke whose time has come (scaled time; at most once per frame each).</summary>
         internal static void Run()
         {

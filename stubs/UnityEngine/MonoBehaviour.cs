@@ -26,5 +26,8 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) { Invokes.Add(this, methodName, time, -1f); }
 
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Invokes.Add(this, methodName, time, repeatRate); }
+
+        /// <summary>Cancels this behaviour's pending invokes of that method.</summary>
+        public void CancelInvoke(string methodName) { Invokes.Cancel(this, methodName); }
     }
 }
