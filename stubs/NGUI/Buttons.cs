@@ -39,7 +39,7 @@ public class UIImageButton : MonoBehaviour
 
 public class UIButton : MonoBehaviour
 {
-	static readonly Color disabledColor = new Color(0.5f, 0.5f, 0.5f, 1f);
+	static readonly Color disabledColor = Color.grey;
 
 	UIWidget mWidget;
 	Color mDefaultColor;
