@@ -40,7 +40,7 @@ public class TutorialManagerOld : MonoBehaviour {
 	private UnitManager unitManager;
 	private DropItemsManager dropItemsManager;
 	private MPGenerator mpGenerator;
-	private UserProfile currentPorfile;
+	private UserProfile currentProfile;
 	
 	private UISpriteAnimationAdvanced pointerAni;
 	private TweenPosition pointerTweener;
@@ -75,7 +75,7 @@ public class TutorialManagerOld : MonoBehaviour {
 	}
 	
 	void Start() {
-		currentPorfile = Manager.UserProfileManager.GetSelectedProfile();
+		currentProfile = Manager.UserProfileManager.GetSelectedProfile();
 		
 		// Keys are the GameObject names, so two tutorial objects with the same name make Add throw
 		// and stop Start.
@@ -121,15 +121,15 @@ public class TutorialManagerOld : MonoBehaviour {
 		
 		// The player's first skill slot and the demo skill's level are saved here so
 		// ResetTutorialSkill can put them back when this component is disabled.
-		originalSB1Key = currentPorfile.SelectedSP[0];
-		originalSP3Level = int.Parse(currentPorfile.SPLevel[demoSPKey].LevelNum);
-		currentPorfile.SelectedSP[0] = demoSPKey;
+		originalSB1Key = currentProfile.SelectedSP[0];
+		originalSP3Level = int.Parse(currentProfile.SPLevel[demoSPKey].LevelNum);
+		currentProfile.SelectedSP[0] = demoSPKey;
 		
 		ObjectLevelDefinition specificLevel = Manager.SpConfig.GetSpecificLevel(demoSPKey, 1);
 		// Remove before Add because Dictionary.Add throws on an existing key; this forces the demo
 		// skill to level 1 for the tutorial.
-		currentPorfile.SPLevel.Remove(demoSPKey);
-		currentPorfile.SPLevel.Add(demoSPKey, specificLevel);
+		currentProfile.SPLevel.Remove(demoSPKey);
+		currentProfile.SPLevel.Add(demoSPKey, specificLevel);
 		// load new level def for demo, release in OnDisable()
 		hero.SpDef[0] = Manager.SpConfig.GetDefinitionByInternalKey(demoSPKey);
 		
@@ -166,7 +166,7 @@ public class TutorialManagerOld : MonoBehaviour {
 		
 		Definition def = new Definition(((int)PopupType.TutorialPopup).ToString());
 		def.AttributeMap = attribute;
-		currentPopup = (TutorialPopup)Manager.PopupManager.ShowPopup(TutorialResposne, def);
+		currentPopup = (TutorialPopup)Manager.PopupManager.ShowPopup(TutorialResponse, def);
 		// popupShowing is read later to decide whether a unit that arrives mid-popup should stay
 		// frozen.
 		if (currentPopup != null) {
@@ -297,7 +297,7 @@ public class TutorialManagerOld : MonoBehaviour {
 				tutorialChecking = TutorialChecking.None;
 				// Picking up the potion doesn't add it to the profile here, so the tutorial grants
 				// one directly.
-				currentPorfile.InGameItemQty["CI07_MPPotion"]++;
+				currentProfile.InGameItemQty["CI07_MPPotion"]++;
 				// TutorialSetup locked the item slots: the potion's slot comes back, showing it.
 				itemButton.gameObject.active = true;
 				itemButton.SetupButton(Manager.ItemConfig.GetDefinitionByInternalKey("CI07_MPPotion"));
@@ -357,12 +357,12 @@ public class TutorialManagerOld : MonoBehaviour {
 	
 	void ResetTutorialSkill() {
 		ObjectLevelDefinition specificLevel = Manager.SpConfig.GetSpecificLevel(demoSPKey, originalSP3Level);
-		currentPorfile.SPLevel.Remove(demoSPKey);
-		currentPorfile.SPLevel.Add(demoSPKey, specificLevel);
-		currentPorfile.SelectedSP[0] = originalSB1Key;
+		currentProfile.SPLevel.Remove(demoSPKey);
+		currentProfile.SPLevel.Add(demoSPKey, specificLevel);
+		currentProfile.SelectedSP[0] = originalSB1Key;
 	}
 	
-	void TutorialResposne(PopupResponse response) {
+	void TutorialResponse(PopupResponse response) {
 		switch(response) {
 		case PopupResponse.Confirm:
 			HandlePopupNext();
