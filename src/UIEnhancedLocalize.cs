@@ -77,7 +77,7 @@ public class UIEnhancedLocalize : MonoBehaviour
 
 			if (lbl != null)
 			{
-				lbl.font = GetFontTextrure( loc, lbl.font );
+				lbl.font = GetFontTexture( loc, lbl.font );
 				// With no key, the widget's GameObject name is used as the lookup key.
 				string v = string.IsNullOrEmpty(textKey) ? loc.Get(widget.name) : loc.Get(textKey);
 				lbl.text = v;	
@@ -85,7 +85,7 @@ public class UIEnhancedLocalize : MonoBehaviour
 			}
 			else if (sp != null) 
 			{
-				sp.atlas = GetAltasTextrure( loc, sp.atlas );
+				sp.atlas = GetAtlasTexture( loc, sp.atlas );
 				// With no image key the current sprite name is kept, and only the atlas is
 				// swapped.
 				string v = string.IsNullOrEmpty(imageKey) ? sp.spriteName : loc.Get(imageKey);
@@ -97,25 +97,25 @@ public class UIEnhancedLocalize : MonoBehaviour
 		}
 	}
 
-	UIFont GetFontTextrure(Localization loc, UIFont originalAtlas)
+	UIFont GetFontTexture(Localization loc, UIFont originalFont)
 	{
 		try
 		{
 			// The localized value of the font name is a Resources path. A failed load or missing
 			// component is caught, and the old font is kept.
-			GameObject go		= (GameObject)UnityEngine.Resources.Load( loc.Get(originalAtlas.name));
+			GameObject go		= (GameObject)UnityEngine.Resources.Load( loc.Get(originalFont.name));
 			return go.GetComponent<UIFont>();
 		}
 		catch ( System.Exception ex)
 		{
-			Debug.Log("** Exception : fail to load Font, key: " + originalAtlas.name + ", value: " + loc.Get(originalAtlas.name) +"\n" + NGUITools.GetHierarchy(gameObject));
+			Debug.Log("** Exception : fail to load Font, key: " + originalFont.name + ", value: " + loc.Get(originalFont.name) +"\n" + NGUITools.GetHierarchy(gameObject));
 		}
 		
-		return originalAtlas;
+		return originalFont;
 
 	}
 
-	UIAtlas GetAltasTextrure(Localization loc, UIAtlas originalAtlas)
+	UIAtlas GetAtlasTexture(Localization loc, UIAtlas originalAtlas)
 	{
 
 		// Sprites without an atlas key keep their atlas.
@@ -146,7 +146,7 @@ public class UIEnhancedLocalize : MonoBehaviour
 		// Manager must be loaded before the first localization pass.
 		Manager.LoadManager();
 		mStarted = true;
-		string strvv = Manager.Version;
+		string version = Manager.Version;
 		if (Localization.instance != null) OnLocalize(Localization.instance);
 	}
 
