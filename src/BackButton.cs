@@ -4,7 +4,7 @@ using UnityEngine;
 /// @brief Make user can goback to previous scene
 /// </summary>
 public class BackButton : MonoBehaviour {
-	private UISprite backgoundImage;
+	private UISprite backgroundImage;
 	private bool isVisible;
 	
 	public bool Visible{
@@ -15,14 +15,14 @@ public class BackButton : MonoBehaviour {
 			// Disabling the component also stops Update, so the Android back key does nothing
 			// while the button is hidden.
 			if(this != null) this.enabled = value;
-			if(backgoundImage != null) backgoundImage.enabled = value;
+			if(backgroundImage != null) backgroundImage.enabled = value;
 			this.isVisible = value;	
 		}
 	}
 	
 	// Use this for initialization
 	public void Start () {
-		backgoundImage = GetComponentInChildren<UISprite>();
+		backgroundImage = GetComponentInChildren<UISprite>();
 	}
 	
 	void Update () {
