@@ -79,23 +79,23 @@ public class M3Wrapper : MonoBehaviour {
 
 	public bool GetCredits()
 	{
-		int cachedCoins = Manager.UserProfileManager.CachedGems;
-		if(cachedCoins > 0)
+		int cachedGems = Manager.UserProfileManager.CachedGems;
+		if(cachedGems > 0)
 		{
 			// The cache is zeroed before crediting, so calling this again cannot credit the same
 			// gems twice.
 			Manager.UserProfileManager.CachedGems = 0;
 			// A negative amount credits the player. TransferGemToCookie shows the sign rule: a
 			// positive amount takes currency away and a negative one adds it.
-			Manager.UpgradeManager.Purchase (BuyUnit.Gems, -cachedCoins);
+			Manager.UpgradeManager.Purchase (BuyUnit.Gems, -cachedGems);
 
 			Debug.Log ("+++++++++ Show Credit popup ++++++++++++");
-			Debug.Log ("cachedCoins : " + cachedCoins 
+			Debug.Log ("cachedCoins : " + cachedGems 
 			           + " , CachedMsg : " + Manager.UserProfileManager.CachedMsg);
 			Hashtable arguments = new Hashtable ();
 			arguments.Add ("Title",Localization.instance.Get ("txt_IAPSuccessTitle"));
 			arguments.Add ("Message",Manager.UserProfileManager.CachedMsg 
-			               + "\n" + string.Format (Localization.instance.Get ("txt_ReceivedGems"),cachedCoins));
+			               + "\n" + string.Format (Localization.instance.Get ("txt_ReceivedGems"),cachedGems));
 			arguments.Add ("OKButtonLabel", Localization.instance.Get ("txt_OK"));
 			arguments.Add ("PopupIcon", "icon_caution");
 			// The popup definition key is the PopupType value written as a number string.
