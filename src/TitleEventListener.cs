@@ -136,7 +136,7 @@ public class TitleEventListener : MonoBehaviour {
 			
 			
 			// The number picks the popup layout passed to PopupManager.
-			string alertKey = 15.ToString();
+			string alertKey = ((int)PopupType.Banner).ToString();
 			Definition alert = new Definition(alertKey);
 			alert.AttributeMap = alertAtt;
 			
@@ -150,7 +150,7 @@ public class TitleEventListener : MonoBehaviour {
 			alertAtt.Add("Title", localizer.Get("txt_ConnectionError"));
 			alertAtt.Add("Message", localizer.Get("txt_NetworkErrorMsg"));
 			alertAtt.Add("OKButtonLabel", localizer.Get("txt_OK"));
-			string alertKey = 1.ToString();
+			string alertKey = ((int)PopupType.Dialog).ToString();
 			Definition alert = new Definition(alertKey);
 			alert.AttributeMap = alertAtt;
 			
@@ -212,7 +212,7 @@ public class TitleEventListener : MonoBehaviour {
 				alertAtt.Add("CancelButtonLabel", localizer.Get("txt_Cancel"));
 				alertAtt.Add("CloseButtonVisible", "false");
 				
-				string alertKey = 1.ToString();
+				string alertKey = ((int)PopupType.Dialog).ToString();
 				Definition alert = new Definition(alertKey);
 				alert.AttributeMap = alertAtt;
 				
