@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 10: the PVE battle.
+// The PVE battle.
 public class BattleTests : GameTest
 {
 	// The battle of (dungeon, stage), its match started; before runs on the profile first.

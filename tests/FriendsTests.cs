@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 13: the friends page.
+// The friends page.
 public class FriendsTests : GameTest
 {
 	static readonly string[] Icons = { "icon_garfield", "icon_odie", "icon_nermal" };

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 5: the world map, energy, daily reward and the notices on entry.
+// The world map, energy, daily reward and the notices on entry.
 public class MapTests : GameTest
 {
 	static EPProfile EP { get { return Manager.EnergyControl.GetEPProfile(P.HeroKey); } }

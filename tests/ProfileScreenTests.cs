@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 4: the hero profile screen.
+/// The hero profile screen.
 /// </summary>
 public class ProfileScreenTests : GameTest
 {

@@ -3,7 +3,7 @@ using Xunit;
 // Rules of the profile's own classes that no screen test reaches.
 public class ProfileTests : GameTest
 {
-	// Issue 4's mend: army levels are saved where LoadUnitLevel reads them.
+	// Army levels are saved where LoadUnitLevel reads them.
 	[Fact]
 	public void SavedUnitLevelReadsBack()
 	{

@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 11: PVP over Photon and the fake PVP match. The game is one side; the other player is a
+// PVP over Photon and the fake PVP match. The game is one side; the other player is a
 // second client of the game's PhotonNetworkManager in the same process ("peer"), whose messages
 // are the ones the other side's game code sends (its code, as a number, under key 0xec).
 public class PvpTests : GameTest

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 7: the selection menu.
+// The selection menu.
 public class SelectionTests : GameTest
 {
 	void Open(int dungeon = 1, int stage = 1)

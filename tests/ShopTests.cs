@@ -6,7 +6,7 @@ using Muneris.VirtualStore;
 using UnityEngine;
 using Xunit;
 
-// Issue 9: the shop, the gem-to-coin transfer, in-app purchases, store credits and ads.
+// The shop, the gem-to-coin transfer, in-app purchases, store credits and ads.
 public class ShopTests : GameTest
 {
 	// The upgrade menu (it has the shop's BuyButtons) with this money.

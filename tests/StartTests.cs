@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue "The start": first launch, saved profiles, scene changes, popups.
+/// The start: first launch, saved profiles, scene changes, popups.
 /// </summary>
 public class StartTests : GameTest
 {

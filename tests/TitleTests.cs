@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 8: title, loading and option screens, sound and localisation.
+/// Title, loading and option screens, sound and localisation.
 /// </summary>
 public class TitleTests : GameTest
 {

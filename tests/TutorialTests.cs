@@ -3,7 +3,7 @@ using HutongGames.PlayMaker.Actions;
 using UnityEngine;
 using Xunit;
 
-// Issue 12: the tutorial, the hero's opening battle.
+// The tutorial, the hero's opening battle.
 public class TutorialTests : GameTest
 {
 	static Hero Hero { get { return Units.SummonedHero; } }

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 6: the upgrade menu.
+// The upgrade menu.
 public class UpgradeTests : GameTest
 {
 	// The menu opened with this money, the furthest stage reached being (dungeon, stage).
