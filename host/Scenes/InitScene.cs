@@ -10,14 +10,14 @@ namespace Host.Scenes
 	/// InitScene: the Manager object (also registered as the prefab "Prefabs/Core/Manager" that
 	/// Manager.LoadManager instantiates when a scene starts without it), and the default popup
 	/// prefabs "Prefabs/Popup/&lt;PopupType name&gt;": the message popup for every PopupType except the
-	/// ones other areas build (Shop, Transfer, Revive) and TutorialPopup (the paged tutorial popup).
-	/// A helper registering its own popup at the same path later replaces the default.
+	/// ones other files build (Shop, Transfer, Revive) and TutorialPopup (the paged tutorial popup).
+	/// A builder registering its own popup at the same path later replaces the default.
 	/// </summary>
 	public static class InitSceneScene
 	{
 		public const string ManagerPrefab = "Prefabs/Core/Manager";
 		public const string PopupPrefabs = "Prefabs/Popup/";
-		static readonly string[] OtherAreasPopups = { "Shop", "Transfer", "Revive" };
+		static readonly string[] BuiltElsewhere = { "Shop", "Transfer", "Revive" };
 
 		public static void Register()
 		{
@@ -25,7 +25,7 @@ namespace Host.Scenes
 			Runtime.RegisterPrefab(ManagerPrefab, BuildManager);
 			foreach (string name in Enum.GetNames(typeof(PopupType)))
 			{
-				if (Array.IndexOf(OtherAreasPopups, name) >= 0) continue;
+				if (Array.IndexOf(BuiltElsewhere, name) >= 0) continue;
 				string type = name;
 				if (type == PopupType.TutorialPopup.ToString())
 					Runtime.RegisterPrefab(PopupPrefabs + type, () => BuildTutorialPopup(type));
