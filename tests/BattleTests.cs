@@ -19,7 +19,7 @@ public class BattleTests : GameTest
 	static Character Spawn(string key, float x)
 	{
 		Definition def = Manager.ArmyUnitConfig.GetDefinitionByInternalKey(key);
-		return Units.UnitSpawn("Test_" + key, def, new Vector3(x, 0.08f, 0), UnitOwner.Enemy).GetComponent<Character>();
+		return Units.UnitSpawn("Test_" + key, def, new Vector3(x, UnitManager.UNIT_Y, 0), UnitOwner.Enemy).GetComponent<Character>();
 	}
 
 	static string Popup(string label)
