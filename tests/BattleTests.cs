@@ -520,9 +520,9 @@ public class BattleTests : GameTest
 	public void BonusStageWinCreditsItsAwardOnceKeptAcrossRelaunch()
 	{
 		StartGame();
-		P.CurrentDungeon = -10;                  // as the map's bonus stage 1 button does
+		P.CurrentDungeon = DungeonConfiguration.BONUS_MAP;                  // as the map's bonus stage 1 button does
 		P.CurrentStage = 1;
-		P.LoadPresetUserProfile(-10, 1);
+		P.LoadPresetUserProfile(DungeonConfiguration.BONUS_MAP, 1);
 		int coins = P.Coins, gems = P.Gems;
 		Load(Scene.GamePlay, 2);
 		Core.GetComponent<ItemManager>().CollectedCoin = 30;

@@ -17,7 +17,7 @@ public class DataTests : GameTest
 		Assert.Equal(dungeons.GetStageLevel(last, lastStages) + 1, dungeons.GetStageLevel(last, lastStages + 1));
 		Assert.Equal("level" + (first + 1).ToString("000"), Manager.LevelConfig.GetLevel(2, 1).Key);
 
-		LevelDefinition bonus = Manager.LevelConfig.GetLevel(-10, 1);
+		LevelDefinition bonus = Manager.LevelConfig.GetLevel(DungeonConfiguration.BONUS_MAP, 1);
 		Assert.Same(bonus, dungeons.ExtraStages[0].Value.Key);
 		Assert.True(bonus.LevelSetting.ContainsKey("parentStage"));
 		Assert.NotEqual(bonus.Key, Manager.LevelConfig.GetLevel(1, 1).Key);

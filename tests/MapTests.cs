@@ -133,7 +133,7 @@ public class MapTests : GameTest
 
 		Assert.Equal(1, P.HeroLevel);
 		Assert.True(Click(Bonus(0)));
-		Assert.Equal(-10, P.CurrentDungeon);
+		Assert.Equal(DungeonConfiguration.BONUS_MAP, P.CurrentDungeon);
 		Assert.Equal(1, P.CurrentStage);
 		Assert.Equal(2, P.HeroLevel);            // level101's preset hero level
 		StepUntilScene(Scene.UpgradeMenu);
@@ -424,7 +424,7 @@ public class MapTests : GameTest
 		long ticks = DateTime.Now.AddMinutes(-10).Ticks;   // played 10 minutes ago (interval 1 h)
 		PlayerPrefs.SetInt(P.HeroKey + "_1_BonusStageLastPlayedTimeLow", (int)ticks);
 		PlayerPrefs.SetInt(P.HeroKey + "_1_BonusStageLastPlayedTimeHigh", (int)(ticks >> 32));
-		P.CurrentDungeon = -10;                  // back from it: the map reads the profile again
+		P.CurrentDungeon = DungeonConfiguration.BONUS_MAP;                  // back from it: the map reads the profile again
 		EnterMap();
 
 		Transform cooldown = Bonus(0).transform.Find("Cooldown");
@@ -436,7 +436,7 @@ public class MapTests : GameTest
 		Step();
 		Assert.False(cooldown.gameObject.activeSelf);
 		Assert.True(Click(Bonus(0)));
-		Assert.Equal(-10, P.CurrentDungeon);
+		Assert.Equal(DungeonConfiguration.BONUS_MAP, P.CurrentDungeon);
 		AssertNoScriptErrors();
 	}
 }

@@ -11,7 +11,7 @@ public class SelectionTests : GameTest
 		StartGame();
 		P.CurrentDungeon = dungeon;
 		P.CurrentStage = stage;
-		if (dungeon == -10) P.LoadPresetUserProfile(dungeon, stage);
+		if (dungeon == DungeonConfiguration.BONUS_MAP) P.LoadPresetUserProfile(dungeon, stage);
 		Load(Scene.SelectionMenu, 2);
 	}
 
@@ -55,7 +55,7 @@ public class SelectionTests : GameTest
 	[Fact]
 	public void BonusStageIntroShowsDescriptionAwardAndPresetHero()
 	{
-		Open(-10, 2);
+		Open(DungeonConfiguration.BONUS_MAP, 2);
 		Assert.Equal("About Bonus 2", Find<UILabel>("StageIntro").text);
 		Assert.Equal("3", Find<UILabel>("GemsLabel").text);
 		Assert.False(Find<UISprite>("CoinsIcon").enabled);    // award 0
@@ -134,7 +134,7 @@ public class SelectionTests : GameTest
 	[Fact]
 	public void TabLockedByStagePresetKeepsThePresetChoice()
 	{
-		Open(-10, 2);        // army="Config", no auto hero: both auto hero buttons locked
+		Open(DungeonConfiguration.BONUS_MAP, 2);        // army="Config", no auto hero: both auto hero buttons locked
 		Assert.Equal(new List<string> { "Lock", "Lock", "S01_Soldier", "S03_Healer", "S04_Knight", "Lock" }, P.SelectedSummonArmy);
 		List<string> preset = new List<string>(P.SelectedArmy);
 		Assert.Equal(preset.ToArray(), SlotKeys);
