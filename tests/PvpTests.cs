@@ -10,7 +10,7 @@ using Xunit;
 // are the ones the other side's game code sends (its code, as a number, under key 0xec).
 public class PvpTests : GameTest
 {
-	const byte CodeKey = 0xec;
+	const byte CodeKey = RequestManager.KEY_CODE;
 
 	readonly PhotonNetworkManager peer = new PhotonNetworkManager();
 	readonly List<Hashtable> received = new List<Hashtable>();
