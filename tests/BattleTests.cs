@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 10: the PVE battle.
+// The PVE battle.
 public class BattleTests : GameTest
 {
 	// The battle of (dungeon, stage), its match started; before runs on the profile first.
@@ -19,7 +19,7 @@ public class BattleTests : GameTest
 	static Character Spawn(string key, float x)
 	{
 		Definition def = Manager.ArmyUnitConfig.GetDefinitionByInternalKey(key);
-		return Units.UnitSpawn("Test_" + key, def, new Vector3(x, 0.08f, 0), UnitOwner.Enemy).GetComponent<Character>();
+		return Units.UnitSpawn("Test_" + key, def, new Vector3(x, UnitManager.UNIT_Y, 0), UnitOwner.Enemy).GetComponent<Character>();
 	}
 
 	static string Popup(string label)
@@ -520,9 +520,9 @@ public class BattleTests : GameTest
 	public void BonusStageWinCreditsItsAwardOnceKeptAcrossRelaunch()
 	{
 		StartGame();
-		P.CurrentDungeon = -10;                  // as the map's bonus stage 1 button does
+		P.CurrentDungeon = DungeonConfiguration.BONUS_MAP;                  // as the map's bonus stage 1 button does
 		P.CurrentStage = 1;
-		P.LoadPresetUserProfile(-10, 1);
+		P.LoadPresetUserProfile(DungeonConfiguration.BONUS_MAP, 1);
 		int coins = P.Coins, gems = P.Gems;
 		Load(Scene.GamePlay, 2);
 		Core.GetComponent<ItemManager>().CollectedCoin = 30;
