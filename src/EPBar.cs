@@ -32,7 +32,7 @@ public class EPBar : MonoBehaviour {
         maxEnergy.text = capX.ToString();
 
         // Zero capacity would give NaN or infinity here.
-        energyBar.fillAmount = (float)profile.Energy / profile.EnergyCapacity;
+        energyBar.fillAmount = profile.Energy / profile.EnergyCapacity;
 
 		if (curPoint < capX)
 		{
