@@ -128,7 +128,7 @@ public class MapPanel : MonoBehaviour
 
         // A CurrentDungeon of -10 is the value set when a bonus stage is started, so the profile
         // is reloaded before the map reads it.
-        if(userProfile.CurrentDungeon == -10)
+        if(userProfile.CurrentDungeon == DungeonConfiguration.BONUS_MAP)
         {
             userProfileMgr.ReloadUserProfile();
         }
@@ -357,7 +357,7 @@ public class MapPanel : MonoBehaviour
         }
         
 		// A sender that is not a map button starts bonus stage 1 through the preset profile.
-		userProfile.CurrentDungeon = -10;
+		userProfile.CurrentDungeon = DungeonConfiguration.BONUS_MAP;
         userProfile.CurrentStage = 1;
         userProfile.LoadPresetUserProfile(userProfile.CurrentDungeon, userProfile.CurrentStage);
         Manager.SceneManager.OnClickContinue();
@@ -555,7 +555,7 @@ public class MapPanel : MonoBehaviour
 
         for(int i = 0; i < listStages.Count; ++i)
         {
-            LevelDefinition stageLevel = Manager.LevelConfig.GetLevel(-10, i + 1);
+            LevelDefinition stageLevel = Manager.LevelConfig.GetLevel(DungeonConfiguration.BONUS_MAP, i + 1);
 
             string costEP = stageLevel.LevelSetting["costEP"];            
             
@@ -631,7 +631,7 @@ public class MapPanel : MonoBehaviour
             {
                 // -10 is the dungeon id that this screen uses for bonus stages. Init reloads the
                 // profile when it finds it.
-                userProfile.CurrentDungeon = -10;
+                userProfile.CurrentDungeon = DungeonConfiguration.BONUS_MAP;
                 userProfile.CurrentStage = i + 1;
                 userProfile.LoadPresetUserProfile(userProfile.CurrentDungeon, userProfile.CurrentStage);
                 Manager.SceneManager.OnClickContinue();
@@ -976,7 +976,7 @@ public class MapPanel : MonoBehaviour
 
             for(int i = 0; i < extraStages.Count; ++i)
             {
-                LevelDefinition stageDef = Manager.LevelConfig.GetLevel(-10, i + 1);
+                LevelDefinition stageDef = Manager.LevelConfig.GetLevel(DungeonConfiguration.BONUS_MAP, i + 1);
                 string parentStageString;
                 if(stageDef.LevelSetting.TryGetValue("parentStage", out parentStageString))
                 {
@@ -1095,7 +1095,7 @@ public class MapPanel : MonoBehaviour
             {
                 // Debug entry for bonus stages uses the same -10 dungeon id and one-based stage as
                 // HandleBonusStageButtonClick.
-                userProfile.CurrentDungeon = -10;
+                userProfile.CurrentDungeon = DungeonConfiguration.BONUS_MAP;
                 userProfile.CurrentStage = i+1;
                 userProfile.LoadPresetUserProfile(userProfile.CurrentDungeon, userProfile.CurrentStage);
                 Manager.SceneManager.OnClickContinue();

@@ -67,7 +67,7 @@ public class SelectionController : MonoBehaviour {
 
 		if (currentProfile.GameMode == GamePlayMode.PVE) {
     		// PVE Mode
-    		if (currentProfile.CurrentDungeon == -10) {
+    		if (currentProfile.CurrentDungeon == DungeonConfiguration.BONUS_MAP) {
 				// Dungeon -10 uses the slide table with the stage's localized name, and other
 				// dungeons use the scroll table with a stage number; tableController must be
 				// chosen before ReloadTable runs.
@@ -187,7 +187,7 @@ public class SelectionController : MonoBehaviour {
 		switch (currentTab) {
 			case SelectionTab.Ally:
 				// Dungeon -10 keeps the column count set on its slide table.
-				if(currentProfile.CurrentDungeon != -10)
+				if(currentProfile.CurrentDungeon != DungeonConfiguration.BONUS_MAP)
 				    tableController.GetComponent<UITable>().columns = 2;
 				cellDefinitionList = getAllyCellDefinitionList();
 				if (IsLockedTab("army")) {
@@ -195,7 +195,7 @@ public class SelectionController : MonoBehaviour {
 				}
 				break;
 			case SelectionTab.Skill:
-				if(currentProfile.CurrentDungeon != -10)
+				if(currentProfile.CurrentDungeon != DungeonConfiguration.BONUS_MAP)
 				    tableController.GetComponent<UITable>().columns = 2;
 				cellDefinitionList = getSkillCellDefinitionList();
 				if (IsLockedTab("skill")) {
@@ -204,7 +204,7 @@ public class SelectionController : MonoBehaviour {
 				break;
 			case SelectionTab.Item:
 			case SelectionTab.PVPItem:
-				if(currentProfile.CurrentDungeon != -10)
+				if(currentProfile.CurrentDungeon != DungeonConfiguration.BONUS_MAP)
 				    tableController.GetComponent<UITable>().columns = 4;
 				cellDefinitionList = getItemCellDefinitionList();
 				if (IsLockedTab("item")) {

@@ -45,7 +45,7 @@ public class SelectionMenu : MonoBehaviour {
 		currentProfile = Manager.UserProfileManager.GetSelectedProfile();
 		LevelDefinition currentStageDef = Manager.LevelConfig.GetLevel(currentProfile.CurrentDungeon, currentProfile.CurrentStage);
 
-		if (currentProfile.CurrentDungeon == -10) {
+		if (currentProfile.CurrentDungeon == DungeonConfiguration.BONUS_MAP) {
 			if(stageIntro)
 			stageIntro.text = Localization.instance.Get(currentStageDef.LevelSetting["desc"]);
 
