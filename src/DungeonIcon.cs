@@ -89,7 +89,7 @@ public class DungeonIcon : MonoBehaviour {
 
     public void OnClick()
     {
-        string key = 9.ToString();
+        string key = ((int)PopupType.ConfirmBuy).ToString();
         // The dungeon setting is reused for its attributes, and its Key is overwritten to pick the
         // popup type.
         Definition definition = Manager.DungeonConfig.getDungeonSetting(dungeonID); // Copy from dungeon setting for get attribute

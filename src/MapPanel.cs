@@ -696,8 +696,8 @@ public class MapPanel : MonoBehaviour
             attMap.Add("Title", loc.Get("txt_Unlock"));
             attMap.Add("OKButtonPosition", "318,5");
 
-            // The popup type here is given as the literal number 9.
-            string defKey = (9).ToString();
+            // The popup type here is ConfirmBuy, number 9.
+            string defKey = ((int)PopupType.ConfirmBuy).ToString();
             Definition msgDef = new Definition(defKey);
             msgDef.AttributeMap = attMap;	
         
