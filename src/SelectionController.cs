@@ -126,7 +126,7 @@ public class SelectionController : MonoBehaviour {
 			// The countdown starts only when both players are in the joined room and this player
 			// has enough PVP points. It runs COUNT_DOWN_LIMIT seconds from 10 to 0 and then calls
 			// CompleteCountDown.
-			if (Manager.PhotonNetworkManager.State == ClientState.Joined && Manager.PhotonNetworkManager.CurrentRoom.Players.Count == 2
+			if (Manager.PhotonNetworkManager.State == ClientState.Joined && Manager.PhotonNetworkManager.CurrentRoom.Players.Count == PhotonNetworkManager.MAX_PLAYERS
 			    && Manager.UserProfileManager.EnoughPvpPoint()) {
 				// 雙人連線
 				
