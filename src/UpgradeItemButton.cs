@@ -41,7 +41,7 @@ public class UpgradeItemButton : UpgradeButton
         buyUnitSprite.enabled = true;
         // Unit value 0 is shown with the coin sprite and checked against coins; any other value
         // uses gems.
-        buyUnitSprite.spriteName = ((int)buyUnit == 0) ? "cookie_big" : "icon_gems";
+        buyUnitSprite.spriteName = (buyUnit == BuyUnit.Coins) ? "cookie_big" : "icon_gems";
         buyAmountLabel.text = price.ToString();
 
         // The quantity is read again on every refresh. Before-game items that are not in the
@@ -56,7 +56,7 @@ public class UpgradeItemButton : UpgradeButton
         }
         qtyText.text = "x " + qty;
         UserProfile userProfile = Manager.UserProfileManager.GetSelectedProfile();
-        int cash = (int)buyUnit == 0 ? userProfile.Coins : userProfile.Gems;
+        int cash = buyUnit == BuyUnit.Coins ? userProfile.Coins : userProfile.Gems;
         // Only marks the shortfall; the shop opening is driven by notEnoughCash elsewhere.
         if (cash < price)
         {
