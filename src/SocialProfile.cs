@@ -52,8 +52,8 @@ public class SocialProfile
 	public bool AddNewFriend( string friendCode )
 	{
 		//Check friend code is valid
-		bool isValidateedFriendCode = UniqueIdentifier.ValidateID( friendCode );
-		if( isValidateedFriendCode == false  )
+		bool isValidatedFriendCode = UniqueIdentifier.ValidateID( friendCode );
+		if( isValidatedFriendCode == false  )
 		{
 			return false;
 		}
