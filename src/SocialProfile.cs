@@ -21,7 +21,7 @@ public class SocialProfile
 		//Get current unique id
 		friendCode = userProfileManager.GetKeyPairConfig( KEY_PLAYER_FRIEND_CODE );
 		//If no unique id save in profile.
-		if( string.IsNullOrEmpty(friendCode) || friendCode.Length != 8 )
+		if( string.IsNullOrEmpty(friendCode) || friendCode.Length != UniqueIdentifier.ID_LENGTH )
 		{
 			//Generate
 			friendCode = UniqueIdentifier.GetUniqueIdByCombine();
@@ -80,13 +80,13 @@ public class SocialProfile
 	public int GetProfilePicID(string checkID)
 	{
 		// Codes that are not 8 characters long get picture ID 0.
-		if( checkID.Length != 8 ){
+		if( checkID.Length != UniqueIdentifier.ID_LENGTH ){
 			return 0;
 		}
 		string newDataChk = UniqueIdentifier.SwapOrder(checkID);
 		// The picture ID is the single digit at index 5 of the reordered code, so it is in the
 		// range 0 to 9.
-		return int.Parse( newDataChk.Substring(5,1) );
+		return int.Parse( newDataChk.Substring(UniqueIdentifier.PICTURE_INDEX,1) );
 	}
 
 }
