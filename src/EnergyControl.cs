@@ -54,8 +54,8 @@ public class EnergyControl : MonoBehaviour {
                 DateTime proposedDateTime = DateTime.Now;
                 // Compare guards against a clock that has moved backwards; LastGetEPTime only ever
                 // moves forward.
-                int procedd = DateTime.Compare(proposedDateTime, entry.Value.LastGetEPTime);
-                if (procedd > 0)
+                int proceed = DateTime.Compare(proposedDateTime, entry.Value.LastGetEPTime);
+                if (proceed > 0)
                 {
                     entry.Value.LastGetEPTime = proposedDateTime;
                 }
