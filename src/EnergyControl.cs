@@ -247,7 +247,7 @@ public class EnergyControl : MonoBehaviour {
         case PopupResponse.FinishHide:
             if (pendingPopup)
             {
-                Manager.PopupManager.ShowPopup(PopupType.Shop, new PopupController.PopupHandler(OnShopPopupClose), (Configuration)null, (Definition)null);
+                Manager.PopupManager.ShowPopup(PopupType.Shop, new PopupController.PopupHandler(OnShopPopupClose), null, null);
             }
             break;
         }
