@@ -286,7 +286,7 @@ public class EnergyControl : MonoBehaviour {
         GUI.Box(new Rect(10, 10, 100, 150), string.Empty);
         for (int i = 0; i < GlobalConfig.HERO_NAME.Length; i++)
         {
-            GUI.Label(new Rect(10, PRICE_FOR_RECOVER + (i * 60), 100, 50), epProfiles[GlobalConfig.HERO_NAME[i]].Energy + "/" + epProfiles[GlobalConfig.HERO_NAME[i]].EnergyCapacity + ":" + epProfiles[GlobalConfig.HERO_NAME[i]].NextEPPointTime);
+            GUI.Label(new Rect(10, 10 + (i * 60), 100, 50), epProfiles[GlobalConfig.HERO_NAME[i]].Energy + "/" + epProfiles[GlobalConfig.HERO_NAME[i]].EnergyCapacity + ":" + epProfiles[GlobalConfig.HERO_NAME[i]].NextEPPointTime);
         }
     }
 }
