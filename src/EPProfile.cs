@@ -117,8 +117,8 @@ public class EPProfile
 			
 			// The stored value is clamped to 0..capacity on every read, so lowering the capacity
 			// shrinks it.
-			energy = (float) Math.Min(energyCapacity, energy);
-			energy = (float) Math.Max(0, energy);
+			energy = Math.Min(energyCapacity, energy);
+			energy = Math.Max(0, energy);
 			
 			return energy;
 		} 
@@ -126,7 +126,7 @@ public class EPProfile
 		{
 			// Fractions are truncated, since energy is stored as an int.
 			energy = Math.Min(energyCapacity, (int) value);
-			energy = (float) Math.Max(0, energy);
+			energy = Math.Max(0, energy);
 
 			PlayerPrefs.SetInt(heroKey + "_Energy", (int) energy);
 		}
