@@ -401,10 +401,10 @@ public class UserProfile
         string newUnLockDungeon = string.Empty;
         for (int i =0; i < totalDungeon; i++)
         {
-            Definition DungeomDef = Manager.DungeonConfig.getDungeonSetting(i + 1);
-            if (DungeomDef.AttributeMap["unlockPrice"] != null)
+            Definition dungeonDef = Manager.DungeonConfig.getDungeonSetting(i + 1);
+            if (dungeonDef.AttributeMap["unlockPrice"] != null)
             {
-                if (DungeomDef.GetAttributeValue("unlockPrice") == "0")
+                if (dungeonDef.GetAttributeValue("unlockPrice") == "0")
                 {
                     newUnLockDungeon += "1";
                 }
