@@ -271,7 +271,7 @@ public class UserProfile
         int stagenum = 0;
 
         //Normal
-        if (CurrentDungeon != -10)
+        if (CurrentDungeon != DungeonConfiguration.BONUS_MAP)
         {
             currentLevel[STAGE_INDEX]++;
             Debug.Log("Advance :" + currentLevel[STAGE_INDEX]);
