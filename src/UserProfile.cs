@@ -1192,22 +1192,22 @@ public class UserProfile
     /// int keeps the low 32 bits and may come out negative. The shift by 32 keeps the high bits.
     /// Example: 4294967297 (2^32 + 1) gives low = 1, high = 1.
     /// </summary>
-    private int[] LongToDoubleInt(long a)
+    private int[] LongToDoubleInt(long value)
     {
-        int low = (int)a;
-        int high = (int)(a >> 32);
+        int low = (int)value;
+        int high = (int)(value >> 32);
         return new int[] { low, high };
     }
     /// <summary>
     /// Inverse of LongToDoubleInt. The low half is cast to UInt32 before the OR, so a negative low
-    /// int is not sign-extended over the high 32 bits. Example: a1 = -1, a2 = 0 gives 4294967295,
+    /// int is not sign-extended over the high 32 bits. Example: low = -1, high = 0 gives 4294967295,
     /// not -1.
     /// </summary>
-    private Int64 DoubleIntToLong(int a1, int a2)
+    private Int64 DoubleIntToLong(int low, int high)
     {
-        Int64 a = a2;
-        a <<= 32;
-        a |= ((UInt32)a1);
-        return a;
+        Int64 value = high;
+        value <<= 32;
+        value |= ((UInt32)low);
+        return value;
     }
 }
