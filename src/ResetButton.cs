@@ -28,8 +28,7 @@ public class ResetButton : MonoBehaviour {
 		map.Add("OKButtonLabel", Localization.instance.Get("txt_Yes"));
 		map.Add("CancelButtonLabel", Localization.instance.Get("txt_No"));
         map.Add("PopupIcon", "caution_title");
-        string sampleKey = 1.ToString();
-        Definition def = new Definition(sampleKey);
+        Definition def = new Definition(((int)PopupType.Dialog).ToString());
         def.AttributeMap = map;
         Manager.PopupManager.ShowPopup(new PopupController.PopupHandler(PressResetWarningPopup), def);   
     }

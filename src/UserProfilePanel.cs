@@ -269,8 +269,7 @@ public class UserProfilePanel : MonoBehaviour {
 		map.Add("CancelButtonLabel", Localization.instance.Get("txt_Cancel"));
 		map.Add("CloseButtonVisible", "False");
         map.Add("PopupIcon", "caution_title");
-        string sampleKey = 1.ToString();
-        Definition def = new Definition(sampleKey);
+        Definition def = new Definition(((int)PopupType.Dialog).ToString());
         def.AttributeMap = map;
         Manager.PopupManager.ShowPopup(new PopupController.PopupHandler(PressResetMessage), def);   
 	}
