@@ -54,8 +54,8 @@ public class EnergyControl : MonoBehaviour {
                 DateTime proposedDateTime = DateTime.Now;
                 // Compare guards against a clock that has moved backwards; LastGetEPTime only ever
                 // moves forward.
-                int procedd = DateTime.Compare(proposedDateTime, entry.Value.LastGetEPTime);
-                if (procedd > 0)
+                int proceed = DateTime.Compare(proposedDateTime, entry.Value.LastGetEPTime);
+                if (proceed > 0)
                 {
                     entry.Value.LastGetEPTime = proposedDateTime;
                 }
@@ -247,7 +247,7 @@ public class EnergyControl : MonoBehaviour {
         case PopupResponse.FinishHide:
             if (pendingPopup)
             {
-                Manager.PopupManager.ShowPopup(PopupType.Shop, new PopupController.PopupHandler(OnShopPopupClose), (Configuration)null, (Definition)null);
+                Manager.PopupManager.ShowPopup(PopupType.Shop, new PopupController.PopupHandler(OnShopPopupClose), null, null);
             }
             break;
         }
@@ -286,7 +286,7 @@ public class EnergyControl : MonoBehaviour {
         GUI.Box(new Rect(10, 10, 100, 150), string.Empty);
         for (int i = 0; i < GlobalConfig.HERO_NAME.Length; i++)
         {
-            GUI.Label(new Rect(10, PRICE_FOR_RECOVER + (i * 60), 100, 50), epProfiles[GlobalConfig.HERO_NAME[i]].Energy + "/" + epProfiles[GlobalConfig.HERO_NAME[i]].EnergyCapacity + ":" + epProfiles[GlobalConfig.HERO_NAME[i]].NextEPPointTime);
+            GUI.Label(new Rect(10, 10 + (i * 60), 100, 50), epProfiles[GlobalConfig.HERO_NAME[i]].Energy + "/" + epProfiles[GlobalConfig.HERO_NAME[i]].EnergyCapacity + ":" + epProfiles[GlobalConfig.HERO_NAME[i]].NextEPPointTime);
         }
     }
 }
