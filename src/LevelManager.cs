@@ -409,22 +409,22 @@ public class LevelManager : MonoBehaviour {
 		
 		if(Manager.PhotonNetworkManager.State == ClientState.Disconnected) {
 			Debug.Log("player disconnect "+(int)data);
-			PlayerDisconnnected(DisconnectState.Player);
+			PlayerDisconnected(DisconnectState.Player);
 		} else {
 			
 			Debug.Log("player disconnect "+(int)data);
 			switch(e) {
 			case PhotonNetworkEvent.Disconnected:
-				PlayerDisconnnected(DisconnectState.Player);
+				PlayerDisconnected(DisconnectState.Player);
 				break;
 			case PhotonNetworkEvent.PlayerDisconnected:
-				PlayerDisconnnected(DisconnectState.Opponent);
+				PlayerDisconnected(DisconnectState.Opponent);
 				break;
 			}
 		}
 	}
 	
-	void PlayerDisconnnected(DisconnectState disconnectPlayer)
+	void PlayerDisconnected(DisconnectState disconnectPlayer)
 	{
 		if(playerWinLose == PlayerWinLose.Normal) {
 			ProcessGameEnd(PlayerWinLose.Draw);
