@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public partial class LobbyButton {
 
-	void ConfirmBatttleResponse(PopupResponse response) {
+	void ConfirmBattleResponse(PopupResponse response) {
 		if (response == PopupResponse.Confirm) {
 			Manager.UserProfileManager.GetSelectedProfile().GameMode = GamePlayMode.PVP;
 			Manager.SceneManager.LoadSceneWithLoadingScreen(Scene.Lobby);

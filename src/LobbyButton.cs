@@ -42,7 +42,7 @@ public partial class LobbyButton : MonoBehaviour {
 	        definition.Key = key;
 	        definition.AttributeMap = attrMap;
 
-	        Manager.PopupManager.ShowPopup(ConfirmBatttleResponse, definition);
+	        Manager.PopupManager.ShowPopup(ConfirmBattleResponse, definition);
 	    }
 	}
 
