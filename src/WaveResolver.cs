@@ -26,7 +26,7 @@ public class WaveResolver : MonoBehaviour {
 
 	// spawn sequence is finished
 	bool				isFinishWave;
-	bool				pendingSpwan;
+	bool				pendingSpawn;
 	
 	public bool IsFinishWave 
 	{
@@ -88,7 +88,7 @@ public class WaveResolver : MonoBehaviour {
 		{
 				// A wave starts only after its WaveInterval has passed since the last wave ended
 				// and no pending hold is active.
-				if ( !isFinishWave && (wavetimer.GetTimeBaseOnSecond() - lastWaveTime) > nextWave.WaveInterval && !pendingSpwan)
+				if ( !isFinishWave && (wavetimer.GetTimeBaseOnSecond() - lastWaveTime) > nextWave.WaveInterval && !pendingSpawn)
 				{
 					//Check all unit of wave is spawned or not.
 					if ( nextWave.HasNextArmy() && 
@@ -114,7 +114,7 @@ public class WaveResolver : MonoBehaviour {
 							nextWave = levelDefinition.MoveToNextWave();
 							// A critical wave starts held and spawns only once UnitDead releases
 							// it.
-							pendingSpwan = nextWave.CriticalWave;
+							pendingSpawn = nextWave.CriticalWave;
 							
 							Debug.Log("Last Wave Time : " + lastWaveTime);
 							Debug.Log("wave : " + levelDefinition.GetCursor() + ", Army count : " + nextWave.ArmyCount());
@@ -136,7 +136,7 @@ public class WaveResolver : MonoBehaviour {
 	IEnumerator PendingSpwan()
 	{
 		yield return new WaitForSeconds(2f);
-		pendingSpwan = false;
+		pendingSpawn = false;
 	}
 	
 	private void SetupWaveResolver(int dungeon, int stage)
