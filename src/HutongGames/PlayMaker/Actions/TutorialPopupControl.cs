@@ -57,20 +57,20 @@ namespace HutongGames.PlayMaker.Actions {
 			case PopupResponse.Confirm:
 				// popup confirmed, change it for next popup, and then it'll be sent after popup closed
 				collector.tutorialManager.tutorialID = tutorialPopup.tutorialID + 1;
-				HandelPopupConfirmed();
+				HandlePopupConfirmed();
 				break;
 			case PopupResponse.Cancel:
 				break;
 			case PopupResponse.Close:
 				// popup closed, and then bypass this action
 				collector.tutorialManager.tutorialID = tutorialPopup.tutorialID + 1;
-				HandelPopupClosed();
+				HandlePopupClosed();
 				break;
 			}
 		}
 		
-		void HandelPopupClosed() {
-			Debug.Log("HandelPopupClosed - " + collector.tutorialManager.tutorialSection);
+		void HandlePopupClosed() {
+			Debug.Log("HandlePopupClosed - " + collector.tutorialManager.tutorialSection);
 			
 			// jobs to do after popup closed
 			switch (collector.tutorialManager.tutorialSection) {
@@ -97,8 +97,8 @@ namespace HutongGames.PlayMaker.Actions {
 			Fsm.Event(sendEvent);
 		}
 		
-		void HandelPopupConfirmed() {
-			Debug.Log("HandelPopupConfirmed - " + collector.tutorialManager.tutorialID);
+		void HandlePopupConfirmed() {
+			Debug.Log("HandlePopupConfirmed - " + collector.tutorialManager.tutorialID);
 			// jobs to do after popup confirmed
 			collector.tutorialManager.setArrowPoint(true);
 			switch(collector.tutorialManager.tutorialID) {
