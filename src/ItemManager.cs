@@ -8,12 +8,12 @@ using UnityEngine;
 /// </summary>
 public class ItemManager : MonoBehaviour {
     private ItemConfiguration itemConfig;
-    private Dictionary<GameEventType, List<Item>> activitedItemDict;
+    private Dictionary<GameEventType, List<Item>> activatedItemDict;
     private Dictionary<string, int> slotItemQty;
     private GameObject itemParentObject;
     private int collectedCoin;
     private UserProfile userProfile;
-    private List<string> activitedBuffKeys;
+    private List<string> activatedBuffKeys;
     private List<string> pickedItems = new List<string>();
     public bool tutorialMode = false;
     
@@ -28,7 +28,7 @@ public class ItemManager : MonoBehaviour {
     
     public List<string> ActivitedBuffKeys {
         get {
-            return activitedBuffKeys;
+            return activatedBuffKeys;
         }
     }
 
@@ -44,10 +44,10 @@ public class ItemManager : MonoBehaviour {
         itemConfig = Manager.ItemConfig;
         collectedCoin = 0;
         userProfile = Manager.UserProfileManager.GetSelectedProfile();
-        activitedBuffKeys = new List<string>();
+        activatedBuffKeys = new List<string>();
         if (tutorialMode)
         {
-            activitedBuffKeys.Add("CI09_LuckyPotion");
+            activatedBuffKeys.Add("CI09_LuckyPotion");
         }
         if (itemParentObject == null)
         {
@@ -104,7 +104,7 @@ public class ItemManager : MonoBehaviour {
     
     public void RefreshItemDict()
     {
-        activitedItemDict = new Dictionary<GameEventType, List<Item>>();
+        activatedItemDict = new Dictionary<GameEventType, List<Item>>();
         // The dictionary is reset first, so tutorial and PVP modes end up with no event-driven
         // items.
         if (tutorialMode || userProfile.GameMode == GamePlayMode.PVP || userProfile.GameMode == GamePlayMode.FakePVP) return;
@@ -113,18 +113,18 @@ public class ItemManager : MonoBehaviour {
         {
             GameEventType eventType = (GameEventType) Enum.Parse(typeof(GameEventType), itemComponents[i].ItemDef.GetAttributeValue("eventTime"));
             List<Item> itemList = null;
-            if (!activitedItemDict.TryGetValue(eventType, out itemList))
+            if (!activatedItemDict.TryGetValue(eventType, out itemList))
             {
                 itemList = new List<Item>();
                 itemList.Add(itemComponents[i]);
-                activitedItemDict.Add(eventType, itemList);
+                activatedItemDict.Add(eventType, itemList);
             }
             else
             {
                 itemList.Add(itemComponents[i]);
-                activitedItemDict[eventType] = itemList;
+                activatedItemDict[eventType] = itemList;
             }
-            activitedBuffKeys.Add(itemComponents[i].ItemDef.Key);
+            activatedBuffKeys.Add(itemComponents[i].ItemDef.Key);
             // Removed from the profile so the same item is not applied again on a later match.
             userProfile.ActivatedItem.Remove(itemComponents[i].ItemDef.Key);
         }
@@ -134,7 +134,7 @@ public class ItemManager : MonoBehaviour {
     {
         try {
             List<Item> itemList = null;
-            if (activitedItemDict.TryGetValue(eventType, out itemList))
+            if (activatedItemDict.TryGetValue(eventType, out itemList))
             {
                 foreach (Item item in itemList)
                 {
