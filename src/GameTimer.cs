@@ -7,7 +7,7 @@ using UnityEngine;
 public class GameTimer : MonoBehaviour
 {
 	private float timeLimit;
-	private float ellapsedTime;
+	private float elapsedTime;
 	private bool running;
 
 	public float TimeLimit
@@ -18,8 +18,8 @@ public class GameTimer : MonoBehaviour
 
 	public float EllapsedTime
 	{
-		get { return ellapsedTime; }
-		set { ellapsedTime = value; }
+		get { return elapsedTime; }
+		set { elapsedTime = value; }
 	}
 
 	/// <summary>Time left (with a limit) or time passed (without), as m:ss.</summary>
@@ -27,7 +27,7 @@ public class GameTimer : MonoBehaviour
 	{
 		get
 		{
-			float t = timeLimit > 0 ? Mathf.Max(0f, timeLimit - ellapsedTime) : ellapsedTime;
+			float t = timeLimit > 0 ? Mathf.Max(0f, timeLimit - elapsedTime) : elapsedTime;
 			int seconds = Mathf.CeilToInt(t);
 			return (seconds / 60) + ":" + (seconds % 60).ToString("00");
 		}
@@ -45,17 +45,17 @@ public class GameTimer : MonoBehaviour
 
 	public bool IsTimeUp()
 	{
-		return timeLimit > 0 && ellapsedTime >= timeLimit;
+		return timeLimit > 0 && elapsedTime >= timeLimit;
 	}
 
 	public float GetTimeBaseOnSecond()
 	{
-		return ellapsedTime;
+		return elapsedTime;
 	}
 
 	public void Update()
 	{
 		if (running)
-			ellapsedTime += Time.deltaTime;
+			elapsedTime += Time.deltaTime;
 	}
 }
