@@ -70,12 +70,12 @@ public class LevelManager : MonoBehaviour {
 		UserProfileManager upm = Manager.UserProfileManager;
 		UserProfile profile = upm.GetSelectedProfile();
 		
-		gameTimer = GameObject.Find("Timer").GetComponent<GameTimer>() as GameTimer;
+		gameTimer = GameObject.Find("Timer").GetComponent<GameTimer>();
 		
-		mpGenerator = GetComponent<MPGenerator>() as MPGenerator;
-		gameCoreFsm = GetComponent<PlayMakerFSM>() as PlayMakerFSM;
+		mpGenerator = GetComponent<MPGenerator>();
+		gameCoreFsm = GetComponent<PlayMakerFSM>();
 		
-		dropItemsManager = GetComponent<DropItemsManager>() as DropItemsManager;
+		dropItemsManager = GetComponent<DropItemsManager>();
 		Debug.Log("LevelMange Awake " + profile.CurrentDungeon + ":" + profile.CurrentStage);
 		CurrentLevel = Manager.DungeonConfig.GetStageLevel(profile.CurrentDungeon, profile.CurrentStage);
 		Hashtable dict = new Hashtable();
@@ -174,7 +174,7 @@ public class LevelManager : MonoBehaviour {
 	{
 		if(unitManager == null) 
 		{
-			unitManager = GetComponent<UnitManager>() as UnitManager;
+			unitManager = GetComponent<UnitManager>();
 		}
 		unitManager.winLoseHandler += CheckWinLose;
 	}
@@ -377,13 +377,13 @@ public class LevelManager : MonoBehaviour {
 		if(Manager.RequestManager.CheckCustomRequestCode(CustomRequest.GameEnd, evData)
 			 == false) return;
 		
-		if(evData.Contains((byte)ParamKeyGameEnd.PlayerWinLose) == false 
-			|| evData.Contains((byte)ParamKeyGameEnd.PVPAwardPoint) == false) {
+		if(evData.Contains(ParamKeyGameEnd.PlayerWinLose) == false 
+			|| evData.Contains(ParamKeyGameEnd.PVPAwardPoint) == false) {
 			Debug.Log("Require key not found");
 			return;
 		}
-		PlayerWinLose winlose = (PlayerWinLose)((int)evData[(byte)ParamKeyGameEnd.PlayerWinLose]);
-		pvpAwardPoint = (int)evData[(byte)ParamKeyGameEnd.PVPAwardPoint];
+		PlayerWinLose winlose = (PlayerWinLose)((int)evData[ParamKeyGameEnd.PlayerWinLose]);
+		pvpAwardPoint = (int)evData[ParamKeyGameEnd.PVPAwardPoint];
 		pvpPointReceived = true;
 		Debug.Log("recevice "+pvpAwardPoint);
 		ProcessGameEnd(winlose);
@@ -394,11 +394,11 @@ public class LevelManager : MonoBehaviour {
 	{
 		if(Manager.RequestManager.CheckCustomRequestCode(CustomRequest.Retry , evData) == false) return;
 		
-		if(evData.ContainsKey((byte)ParamKeyRetry.Retry) == false) {
+		if(evData.ContainsKey(ParamKeyRetry.Retry) == false) {
 			Debug.Log("ParamKeyRetry.Retry not found");
 			return;
 		}
-		bool opponentClick = (bool)evData[(byte)ParamKeyRetry.Retry];
+		bool opponentClick = (bool)evData[ParamKeyRetry.Retry];
 		gameCoreFsm.FsmVariables.GetFsmBool("receiveRetryRequest").Value = opponentClick;
 	}
 	
