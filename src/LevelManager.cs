@@ -67,8 +67,7 @@ public class LevelManager : MonoBehaviour {
 	{
 		currentGameMode = Manager.UserProfileManager.GetSelectedProfile().GameMode;
 		
-		UserProfileManager upm = Manager.UserProfileManager;
-		UserProfile profile = upm.GetSelectedProfile();
+		UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
 		
 		gameTimer = GameObject.Find("Timer").GetComponent<GameTimer>();
 		
