@@ -21,7 +21,7 @@ public class ProgressBar : MonoBehaviour {
 
 	public void Start()
 	{
-		levelConfig = (LevelConfiguration)Manager.LevelConfig;
+		levelConfig = Manager.LevelConfig;
         UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();	
 		if(profile.GameMode == GamePlayMode.PVP ||
 			profile.GameMode == GamePlayMode.FakePVP)
