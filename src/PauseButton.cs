@@ -62,7 +62,7 @@ public class PauseButton : MonoBehaviour {
 		attrMap.Add("RestartButtonLabel", localization.Get("txt_Restart"));
 		attrMap.Add("ExitButtonLabel", localization.Get("txt_Exit"));
 		
-		string key = 10.ToString();
+		string key = ((int)PopupType.Pause).ToString();
 		Definition definition = new Definition(key);
 		definition.AttributeMap = attrMap;
         Manager.PopupManager.ShowPopup(PauseResponse, definition);
@@ -135,7 +135,7 @@ public class PauseButton : MonoBehaviour {
 					attrMap.Add("RestartButtonLabel", localization.Get("txt_Restart"));
 					attrMap.Add("ExitButtonLabel", localization.Get("txt_Exit"));
 					
-					string key = 10.ToString();
+					string key = ((int)PopupType.Pause).ToString();
 					Definition definition = new Definition(key);
 					definition.AttributeMap = attrMap;
 			        Manager.PopupManager.ShowPopup(PauseResponse, definition);
