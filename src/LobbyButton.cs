@@ -37,7 +37,7 @@ public partial class LobbyButton : MonoBehaviour {
 	        attrMap.Add(AttributeKey.TEXT, Environment.NewLine + Environment.NewLine + localization.Get("txt_lose_ep_for_battle"));
 	        attrMap.Add(AttributeKey.CONFIRM_BUTTON_LABEL, localization.Get("txt_battle"));
 
-	        string key = (40 /* force in stage selection */ ).ToString();
+	        string key = ((int)PopupType.BattleConfirm /* force in stage selection */ ).ToString();
 	        Definition definition = new Definition();
 	        definition.Key = key;
 	        definition.AttributeMap = attrMap;
