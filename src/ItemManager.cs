@@ -85,7 +85,7 @@ public class ItemManager : MonoBehaviour {
 
             // In dungeon -10, levels with a preset "item" skip saving, so the decrement above is
             // not persisted.
-            if (userProfile.CurrentDungeon == -10)
+            if (userProfile.CurrentDungeon == DungeonConfiguration.BONUS_MAP)
             {
                 LevelDefinition level = Manager.LevelConfig.GetLevel(userProfile.CurrentDungeon, userProfile.CurrentStage);
                 Preset presetItem;
