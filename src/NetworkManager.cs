@@ -13,7 +13,7 @@ public class NetworkManager: MonoBehaviour {
     /// </summary>
     public bool CheckCustomRequestCode(CustomRequest customCode, Hashtable evData)
     {
-        CustomRequest code = (CustomRequest)Enum.Parse(typeof(CustomRequest), evData[(byte)0xec].ToString());
+        CustomRequest code = (CustomRequest)Enum.Parse(typeof(CustomRequest), evData[RequestManager.KEY_CODE].ToString());
 
         if (code != customCode)
             return false;
@@ -31,7 +31,7 @@ public class NetworkManager: MonoBehaviour {
     /// </summary>
     public bool CheckCustomResponseCode(CustomResponse customCode, Hashtable evData)
     {
-        CustomResponse code = (CustomResponse)Enum.Parse(typeof(CustomResponse), evData[(byte)0xec].ToString());
+        CustomResponse code = (CustomResponse)Enum.Parse(typeof(CustomResponse), evData[RequestManager.KEY_CODE].ToString());
 
         if( code != customCode)
             return false;
