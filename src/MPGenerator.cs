@@ -451,13 +451,13 @@ public class MPGenerator : MonoBehaviour {
 		if (!Manager.RequestManager.CheckCustomRequestCode(CustomRequest.UpgradeMP, evData))
 			return;
 		
-		if (!evData.Contains(0))
+		if (!evData.Contains(ParamKeyUpgradeMP.IsHostUpgrade))
 		{
 			Debug.Log("Require ParamKeyDataSync not found");
 			return;
 		}
 		
-		if ((bool) evData[0] == true)
+		if ((bool) evData[ParamKeyUpgradeMP.IsHostUpgrade] == true)
 		{
 			PlayUpLevelEffect(UnitOwner.Enemy);	
 		}
