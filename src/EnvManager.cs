@@ -160,9 +160,9 @@ public class EnvManager : MonoBehaviour {
     {
         Vector3 p = position;
         if (owner == UnitOwner.Player)
-            p.x = 26.5f - (position.x - 1.5f);
+            p.x = UnitManager.ENEMY_PORTAL_X - (position.x - UnitManager.HOME_PORTAL_X);
         else
-            p.x = 1.5f + (26.5f - position.x);
+            p.x = UnitManager.HOME_PORTAL_X + (UnitManager.ENEMY_PORTAL_X - position.x);
         return p;
     }
     
