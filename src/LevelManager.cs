@@ -205,10 +205,10 @@ public class LevelManager : MonoBehaviour {
 			if(this.playerWinLose == PlayerWinLose.Draw) {
 				gameTimer.EllapsedTime = gameTimer.TimeLimit;
 			} else if(this.playerWinLose == PlayerWinLose.Win) {
-				Manager.Audio.SoundControl.PlaySFX(0,false);
+				Manager.Audio.SoundControl.PlaySFX((int)SoundControl.InGameSFX.Victory,false);
 			} else {
 				endGameWaitTime = 1.5f;
-				Manager.Audio.SoundControl.PlaySFX(1,false);
+				Manager.Audio.SoundControl.PlaySFX((int)SoundControl.InGameSFX.Fail,false);
 			}
 		}
 		
