@@ -439,7 +439,7 @@ public class LevelManager : MonoBehaviour {
 		
 		Hashtable attributeMap = new Hashtable();
 		attributeMap.Add("Title", " ");
-		if(disconnectedPlayer == 1) {
+		if(disconnectedPlayer == (int)DisconnectState.Player) {
 			attributeMap.Add("Message", loc.Get("txt_PlayerDisconnectInGame"));
 		} else {
 			attributeMap.Add("Message", loc.Get("txt_OpponentDisconnectInGame"));
