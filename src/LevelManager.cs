@@ -67,15 +67,14 @@ public class LevelManager : MonoBehaviour {
 	{
 		currentGameMode = Manager.UserProfileManager.GetSelectedProfile().GameMode;
 		
-		UserProfileManager upm = Manager.UserProfileManager;
-		UserProfile profile = upm.GetSelectedProfile();
+		UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
 		
-		gameTimer = GameObject.Find("Timer").GetComponent<GameTimer>() as GameTimer;
+		gameTimer = GameObject.Find("Timer").GetComponent<GameTimer>();
 		
-		mpGenerator = GetComponent<MPGenerator>() as MPGenerator;
-		gameCoreFsm = GetComponent<PlayMakerFSM>() as PlayMakerFSM;
+		mpGenerator = GetComponent<MPGenerator>();
+		gameCoreFsm = GetComponent<PlayMakerFSM>();
 		
-		dropItemsManager = GetComponent<DropItemsManager>() as DropItemsManager;
+		dropItemsManager = GetComponent<DropItemsManager>();
 		Debug.Log("LevelMange Awake " + profile.CurrentDungeon + ":" + profile.CurrentStage);
 		CurrentLevel = Manager.DungeonConfig.GetStageLevel(profile.CurrentDungeon, profile.CurrentStage);
 		Hashtable dict = new Hashtable();
@@ -174,7 +173,7 @@ public class LevelManager : MonoBehaviour {
 	{
 		if(unitManager == null) 
 		{
-			unitManager = GetComponent<UnitManager>() as UnitManager;
+			unitManager = GetComponent<UnitManager>();
 		}
 		unitManager.winLoseHandler += CheckWinLose;
 	}
@@ -206,10 +205,10 @@ public class LevelManager : MonoBehaviour {
 			if(this.playerWinLose == PlayerWinLose.Draw) {
 				gameTimer.EllapsedTime = gameTimer.TimeLimit;
 			} else if(this.playerWinLose == PlayerWinLose.Win) {
-				Manager.Audio.SoundControl.PlaySFX(0,false);
+				Manager.Audio.SoundControl.PlaySFX((int)SoundControl.InGameSFX.Victory,false);
 			} else {
 				endGameWaitTime = 1.5f;
-				Manager.Audio.SoundControl.PlaySFX(1,false);
+				Manager.Audio.SoundControl.PlaySFX((int)SoundControl.InGameSFX.Fail,false);
 			}
 		}
 		
@@ -377,13 +376,13 @@ public class LevelManager : MonoBehaviour {
 		if(Manager.RequestManager.CheckCustomRequestCode(CustomRequest.GameEnd, evData)
 			 == false) return;
 		
-		if(evData.Contains((byte)ParamKeyGameEnd.PlayerWinLose) == false 
-			|| evData.Contains((byte)ParamKeyGameEnd.PVPAwardPoint) == false) {
+		if(evData.Contains(ParamKeyGameEnd.PlayerWinLose) == false 
+			|| evData.Contains(ParamKeyGameEnd.PVPAwardPoint) == false) {
 			Debug.Log("Require key not found");
 			return;
 		}
-		PlayerWinLose winlose = (PlayerWinLose)((int)evData[(byte)ParamKeyGameEnd.PlayerWinLose]);
-		pvpAwardPoint = (int)evData[(byte)ParamKeyGameEnd.PVPAwardPoint];
+		PlayerWinLose winlose = (PlayerWinLose)((int)evData[ParamKeyGameEnd.PlayerWinLose]);
+		pvpAwardPoint = (int)evData[ParamKeyGameEnd.PVPAwardPoint];
 		pvpPointReceived = true;
 		Debug.Log("recevice "+pvpAwardPoint);
 		ProcessGameEnd(winlose);
@@ -394,11 +393,11 @@ public class LevelManager : MonoBehaviour {
 	{
 		if(Manager.RequestManager.CheckCustomRequestCode(CustomRequest.Retry , evData) == false) return;
 		
-		if(evData.ContainsKey((byte)ParamKeyRetry.Retry) == false) {
+		if(evData.ContainsKey(ParamKeyRetry.Retry) == false) {
 			Debug.Log("ParamKeyRetry.Retry not found");
 			return;
 		}
-		bool opponentClick = (bool)evData[(byte)ParamKeyRetry.Retry];
+		bool opponentClick = (bool)evData[ParamKeyRetry.Retry];
 		gameCoreFsm.FsmVariables.GetFsmBool("receiveRetryRequest").Value = opponentClick;
 	}
 	
@@ -409,22 +408,22 @@ public class LevelManager : MonoBehaviour {
 		
 		if(Manager.PhotonNetworkManager.State == ClientState.Disconnected) {
 			Debug.Log("player disconnect "+(int)data);
-			PlayerDisconnnected(DisconnectState.Player);
+			PlayerDisconnected(DisconnectState.Player);
 		} else {
 			
 			Debug.Log("player disconnect "+(int)data);
 			switch(e) {
 			case PhotonNetworkEvent.Disconnected:
-				PlayerDisconnnected(DisconnectState.Player);
+				PlayerDisconnected(DisconnectState.Player);
 				break;
 			case PhotonNetworkEvent.PlayerDisconnected:
-				PlayerDisconnnected(DisconnectState.Opponent);
+				PlayerDisconnected(DisconnectState.Opponent);
 				break;
 			}
 		}
 	}
 	
-	void PlayerDisconnnected(DisconnectState disconnectPlayer)
+	void PlayerDisconnected(DisconnectState disconnectPlayer)
 	{
 		if(playerWinLose == PlayerWinLose.Normal) {
 			ProcessGameEnd(PlayerWinLose.Draw);
@@ -440,7 +439,7 @@ public class LevelManager : MonoBehaviour {
 		
 		Hashtable attributeMap = new Hashtable();
 		attributeMap.Add("Title", " ");
-		if(disconnectedPlayer == 1) {
+		if(disconnectedPlayer == (int)DisconnectState.Player) {
 			attributeMap.Add("Message", loc.Get("txt_PlayerDisconnectInGame"));
 		} else {
 			attributeMap.Add("Message", loc.Get("txt_OpponentDisconnectInGame"));
