@@ -13,7 +13,7 @@ public enum PopupResponse
 
 /// <summary>
 /// Popup layouts. The number of a member, as a string, is the Key of the Definition that asks
-/// PopupManager for that layout; src also writes some of them as bare numbers (1, 9, 10, 40).
+/// PopupManager for that layout.
 /// </summary>
 public enum PopupType
 {

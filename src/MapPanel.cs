@@ -826,7 +826,7 @@ public class MapPanel : MonoBehaviour
 		attMap.Add("CloseButtonVisible", "false");
 		attMap.Add("OKButtonLabel", loc.Get("txt_OK"));
 
-		string defKey = ((int)PopupType.DisplayMessage + 0).ToString();
+		string defKey = ((int)PopupType.DisplayMessage).ToString();
 		Definition msgDef = new Definition(defKey);
 		msgDef.AttributeMap = attMap;	
 		
@@ -852,7 +852,7 @@ public class MapPanel : MonoBehaviour
             attMap.Add("PopupIcon", "icon_caution");
             attMap.Add("CloseButtonVisible", "false");
 
-			string defKey = ((int)PopupType.DisplayMessage + 0).ToString();
+			string defKey = ((int)PopupType.DisplayMessage).ToString();
 			Definition msgDef = new Definition(defKey);
 			msgDef.AttributeMap = attMap;	
 			

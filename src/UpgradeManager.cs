@@ -324,10 +324,8 @@ public class UpgradeManager : MonoBehaviour{
         map.Add("PopupIcon", "caution_title");
         map.Add("OKButtonLabel", local.Get("txt_OK"));
         
-        // The popup reads only the attribute map, so any key will do here.
-        string sampleKey = "1";
-        
-        Definition def = new Definition(sampleKey);
+        // The key picks the dialog layout; the popup reads its text from the attribute map.
+        Definition def = new Definition(((int)PopupType.Dialog).ToString());
         def.AttributeMap = map;
         
         Manager.PopupManager.ShowPopup(pReceiver, def);   
